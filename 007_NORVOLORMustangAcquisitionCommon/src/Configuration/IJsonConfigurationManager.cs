@@ -1,0 +1,15 @@
+using System.IO;
+
+namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Configuration
+{
+	/// <summary>
+	/// The interface definition of the instrument json configuration
+	/// </summary>
+	public interface IJsonConfigurationManager
+	{
+		bool Deserialize(Stream stream);
+		object this[string propertyName] { get; set; }
+		bool Remove(string propertyName);
+		byte[] Serialize();
+	}
+}

@@ -1,0 +1,6 @@
+namespace NORVOLOR.Mustang.Controls
+{
+  public delegate void CoerceValueRoutedEventHandler(object sender, CoerceValueRoutedEventArgs e);
+
+  public delegate void CoerceValueRoutedEventHandler<T>(object sender, CoerceValueRoutedEventArgs<T> e);
+}

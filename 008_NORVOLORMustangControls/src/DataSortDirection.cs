@@ -1,0 +1,9 @@
+namespace NORVOLOR.Mustang.Controls
+{
+  public enum DataSortDirection
+  {
+    NotSorted,
+    Ascending,
+    Descending,
+  }
+}

@@ -1,0 +1,7 @@
+namespace NORVOLOR.Mustang.Controls
+{
+  public interface ISortableDataColumn : IDataColumn
+  {
+    IColumnComparer Comparer { get; }
+  }
+}

@@ -1,0 +1,7 @@
+namespace NORVOLOR.Mustang.Controls
+{
+  public interface IViewableItem
+  {
+    bool IsVisible { get; }
+  }
+}

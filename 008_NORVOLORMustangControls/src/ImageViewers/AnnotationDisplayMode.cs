@@ -1,0 +1,9 @@
+namespace NORVOLOR.Mustang.Controls.ImageViewers
+{
+  public enum AnnotationDisplayMode
+  {
+    ShowNone,
+    ShowSelected,
+    ShowAll,
+  }
+}

@@ -1,0 +1,10 @@
+namespace NORVOLOR.Mustang.Controls
+{
+  public enum LinkLabelBehaviour
+  {
+    SystemDefault,
+    AlwaysUnderline,
+    HoverUnderline,
+    NeverUnderline,
+  }
+}

@@ -1,0 +1,9 @@
+namespace NORVOLOR.Mustang.Controls
+{
+  public enum MarkerPointsGraphMergingMode
+  {
+    None,
+    Hue,
+    Size,
+  }
+}

@@ -1,0 +1,8 @@
+namespace NORVOLOR.Mustang.Controls
+{
+  public enum SplitButtonMode
+  {
+    Split,
+    Dropdown
+  }
+}

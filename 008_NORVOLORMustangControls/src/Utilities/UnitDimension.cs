@@ -1,0 +1,8 @@
+namespace NORVOLOR.Mustang.Controls.Utilities
+{
+  public enum UnitDimension
+  {
+    Linear,
+    TwoDimension,
+  }
+}

@@ -1,0 +1,7 @@
+namespace NORVOLOR.Mustang.Controls.Spectrum
+{
+    public interface IRequireSpectrumViewer
+    {
+        ISpectrumViewer SpectrumViewer { get; set; }
+    }
+}

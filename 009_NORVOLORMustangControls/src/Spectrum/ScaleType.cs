@@ -1,0 +1,8 @@
+namespace NORVOLOR.Mustang.Controls.Spectrum
+{
+    public enum ScaleType
+    {
+        Linear,
+        Logarithmic,
+    }
+}

@@ -1,0 +1,8 @@
+namespace NORVOLOR.Mustang.Controls.Spectrum
+{
+    public enum SplitGeometryDrawType
+    {
+        Unknown,
+        WdsScanRegion
+    }
+}
