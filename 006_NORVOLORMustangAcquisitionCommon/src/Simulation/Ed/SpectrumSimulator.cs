@@ -61,9 +61,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Management.Simulation.Ed
 
         private void CalculateCumulativeDistributionFunction(int[] spectrum)
         {
-            // The CDF is always 4096 entries, whatever the channel count. Entries past the
-            // spectrum length stay 0 until the last one is forced to 1.
-            double[] cumulativeSum = new double[4096];
+            double[] cumulativeSum = new double[spectrum.Length];
             var totalSum = spectrum.Sum();
             cumulativeSum[0] = 0;
             // Channel 0 adds nothing, so it can be drawn only when the random value is exactly 0.
