@@ -1,8 +1,4 @@
 using Microsoft.Win32;
-using NORVOLOR.Extender.Core;
-using NORVOLOR.Extender.Core.Enum;
-using NORVOLOR.Extender.Core.Interfaces;
-using NORVOLOR.Extender.Core.Script;
 using NORVOLOR.XSyncAcquisition.Properties;
 using System;
 using System.Runtime.InteropServices;

@@ -131,7 +131,7 @@ namespace NORVOLOR.XSyncAcquisition
         // environment path, and thereby visible to the Extender loader
         private static void UpdatePathEnvironmentVariable()
         {
-            var path = Environment.GetEnvironmentVariable("Path", EnvironmentVariableTarget.Process);
+            var path = Environment.GetEnvironmentVariable("Path", EnvironmentVariableTarget.Process) ?? string.Empty;
             var executionPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             // Path entries are compared case-insensitively, so the directory is added at most once
             // per process.

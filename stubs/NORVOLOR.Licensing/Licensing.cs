@@ -44,5 +44,8 @@ namespace NORVOLOR.AztecLicense
     {
         /// <summary>Feature-use reporting.</summary>
         FeatureReporting,
+
+        /// <summary>The Extender high-speed (XSync) mapping module.</summary>
+        ExtenderHighSpeedMapping,
     }
 }

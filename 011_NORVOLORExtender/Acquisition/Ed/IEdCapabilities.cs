@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+
+namespace NORVOLOR.Extender.Acquisition.Ed
+{
+    /// <summary>
+    /// What the ED hardware offers.
+    /// </summary>
+    public interface IEdCapabilities
+    {
+        /// <summary>Gets the energy ranges in keV.</summary>
+        IReadOnlyList<int> AllowedEnergyRanges { get; }
+
+        /// <summary>Gets the process times, 1 fastest to 6 slowest.</summary>
+        IReadOnlyList<int> AllowedProcessTimes { get; }
+
+        /// <summary>Gets the channel counts.</summary>
+        IReadOnlyList<int> AllowedNumberOfChannels { get; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace NORVOLOR.Extender.Data.Ed
+{
+    /// <summary>
+    /// The data an ED map acquisition fills.
+    /// </summary>
+    public interface IEdMapAcquisitionData
+    {
+        /// <summary>
+        /// Gets the map.
+        /// </summary>
+        IEdMap EdMap { get; }
+    }
+}
