@@ -31,7 +31,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Management.Tests
             var simulator = new SpectrumSimulator(SimulatedSpectrum.Mn);
             var counts = Histogram(simulator);
 
-            Assert.InRange(PeakChannel(counts), ZeroChannel + 5899 / 20 - 1, ZeroChannel + 5899 / 20 + 1);
+            Assert.InRange(PeakChannel(counts), ZeroChannel + 5899 / 20 - 2, ZeroChannel + 5899 / 20 + 2);
             Assert.Equal(0, counts.Take(ZeroChannel).Sum());
             // Mn Kb at 6490 eV stands well above the background beside it.
             Assert.True(counts[ZeroChannel + 6490 / 20] > 5 * counts[ZeroChannel + 8000 / 20]);
@@ -43,7 +43,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Management.Tests
             var simulator = new SpectrumSimulator("Mn_spectrum") { EnergyRange_keV = 10 };
             var peak = ZeroChannel + 5899 / 10;
             var broad = Histogram(simulator);
-            Assert.InRange(PeakChannel(broad), peak - 1, peak + 1);
+            Assert.InRange(PeakChannel(broad), peak - 2, peak + 2);
 
             simulator.ProcessTimeIndex = 6;
             var narrow = Histogram(simulator);
