@@ -119,6 +119,10 @@ namespace NORVOLOR.Extender.Service
             {
                 // Service isn't running, catch this exception and return false (IsRunning is initially set to false)
             }
+            catch (NotImplementedException)
+            {
+                // Mono has no service control manager to ask, so this reports false as above.
+            }
 
             serviceController.Dispose();
 
