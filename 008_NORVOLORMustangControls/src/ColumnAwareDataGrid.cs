@@ -300,7 +300,7 @@ namespace NORVOLOR.Mustang.Controls
         {
             if(e.Property.Name == ItemsSourceProperty.Name)
             {
-                ItemsSourceChanged?.Invoke(this);
+                ItemsSourceChanged?.Invoke(this, EventArgs.Empty);
             }
 
             base.OnPropertyChanged(e);
@@ -347,7 +347,7 @@ namespace NORVOLOR.Mustang.Controls
             }
 
             dataGrid.OnColumnsSourceChanged();
-            dataGrid.ColumnOrderChanged?.Invoke(dataGrid);
+            dataGrid.ColumnOrderChanged?.Invoke(dataGrid, EventArgs.Empty);
         }
 
         private static void DataGridSyncDisplayIndicesChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -500,7 +500,7 @@ namespace NORVOLOR.Mustang.Controls
                 UpdateLayout();
             }
 
-            this.ColumnOrderChanged?.Invoke(this);
+            this.ColumnOrderChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private void OnLayoutUpdated(object sender, EventArgs e)

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Input;
-using NORVOLOR.Mustang.Controls.Resources;
 
 namespace NORVOLOR.Mustang.Controls
 {

@@ -45,7 +45,7 @@ namespace NORVOLOR.Mustang.Controls
         /// Line Fill dependency property.
         /// </summary>
         public static readonly DependencyProperty FillProperty =
-            DependencyProperty.Register("Fill", typeof(Color), typeof(DataGraph), new PropertyMetadata(null));
+            DependencyProperty.Register("Fill", typeof(Color), typeof(DataGraph), new PropertyMetadata());
 
         /// <summary>
         /// Axis Tick Stroke dependency property.

@@ -235,7 +235,7 @@ namespace NORVOLOR.Mustang.Controls
             {
                 double left = output.Left;
                 double right = output.Right;
-                Point offset = Offset;
+                Vector offset = Offset;
                 left -= offset.X;
                 right -= offset.X;
                 filteredPoints.SetXBorders(left, right);

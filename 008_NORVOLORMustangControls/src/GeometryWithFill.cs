@@ -2,10 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using System.Collections.Immutable;
 using System.Runtime.CompilerServices;
 using NORVOLOR.Common.Extensions;
-using NORVOLOR.Mustang.Utility;
 using NORVOLOR.FeatureReporting;
 using System.Windows.Threading;
 

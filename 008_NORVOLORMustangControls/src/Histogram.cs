@@ -184,18 +184,18 @@ namespace NORVOLOR.Mustang.Controls
             BarFillProperty = DependencyProperty.Register("BarFill",
                 typeof(Color),
                 typeof(Histogram),
-                new PropertyMetadata(null));
+                new PropertyMetadata());
 
             BarStrokeProperty = DependencyProperty.Register(
                 "BarStroke",
                 typeof(Color),
                 typeof(Histogram),
-                new PropertyMetadata(null));
+                new PropertyMetadata());
 
             AxisTicksStrokeProperty = DependencyProperty.Register("AxisTicksStroke",
                 typeof(Color),
                 typeof(Histogram),
-                new PropertyMetadata(null));
+                new PropertyMetadata());
 
             XAxisTitleProperty = DependencyProperty.Register("XAxisTitle",
                 typeof(string),
@@ -211,18 +211,18 @@ namespace NORVOLOR.Mustang.Controls
             GridLinesStrokeProperty = DependencyProperty.Register("GridLinesStroke",
                 typeof(Color),
                 typeof(Histogram),
-                new PropertyMetadata(null));
+                new PropertyMetadata());
 
 
             AxisTextStrokeProperty = DependencyProperty.Register("AxisTextStroke",
                 typeof(Color),
                 typeof(Histogram),
-                new PropertyMetadata(null));
+                new PropertyMetadata());
 
             ShowWeightedValuesProperty = DependencyProperty.Register("ShowWeightedValues",
                 typeof(bool),
                 typeof(Histogram),
-                new PropertyMetadata(null));
+                new PropertyMetadata());
 
             CurrentXAxisMinProperty = DependencyProperty.Register("CurrentXAxisMin",
                 typeof(double),

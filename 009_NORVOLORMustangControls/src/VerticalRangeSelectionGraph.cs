@@ -59,13 +59,13 @@ namespace NORVOLOR.Mustang.Controls
                                     new PropertyMetadata(true));
       BarFillProperty =
         DependencyProperty.Register("BarFill", typeof(Color), typeof(VerticalRangeSelectionGraph),
-                                    new PropertyMetadata(null));
+                                    new PropertyMetadata());
       BarStrokeProperty =
         DependencyProperty.Register("BarStroke", typeof(Color), typeof(VerticalRangeSelectionGraph),
-                                    new PropertyMetadata(null));
+                                    new PropertyMetadata());
       AxisTicksStrokeProperty =
         DependencyProperty.Register("AxisTicksStroke", typeof(Color), typeof(VerticalRangeSelectionGraph),
-                                    new PropertyMetadata(null));
+                                    new PropertyMetadata());
       XAxisTitleProperty =
         DependencyProperty.Register("XAxisTitle", typeof(string), typeof(VerticalRangeSelectionGraph),
                                     new PropertyMetadata(null));
@@ -74,10 +74,10 @@ namespace NORVOLOR.Mustang.Controls
                                     new PropertyMetadata(null));
       GridLinesStrokeProperty =
         DependencyProperty.Register("GridLinesStroke", typeof(Color), typeof(VerticalRangeSelectionGraph),
-                                    new PropertyMetadata(null));
+                                    new PropertyMetadata());
       AxisTextStrokeProperty =
         DependencyProperty.Register("AxisTextStroke", typeof(Color), typeof(VerticalRangeSelectionGraph),
-                                    new PropertyMetadata(null));
+                                    new PropertyMetadata());
       VerticalRangesProperty =
         DependencyProperty.Register("VerticalRanges", typeof(object), typeof(VerticalRangeSelectionGraph),
                                     new PropertyMetadata(null));
@@ -92,7 +92,7 @@ namespace NORVOLOR.Mustang.Controls
                                                                   FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
       AreaFillProperty =
         DependencyProperty.Register("AreaFill", typeof(Color), typeof(VerticalRangeSelectionGraph),
-                                    new PropertyMetadata(null));
+                                    new PropertyMetadata());
       DataProperty =
         DependencyProperty.Register("Data", typeof(IPointDataSource), typeof(VerticalRangeSelectionGraph),
                                     new PropertyMetadata(null));

@@ -112,7 +112,7 @@ namespace NORVOLOR.Mustang.Controls.Navigator
 
         /// <summary>
         /// Works on the panel of the last mode set; before any SetNavigatorMode call this is
-        /// Guided, the enum default.
+        /// None, the enum default, and nothing is highlighted.
         /// </summary>
         public void HighlightStep(string stepName)
         {
@@ -152,12 +152,5 @@ namespace NORVOLOR.Mustang.Controls.Navigator
                 }
             }
         }
-    }
-
-    public enum NavigatorViewMode
-    {
-        Guided,
-        Unguided,
-        Detached
     }
 }

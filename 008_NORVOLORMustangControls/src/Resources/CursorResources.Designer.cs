@@ -1,4 +1,4 @@
-namespace NORVOLOR.Mustang.Controls.Resources {
+namespace NORVOLOR.Mustang.Controls {
     using System;
     
     

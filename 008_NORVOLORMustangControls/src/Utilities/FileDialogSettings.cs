@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
 
-using NORVOLOR.Common;
 
 
 namespace NORVOLOR.Mustang.Controls.Utilities

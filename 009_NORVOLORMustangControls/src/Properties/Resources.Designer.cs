@@ -6,46 +6,8 @@ namespace NORVOLOR.Mustang.Controls.Properties {
     // class via a tool like ResGen or Visual Studio.
     // To add or remove a member, edit your .ResX file then rerun ResGen
     // with the /str option, or rebuild your VS project.
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    internal class Resources {
+    internal partial class Resources {
         
-        private static global::System.Resources.ResourceManager resourceMan;
-        
-        private static global::System.Globalization.CultureInfo resourceCulture;
-        
-        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-        internal Resources() {
-        }
-
-        /// <summary>
-        ///   Returns the cached ResourceManager instance used by this class.
-        /// </summary>
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager {
-            get {
-                if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("NORVOLOR.Mustang.Controls.Properties.Resources", typeof(Resources).Assembly);
-                    resourceMan = temp;
-                }
-                return resourceMan;
-            }
-        }
-        
-        /// <summary>
-        ///   Overrides the current thread's CurrentUICulture property for all
-        ///   resource lookups using this strongly typed resource class.
-        /// </summary>
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture {
-            get {
-                return resourceCulture;
-            }
-            set {
-                resourceCulture = value;
-            }
-        }
-
         /// <summary>
         ///   Looks up a localized string similar to Some areas extend beyond the bounds of the montage.
         /// </summary>
@@ -187,60 +149,6 @@ namespace NORVOLOR.Mustang.Controls.Properties {
         internal static string ExportImageDataTitle {
             get {
                 return ResourceManager.GetString("ExportImageDataTitle", resourceCulture);
-            }
-        }
-
-        /// <summary>
-        ///   Looks up a localized string similar to Bitmap.
-        /// </summary>
-        internal static string ExportImageDialogFilterBitmap {
-            get {
-                return ResourceManager.GetString("ExportImageDialogFilterBitmap", resourceCulture);
-            }
-        }
-
-        /// <summary>
-        ///   Looks up a localized string similar to Graphics Interchange Format.
-        /// </summary>
-        internal static string ExportImageDialogFilterGif {
-            get {
-                return ResourceManager.GetString("ExportImageDialogFilterGif", resourceCulture);
-            }
-        }
-
-        /// <summary>
-        ///   Looks up a localized string similar to JPEG.
-        /// </summary>
-        internal static string ExportImageDialogFilterJpg {
-            get {
-                return ResourceManager.GetString("ExportImageDialogFilterJpg", resourceCulture);
-            }
-        }
-
-        /// <summary>
-        ///   Looks up a localized string similar to Portable Network Graphics.
-        /// </summary>
-        internal static string ExportImageDialogFilterPng {
-            get {
-                return ResourceManager.GetString("ExportImageDialogFilterPng", resourceCulture);
-            }
-        }
-
-        /// <summary>
-        ///   Looks up a localized string similar to Tagged Image File Format.
-        /// </summary>
-        internal static string ExportImageDialogFilterTif {
-            get {
-                return ResourceManager.GetString("ExportImageDialogFilterTif", resourceCulture);
-            }
-        }
-
-        /// <summary>
-        ///   Looks up a localized string similar to Export Image.
-        /// </summary>
-        internal static string ExportImageDialogTitle {
-            get {
-                return ResourceManager.GetString("ExportImageDialogTitle", resourceCulture);
             }
         }
 
@@ -565,15 +473,6 @@ namespace NORVOLOR.Mustang.Controls.Properties {
         internal static string ReflectorDisplayTypeSolid {
             get {
                 return ResourceManager.GetString("ReflectorDisplayTypeSolid", resourceCulture);
-            }
-        }
-
-        /// <summary>
-        ///   Looks up a localized string similar to Reset Scales.
-        /// </summary>
-        internal static string ResetScales {
-            get {
-                return ResourceManager.GetString("ResetScales", resourceCulture);
             }
         }
 

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
+using NORVOLOR.Common.Extensions;
 
 namespace NORVOLOR.Mustang.Controls.Utilities.Collections
 {
