@@ -1,5 +1,3 @@
-using NORVOLOR.Mustang.CoreAssets.Interfaces;
-using NORVOLOR.Mustang.PreferenceManager;
 using System;
 using System.Globalization;
 using System.Windows;

@@ -6,6 +6,7 @@ namespace NORVOLOR.Mustang.Controls
     public enum PoleFigureDataDisplayMode
     {
         Contoured2D,
+        ContouredData = Contoured2D,
         Scattered
     }
 }

@@ -15,9 +15,6 @@ using NORVOLOR.Mustang.Data.Ebsd;
 using NORVOLOR.Mustang.EBSD.DataAnalysis.PoleFigure;
 using NORVOLOR.Mustang.Utilities;
 using System.Windows.Media.TextFormatting;
-using NORVOLOR.Mustang.CrystalGeometry;
-using NORVOLOR.Mustang.Geometry.Triangulation;
-using NORVOLOR.Mustang.EBSD.DataAnalysis.MisOrientationDomains;
 
 namespace NORVOLOR.Mustang.Controls
 {

@@ -18,7 +18,6 @@ using log4net;
 using NORVOLOR.Mustang.Controls.Properties;
 using NORVOLOR.Mustang.Controls.Utilities;
 using NORVOLOR.Mustang.Data.Ebsd.PoleFigures;
-using NORVOLOR.Mustang.EbsdProcessing.PoleFigure;
 using NORVOLOR.Mustang.Notification.Interfaces;
 using NORVOLOR.Mustang.ReactiveExtensions;
 using NORVOLOR.Mustang.Utilities;

@@ -24,7 +24,7 @@ namespace NORVOLOR.Mustang.Collections
     /// A thread-safe observable collection: changes take the write lock, readers the read lock,
     /// and CollectionChanged is raised after the lock is released.
     /// </summary>
-    public class LockingObservableCollection<T> : ILockingObservableCollection<T>
+    public class LockingObservableCollection<T> : ILockingObservableCollection<T>, ILockingList<T>
     {
         private readonly List<T> items = new List<T>();
         private readonly ReaderWriterLockSlim itemsLock = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
@@ -48,6 +48,16 @@ namespace NORVOLOR.Mustang.Collections
             {
                 itemsLock.EnterReadLock();
                 return new Releaser(itemsLock.ExitReadLock);
+            }
+        }
+
+        /// <inheritdoc />
+        public IDisposable WriteLock
+        {
+            get
+            {
+                itemsLock.EnterWriteLock();
+                return new Releaser(itemsLock.ExitWriteLock);
             }
         }
 

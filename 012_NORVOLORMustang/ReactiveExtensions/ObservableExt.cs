@@ -35,6 +35,16 @@ namespace NORVOLOR.Mustang.ReactiveExtensions
         }
 
         /// <summary>
+        /// As ThrottleResponsive, but the values held in an interval are combined by the
+        /// aggregator (the first of them with the type's default), and the combination is passed
+        /// when the interval ends.
+        /// </summary>
+        public static IObservable<T> ThrottleResponsive<T>(this IObservable<T> source, Func<T, T, T> aggregator, TimeSpan interval)
+        {
+            return RateLimit(source, interval, DefaultScheduler.Instance, aggregator);
+        }
+
+        /// <summary>
         /// At most one value an interval: the first at once, the last of the rest at the interval's end.
         /// </summary>
         public static IObservable<T> Choke<T>(this IObservable<T> source, TimeSpan interval)
@@ -42,7 +52,7 @@ namespace NORVOLOR.Mustang.ReactiveExtensions
             return RateLimit(source, interval, DefaultScheduler.Instance);
         }
 
-        private static IObservable<T> RateLimit<T>(IObservable<T> source, TimeSpan interval, IScheduler scheduler)
+        private static IObservable<T> RateLimit<T>(IObservable<T> source, TimeSpan interval, IScheduler scheduler, Func<T, T, T> aggregator = null)
         {
             return Observable.Create<T>(observer =>
             {
@@ -80,7 +90,7 @@ namespace NORVOLOR.Mustang.ReactiveExtensions
                         {
                             if (windowOpen)
                             {
-                                pending = value;
+                                pending = aggregator == null ? value : aggregator(hasPending ? pending : default(T), value);
                                 hasPending = true;
                             }
                             else

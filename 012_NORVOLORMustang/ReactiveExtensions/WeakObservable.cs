@@ -47,6 +47,31 @@ namespace NORVOLOR.Mustang.ReactiveExtensions
             });
         }
 
+        /// <summary>
+        /// An event of a source, added and removed by the given actions, as its event arguments;
+        /// the source holds the subscriber only until the subscription is disposed.
+        /// </summary>
+        public static IObservable<EventArgs> FromWeakEvent<TSource>(this TSource source, Action<TSource, EventHandler> addHandler, Action<TSource, EventHandler> removeHandler)
+        {
+            return Observable.Create<EventArgs>(observer =>
+            {
+                EventHandler handler = (s, e) => observer.OnNext(e);
+                addHandler(source, handler);
+                return Disposable.Create(() => removeHandler(source, handler));
+            });
+        }
+
+        /// <summary>An event of a source with typed arguments, as its event arguments.</summary>
+        public static IObservable<TEventArgs> FromWeakEvent<TSource, TEventArgs>(this TSource source, Action<TSource, EventHandler<TEventArgs>> addHandler, Action<TSource, EventHandler<TEventArgs>> removeHandler)
+        {
+            return Observable.Create<TEventArgs>(observer =>
+            {
+                EventHandler<TEventArgs> handler = (s, e) => observer.OnNext(e);
+                addHandler(source, handler);
+                return Disposable.Create(() => removeHandler(source, handler));
+            });
+        }
+
         /// <summary>Only the changes of one property (or of all, for an empty name).</summary>
         public static IObservable<EventPattern<PropertyChangedEventArgs>> WherePropertyIs(this IObservable<EventPattern<PropertyChangedEventArgs>> source, string propertyName)
         {

@@ -150,6 +150,10 @@ namespace Microsoft.Research.DynamicDataDisplay
         /// <summary>Gets the record of changes to undo.</summary>
         public UndoProvider UndoProvider { get; }
 
+        /// <summary>Gets the rules FitToView passes the fitted rectangle through, in order.</summary>
+        public ObservableCollection<ViewportRestrictions.ViewportRestriction> FitToViewRestrictions { get; } =
+            new ObservableCollection<ViewportRestrictions.ViewportRestriction>();
+
         /// <summary>Gets or sets the data transform of the viewport.</summary>
         public DataTransform DataTransform
         {

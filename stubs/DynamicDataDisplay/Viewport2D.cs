@@ -146,6 +146,10 @@ namespace Microsoft.Research.DynamicDataDisplay
                 {
                     bounds = new DataRect(bounds.XMin, bounds.YMin - 0.5, bounds.Width, 1);
                 }
+                if (plotter != null)
+                {
+                    bounds = plotter.FitToViewRestrictions.Aggregate(bounds, (fitted, restriction) => restriction.Apply(Visible, fitted, this));
+                }
                 Visible = bounds;
             }
         }

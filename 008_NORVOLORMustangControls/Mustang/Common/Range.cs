@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace NORVOLOR.Mustang.Common
 {
     /// <summary>
@@ -17,5 +19,15 @@ namespace NORVOLOR.Mustang.Common
 
         /// <summary>Gets the upper end.</summary>
         public T Max { get; }
+
+        /// <summary>The part this range shares with another; false when they do not overlap.</summary>
+        public bool TryIntersection(Range<T> other, out Range<T> intersection)
+        {
+            var comparer = Comparer<T>.Default;
+            var min = comparer.Compare(Min, other.Min) >= 0 ? Min : other.Min;
+            var max = comparer.Compare(Max, other.Max) <= 0 ? Max : other.Max;
+            intersection = new Range<T>(min, max);
+            return comparer.Compare(min, max) <= 0;
+        }
     }
 }

@@ -6,6 +6,13 @@ using System.Windows.Input;
 namespace NORVOLOR.Mustang.Controls.Annotations
 {
   /// <summary>
+  /// A control point of an editor tool that the user drags with the mouse.
+  /// </summary>
+  public class DraggablePoint : System.Windows.Controls.Primitives.Thumb
+  {
+  }
+
+  /// <summary>
   /// Called with the point whose annotation has changed.
   /// </summary>
   public delegate void AnnotationUpdateHandler(DraggablePoint draggablePoint);

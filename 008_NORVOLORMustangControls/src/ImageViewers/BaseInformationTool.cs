@@ -208,14 +208,14 @@ public class BaseInformationTool : EditorTools.ImageEditorTool
     private Point GetPixelPositionFromNormalisedPosition(Point mousePositionNormalised)
     {
         Point mousePositionPixelCoordinates = new Point();
-        // Map a normalised position to a pixel index: with Offset.X 2.0 and PixelSize.Width 0.5, X
+        // Map a normalised position to a pixel index: with Offset.X 2.0 and PixelSize 0.5, X
         // 3.3 gives floor(2.6) = 2.
         mousePositionPixelCoordinates.X =
             Math.Floor((mousePositionNormalised.X - ImageViewer.DisplayImage.ImageData.Offset.X) /
-                       ImageViewer.DisplayImage.ImageData.PixelSize.Width);
+                       ImageViewer.DisplayImage.ImageData.PixelSize);
         mousePositionPixelCoordinates.Y =
             Math.Floor((mousePositionNormalised.Y - ImageViewer.DisplayImage.ImageData.Offset.Y) /
-                       ImageViewer.DisplayImage.ImageData.PixelSize.Height);
+                       ImageViewer.DisplayImage.ImageData.PixelSize);
         // Clamp to 0..ImageWidth-1 and 0..ImageHeight-1 so the strategy is never asked for a pixel
         // outside the image, even when the pointer is in the margin.
         mousePositionPixelCoordinates.X = Math.Max(0, mousePositionPixelCoordinates.X);

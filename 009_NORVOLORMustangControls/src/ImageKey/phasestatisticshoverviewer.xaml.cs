@@ -1,6 +1,5 @@
 using NORVOLOR.Mustang.Controls.ExportImage;
 using NORVOLOR.Mustang.Controls.ImageKey;
-using NORVOLOR.Mustang.Controls.ImageKey.Internal;
 using NORVOLOR.Mustang.Controls.ImageKey.OFS;
 using NORVOLOR.Mustang.Data.Ebsd;
 using NORVOLOR.Mustang.Data.Image.EbsdMap;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
@@ -32,6 +33,30 @@ namespace NORVOLOR.Mustang.Controls.Remote
         private readonly Subject<RenderRequest> sendBitmaps;
         private readonly IDisposable sendBitmapsSubscription;
         private bool disposed;
+
+        private RemoteWpfControlServer()
+        {
+            syncObject = new object();
+            controls = new Dictionary<Guid, IRemoteWpfEventConsumer>();
+            bitmaps = new Dictionary<Guid, RenderTargetBitmap>();
+            renders = new Dictionary<Guid, BitmapData>();
+            scheduler = new EventLoopScheduler();
+
+            // Render requests are gathered for an update interval, each control once, and then
+            // rendered and sent.
+            sendBitmaps = new Subject<RenderRequest>();
+            sendBitmapsSubscription = sendBitmaps
+                .Buffer(TimeSpan.FromMilliseconds(UpdateIntervalMilliseconds), scheduler)
+                .Where(requests => requests.Count > 0)
+                .Select(requests => requests.Aggregate(RenderRequest.Accumulate))
+                .Subscribe(SendBitmaps);
+
+            // The service for remote clients, on this machine, at the port of the settings.
+            var address = new Uri($"net.tcp://localhost:{RemoteWpfControlSettings.Default.Port}/RemoteWpfControl");
+            serviceHost = new ServiceHost(typeof(RemoteWpfControlService), address);
+            serviceHost.AddServiceEndpoint(typeof(IRemoteWpfControl), GetStandardTcpBinding(), string.Empty);
+            serviceHost.Open();
+        }
 
         public static RemoteWpfControlServer Instance { get; } = new RemoteWpfControlServer();
 

@@ -148,6 +148,6 @@ namespace NORVOLOR.Mustang.Controls.Spectrum
         /// described in <see cref="ImageExportBase{T}.ShallowCopyDependencyProperty"/>.
         /// </remarks>
         private static readonly IEnumerable<DependencyProperty> PropertiesToCopy =
-            WriteableDependencyProperties().Except(new[] { ContentControl.ContentProperty, DataContextProperty, SpectrumViewer.InteractionToolProperty, MarginProperty }).ToList();
+            WriteableDependencyProperties().Except(new[] { ContentControl.ContentProperty, FrameworkElement.DataContextProperty, SpectrumViewer.InteractionToolProperty, FrameworkElement.MarginProperty }).ToList();
     }
 }

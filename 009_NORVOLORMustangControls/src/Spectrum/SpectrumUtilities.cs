@@ -493,7 +493,7 @@ namespace NORVOLOR.Mustang.Controls.Spectrum
                     break;
 
                 case SpectrumDrawStyle.Line:
-                case SpectrumDrawStyle.LineHistogram:
+                case SpectrumDrawStyle.Smooth:
                     AddLineStylePoints(stylePoints, spectrumData, spectrumLength);
                     break;
 
@@ -618,7 +618,7 @@ namespace NORVOLOR.Mustang.Controls.Spectrum
         {
             switch (altYAxisUsage)
             {
-                case AltYAxisUsage.None:
+                case AltYAxisUsage.Unknown:
                     // With no alternative axis usage, requesting the alternative axis always
                     // forces counts per second.
                     return useAltYAxis ? SpectrumUnit.CountsPerSecond : spectrumUnit;

@@ -1,4 +1,7 @@
+using System;
 using System.ComponentModel;
+using NORVOLOR.Mustang.Collections;
+using NORVOLOR.Mustang.Data.Ed.Spectrum;
 
 namespace NORVOLOR.Mustang.Data.Ed
 {
@@ -41,6 +44,18 @@ namespace NORVOLOR.Mustang.Data.Ed
 
         /// <inheritdoc />
         public abstract double ChannelWidth { get; }
+
+        /// <inheritdoc />
+        public abstract int NumberOfChannels { get; }
+
+        /// <inheritdoc />
+        public abstract double LiveTime { get; }
+
+        /// <inheritdoc />
+        public abstract ILockingList<IPeakLabel> PeakLabels { get; }
+
+        /// <inheritdoc />
+        public abstract event EventHandler DataChanged;
 
         /// <inheritdoc />
         public abstract void GetChannelData(double[] output);

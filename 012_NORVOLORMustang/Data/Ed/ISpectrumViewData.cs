@@ -1,3 +1,7 @@
+using System;
+using NORVOLOR.Mustang.Collections;
+using NORVOLOR.Mustang.Data.Ed.Spectrum;
+
 namespace NORVOLOR.Mustang.Data.Ed
 {
     /// <summary>
@@ -5,6 +9,11 @@ namespace NORVOLOR.Mustang.Data.Ed
     /// </summary>
     public interface ICommonSpectrumViewData
     {
+        /// <summary>Raised when the counts change.</summary>
+        event EventHandler DataChanged;
+
+        /// <summary>Gets the labels of the identified peaks, or null.</summary>
+        ILockingList<IPeakLabel> PeakLabels { get; }
     }
 
     /// <summary>
@@ -17,6 +26,12 @@ namespace NORVOLOR.Mustang.Data.Ed
 
         /// <summary>Gets the width of a channel, in eV.</summary>
         double ChannelWidth { get; }
+
+        /// <summary>Gets the number of channels.</summary>
+        int NumberOfChannels { get; }
+
+        /// <summary>Gets the live time of the acquisition, in seconds.</summary>
+        double LiveTime { get; }
 
         /// <summary>Copies the counts of the channels into an array.</summary>
         void GetChannelData(double[] output);

@@ -51,5 +51,11 @@ namespace NORVOLOR.Mustang.SpectrumAnalysis.Interfaces
         /// <summary>True for the beta lines.</summary>
         public static bool IsBetaLine(XrayLineCode lineCode) =>
             lineCode == XrayLineCode.Kb || lineCode == XrayLineCode.Lb || lineCode == XrayLineCode.Mb;
+
+        /// <summary>The lightest element with an X-ray line an energy-dispersive detector sees (beryllium).</summary>
+        public static short MinAtomicNumber() => 4;
+
+        /// <summary>The heaviest element with line data.</summary>
+        public static short MaxAtomicNumber() => (short)XrayLineEnergies.LAlpha.Length;
     }
 }

@@ -391,8 +391,8 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.EditorTools
             // Extent is offset plus pixel count times pixel size. Example: offset (10,20), 100x50
             // pixels of size 0.5 gives x 10..60 and y 20..45, so x 70 clamps to 60.
             var geometryRectangle = new Rect(imageDataForDisplay.Offset.X, imageDataForDisplay.Offset.Y,
-                imageDataForDisplay.ImageWidth * imageDataForDisplay.PixelSize.Width,
-                imageDataForDisplay.ImageHeight * imageDataForDisplay.PixelSize.Height);
+                imageDataForDisplay.ImageWidth * imageDataForDisplay.PixelSize,
+                imageDataForDisplay.ImageHeight * imageDataForDisplay.PixelSize);
             returnValue.X = Math.Max(geometryRectangle.Left, Math.Min(returnValue.X, geometryRectangle.Right));
             returnValue.Y = Math.Max(geometryRectangle.Top, Math.Min(returnValue.Y, geometryRectangle.Bottom));
             return returnValue;

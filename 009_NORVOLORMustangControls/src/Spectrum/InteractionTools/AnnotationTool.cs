@@ -119,7 +119,7 @@ namespace NORVOLOR.Mustang.Controls.Spectrum.InteractionTools {
       var containsAnnotation = false;
       // The membership check holds the collection's read lock, but the removal takes place after
       // that lock is released.
-      using (viewer.UserAnnotationsSpectrum.UserAnnotations.ReadLock()) {
+      using (viewer.UserAnnotationsSpectrum.UserAnnotations.ReadLock) {
         containsAnnotation = viewer.UserAnnotationsSpectrum.UserAnnotations.Contains(annotation);
       }
 

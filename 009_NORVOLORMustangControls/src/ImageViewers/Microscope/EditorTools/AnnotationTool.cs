@@ -165,7 +165,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Microscope.EditorTools
             }
 
             //and remove it from the viewer's user annotations
-            using (this.ImageViewer.DisplayImage.UserAnnotations.WriteLock())
+            using (this.ImageViewer.DisplayImage.UserAnnotations.WriteLock)
             {
                 if (this.ImageViewer.DisplayImage.UserAnnotations.Contains(annotation))
                 {

@@ -6,7 +6,6 @@ using NORVOLOR.Mustang.AcquisitionCoordination.Calculators;
 using NORVOLOR.Mustang.Data.Image;
 using NORVOLOR.Mustang.Data.Regions;
 using NORVOLOR.Mustang.ReactiveExtensions;
-using NORVOLOR.Mustang.UserInterface;
 
 namespace NORVOLOR.Mustang.Controls.ImageViewers.Microscope.EditorTools
 {

@@ -1,8 +1,6 @@
 using System.Linq;
-using NORVOLOR.Mustang.Control.ImageViewers;
 using NORVOLOR.Mustang.Controls.ImageViewers;
 using NORVOLOR.Mustang.Controls.ImageViewers.Microscope;
-using NORVOLOR.Mustang.Controls.ImageViewers.Microscope.Cursors;
 using NORVOLOR.Mustang.Data.Image.Annotations;
 using System.Windows;
 using System.Windows.Input;

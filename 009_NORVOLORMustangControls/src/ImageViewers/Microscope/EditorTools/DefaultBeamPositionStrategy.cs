@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using NORVOLOR.Mustang.Controls.ImageViewers.Microscope.Cursors;
 using NORVOLOR.Mustang.Data.Regions;
 
 namespace NORVOLOR.Mustang.Controls.ImageViewers.Microscope.EditorTools

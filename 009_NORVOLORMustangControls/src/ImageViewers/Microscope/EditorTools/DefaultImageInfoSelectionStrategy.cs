@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using NORVOLOR.Mustang.Controls.ImageViewers.Microscope.Cursors;
 using NORVOLOR.Mustang.Data.Image;
 using NORVOLOR.Mustang.Data.Regions;
 

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using NORVOLOR.Mustang.Controls.ViewStates;
 using NORVOLOR.Mustang.Data;
 using NORVOLOR.Mustang.Data.Image;
 using NORVOLOR.Mustang.Data.Regions;

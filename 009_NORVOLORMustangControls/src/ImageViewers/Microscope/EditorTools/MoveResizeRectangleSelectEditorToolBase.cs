@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Input;
-using NORVOLOR.Mustang.ApplicationFramework;
 using NORVOLOR.Mustang.Data.Regions;
 using NORVOLOR.Mustang.Controls.ImageViewers;
 
