@@ -3,7 +3,6 @@
 // navigation hint; it draws no crystal.
 using System.Windows;
 using System.Windows.Media;
-using NORVOLOR.Mustang.Controls.Properties;
 
 namespace NORVOLOR.Mustang.Controls
 {
@@ -16,7 +15,7 @@ namespace NORVOLOR.Mustang.Controls
         /// <summary>Initializes the view with its mouse-over hint.</summary>
         public Phase3DVisual()
         {
-            ToolTip = Resources.Phase3DVisualMouseOverHint;
+            ToolTip = Properties.Resources.Phase3DVisualMouseOverHint;
         }
 
         /// <summary>Fills the view with a transparent background, so it takes the mouse.</summary>

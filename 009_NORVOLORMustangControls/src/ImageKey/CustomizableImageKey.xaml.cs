@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
-using NORVOLOR.Mustang.Analysis.Settings;
 using NORVOLOR.Mustang.Common;
 using NORVOLOR.Mustang.Controls.Properties;
 using NORVOLOR.Mustang.Controls.Utilities;

@@ -53,7 +53,7 @@ namespace NORVOLOR.Mustang.Controls.ImageKey
         /// </summary>
         protected override ExportType ExportType
         {
-            get { return ExportType.CustomizableImageKey; }
+            get { return ExportType.CustomizableImage; }
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Ebsd.EditorTools
         /// Defaults to false, so the detector distance stays fixed unless the host enables it.
         /// </summary>
         public static readonly DependencyProperty CanChangeDetectorDistanceProperty =
-          DependencyProperty.Register("CanChangeDetectorDistance", typeof(bool), typeof(EbsdBandDetectionAreaTool), new FrameworkPropertyMetadata(false));
+          DependencyProperty.Register("CanChangeDetectorDistance", typeof(bool), typeof(EbsdPatternCenterTool), new FrameworkPropertyMetadata(false));
 
         public bool CanChangeDetectorDistance
         {
