@@ -56,5 +56,10 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Acquisition
         /// </summary>
         [EnumMember()]
         Resuming = 0x00000020,
+
+        /// <summary>
+        /// The older name of Acquiring (PropertyChangeHelper).
+        /// </summary>
+        Running = Acquiring,
     }
 }

@@ -550,7 +550,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl
         [Property(
             DisplayString = "Scan area voltages",
             Units = "V",
-            ValueType = typeof(ScanAreaVoltages))]
+            ValueType = typeof(ScanVoltageLimits))]
         ScanAreaVoltages,
 
         /// <summary>

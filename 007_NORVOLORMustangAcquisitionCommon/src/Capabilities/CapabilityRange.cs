@@ -16,7 +16,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Capabilities
     /// The type that the range describes.
     /// </typeparam>
     [DataContract(Name = "CapabilityRange", Namespace = "http://vendor.example/saturn/common/capabilities")]
-    public class CapabilityRange<T> : ICapabilityRange<T> where T : IComparable
+    public class CapabilityRange<T> : ICapabilityRange<T>, ICapabilityValidator where T : IComparable
     {
         /// <summary>
         /// The type of the lower bound.

@@ -11,7 +11,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Capabilities
     /// after rounding to DecimalPlaces.
     /// </summary>
     [DataContract(Name = "CapabilitySteppedRange", Namespace = "http://contracts.example/saturn/common/capabilities")]
-    public class CapabilitySteppedRange<T> : ICapabilitySteppedRange<T> where T : IComparable
+    public class CapabilitySteppedRange<T> : ICapabilitySteppedRange<T>, ICapabilityValidator where T : IComparable
     {
         #region properties
         [DataMember]

@@ -32,6 +32,16 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Capabilities
         /// The value is 1 | 2 | 4 = 7, which means writable in every state.
         /// </summary>
         [EnumMember]
-        Any = WhenIdle | WhenAcquiring | WhenPaused
+        Any = WhenIdle | WhenAcquiring | WhenPaused,
+
+        /// <summary>
+        /// Names of the older state check (PropertyChangeHelper): writable when not acquiring,
+        /// when acquiring, and in every state alike.
+        /// </summary>
+        AtAnyTime = WhenIdle,
+
+        WhenRunning = WhenAcquiring,
+
+        Independent = 8
     }
 }

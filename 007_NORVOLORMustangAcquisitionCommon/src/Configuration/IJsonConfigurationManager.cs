@@ -7,7 +7,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Configuration
 	/// </summary>
 	public interface IJsonConfigurationManager
 	{
-		bool Deserialize(Stream stream);
+		bool Deserialize(System.IO.Stream stream);
 		object this[string propertyName] { get; set; }
 		bool Remove(string propertyName);
 		byte[] Serialize();

@@ -44,7 +44,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Configuration
         /// Returns false on a CRC failure or a JSON error, after logging it. An id mismatch and a
         /// thread abort are rethrown instead. The stream is closed by the reader when this returns.
         /// </summary>
-        public bool Deserialize (Stream stream) {
+        public bool Deserialize (System.IO.Stream stream) {
             try {
                 using (BinaryReader reader = new BinaryReader(stream)) {
                     ushort readId = reader.ReadUInt16();
@@ -78,7 +78,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Configuration
                     // Keys are lowercased to match the indexer and Remove. A duplicate key after
                     // lowercasing makes ToDictionary throw, which is then logged and reported as
                     // false.
-                    configurationParameters.AddAll(((PropertyDescriptorCollection)TypeDescriptor.GetProperties(jsonEntries))
+                    configurationParameters.AddAll<string, object>(((PropertyDescriptorCollection)TypeDescriptor.GetProperties(jsonEntries))
                         .Cast<PropertyDescriptor>()
                         .Select(p => p)
                         .ToDictionary(p => p.Name.ToLowerInvariant(), p => jsonEntries[p.Name]));

@@ -6,6 +6,7 @@ using System.Linq;
 using log4net;
 
 using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.ComponentManagement;
+using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.ParameterList.Directive;
 
 namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.ParameterList
 {
@@ -35,7 +36,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.ParameterList
         private BinaryReader rdStream;
         private BinaryWriter wrStream;
 
-        public ParameterSerializer(uint targetDeviceSerialNumber, Stream stream)
+        public ParameterSerializer(uint targetDeviceSerialNumber, System.IO.Stream stream)
         {
             this.currentTargetComponentInfo = null;
             this.targetDeviceSerialNumber = targetDeviceSerialNumber;

@@ -19,7 +19,7 @@ using System.Threading.Tasks;
 
 namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag
 {
-    public class PropertyBag : IPropertyBag
+    public class PropertyBag : IPropertyBag, PropertyObjectManagers.IPropertyObjectManagerCollection
     {
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         private static readonly ILog logConsole = LogManager.GetLogger("Console");

@@ -4,7 +4,6 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag
     using System.Runtime.Serialization;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.ComponentManagement;
     using Newtonsoft.Json;
-    using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.ChangeTracking;
 
     /// <summary>
     /// Wire values differ from member names: PropertyAdded is sent as "Added".
@@ -45,5 +44,8 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag
         /// </summary>
         [EnumMember(Value = "WriteCollectionApplied")]
         WriteCollectionApplied,
+
+        [EnumMember(Value = "Variations")]
+        PropertyVariationsChanged,
     }
 }

@@ -28,5 +28,11 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag
 
         [EnumMember]
         Notifiable = 5,
+
+        [EnumMember]
+        ComputedDynamnic = 6,
+
+        [EnumMember]
+        Supplemental = 7,
     }
 }

@@ -12,7 +12,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Security
 
 		#region Encrypt and Decrypt
 
-		public static Stream Decrypt(Stream encryptedData, Stream privateKeyStream)
+		public static System.IO.Stream Decrypt(System.IO.Stream encryptedData, System.IO.Stream privateKeyStream)
 		{
 			// Read the private key
 			string privateKeyPem;
@@ -107,7 +107,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Security
 			RSA.Clear();
 		}
 
-		public static Stream Encrypt(Stream dataStreamToEncrypt, Stream publicKeyStream)
+		public static System.IO.Stream Encrypt(System.IO.Stream dataStreamToEncrypt, System.IO.Stream publicKeyStream)
 		{
 			// Read the public key
 			var publicKeyPem = "";

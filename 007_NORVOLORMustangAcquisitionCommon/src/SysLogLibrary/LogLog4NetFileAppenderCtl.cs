@@ -12,7 +12,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary
         // after that you will get a lot of FileAppender error exceptions due to synchronization issues of access
         public static void FileAppenderNameChange(string logFileName, string appenderName)
         {
-            IAppender[] appenders = ((Hierarchy)LogManager.GetRepository()).Root.Appenders;
+            IAppender[] appenders = ((Hierarchy)LogManager.GetRepository()).Root.Appenders.ToArray();
 
             foreach (IAppender appender in appenders)
             {

@@ -48,7 +48,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary
         private static void ConfigFileChanged(object sender, FileSystemEventArgs e)
         {
             logConsole.DebugFormat(CultureInfo.CurrentCulture, "Configuration File ({0}) changed, before reloading: {1}", e.Name, logEnabled);
-            Configuration x = ConfigurationManager.OpenExeConfiguration
+            System.Configuration.Configuration x = ConfigurationManager.OpenExeConfiguration
                                           (Assembly.GetEntryAssembly().Location);
 
            logEnabled= bool.Parse(x.AppSettings.Settings["SentinelLogEnabled"].Value);
@@ -78,7 +78,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary
 
         public static void UpdateSetting(string key, string value)
         {
-            Configuration cfg = ConfigurationManager.OpenExeConfiguration
+            System.Configuration.Configuration cfg = ConfigurationManager.OpenExeConfiguration
                                           (ConfigurationUserLevel.None);
             cfg.AppSettings.Settings[key].Value = value;
             cfg.Save();

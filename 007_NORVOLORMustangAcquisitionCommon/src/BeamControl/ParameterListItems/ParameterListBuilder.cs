@@ -32,7 +32,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl.ParameterLi
                     { (byte)ParameterId_BeamControl.ScanDirection, v => new ScanDirections(v) }, 
                     { (byte)ParameterId_BeamControl.Dwell, v => new Dwell(v) }, 
                     { (byte)ParameterId_BeamControl.MainsSync, v => new MainsSync(v) }, 
-                    { (byte)ParameterId_BeamControl.ChordRepeat, v => new ChordRepeat(v) }, 
+                    { (byte)ParameterId_BeamControl.Repeat, v => new ChordRepeat(v) }, 
                     { (byte)ParameterId_BeamControl.ChordStartX, v => new ChordStartX(v) }, 
                     { (byte)ParameterId_BeamControl.ChordStartY, v => new ChordStartY(v) }, 
                     { (byte)ParameterId_BeamControl.ChordLength, v => new ChordLength(v) }, 

@@ -1,7 +1,5 @@
 namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl.Shapes
 {
-    using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl.Logic;
-    using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl.Utility;
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;

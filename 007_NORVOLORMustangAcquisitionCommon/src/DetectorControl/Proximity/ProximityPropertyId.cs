@@ -7,7 +7,7 @@ using Newtonsoft.Json.Converters;
 namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.DetectorControl.Proximity
 {
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.DeviceIdentity;
-    using Acquisition.CommonData.Saturn.PropertyBag;
+    using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag;
 
     /// <summary>
     /// Proximity sensor property identifiers.

@@ -144,12 +144,10 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Infrastructure.WebChann
                     "Incoming messages must have a body format of Raw. Is a ContentTypeMapper set on the WebHttpBinding?");
             }
 
-            var bodyReader = message.GetReaderAtBodyContents();
             settings.MissingMemberHandling = MissingMemberHandling.Error;
             JsonSerializer serializer = JsonSerializer.CreateDefault(settings);
 
-            bodyReader.ReadStartElement("Binary");
-            byte[] bytes = bodyReader.ReadContentAsBase64();
+            byte[] bytes = RawBody.Read(message);
             MemoryStream memoryStream = new MemoryStream(bytes);
 
             using (var sr = new StreamReader(memoryStream))
@@ -434,18 +432,14 @@ if (log.IsDebugEnabled) {
             if (operationAttribute.Method == "GET")
             {
 
-                message2 = Message.CreateMessage(messageVersion,
-                                           serializedUri.AbsoluteUri,
-                                           new RawBodyWriter(byteContents));
+                message2 = RawBody.Create(messageVersion, serializedUri.AbsoluteUri, byteContents);
                 requestProperty.SuppressEntityBody = true;
             }
             else
             {
                 requestProperty.SuppressEntityBody = false;
                 requestProperty.Headers[HttpRequestHeader.ContentType] = "application/json; charset=utf-8";
-                message2 = Message.CreateMessage(messageVersion,
-                                           serializedUri.AbsoluteUri,
-                                           new RawBodyWriter(byteContents));
+                message2 = RawBody.Create(messageVersion, serializedUri.AbsoluteUri, byteContents);
             }
 
             message2.Headers.To = new Uri(serializedUri.AbsoluteUri);

@@ -16,7 +16,15 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Stream.FileSystem
 			ReadFile,
 			WriteFile,
 			GetFreeSpace,
-			DeleteFile
+			DeleteFile,
+			ReadDetectorData,
+			WriteDetectorData,
+			GetDetectorDataStorageInfo,
+
+			/// <summary>
+			/// The newer name of InitialHandshake.
+			/// </summary>
+			Negotiate = InitialHandshake
 		}
 
 		public enum StatusId

@@ -25,7 +25,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary.Sentinel
 
         protected override void Append(LoggingEvent loggingEvent)
         {
-            var sentinelLogString = CommonFields.SentinelStringId + JsonConvert.SerializeObject(
+            var sentinelLogString = SentinelLogger.SentinelStringId + JsonConvert.SerializeObject(
                                         loggingEvent.MessageObject, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
             // A new GUID per message gives every message a separate file, so concurrent appends
             // never share a file.

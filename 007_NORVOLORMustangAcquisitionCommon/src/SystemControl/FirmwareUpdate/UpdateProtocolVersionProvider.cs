@@ -28,9 +28,9 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemControl.FirmwareU
         /// <returns>The date/time format as a string, or null if the build version date/time format is not used.</returns>
         public static string BuildVersionFormat(UpdateProtocolVersion protocolVersion)
         {
-            // Relies on enum values ascending by release, so any version from Release36 upward
+            // Relies on enum values ascending by release, so any version from Release40 upward (no Release36 exists in the enum)
             // gets the 14-digit stamp. Example: 2020-01-02 03:04:05 gives "20200102030405".
-            if (protocolVersion >= UpdateProtocolVersion.Release36)
+            if (protocolVersion >= UpdateProtocolVersion.Release40)
             {
                 return "yyyyMMddHHmmss";
             }

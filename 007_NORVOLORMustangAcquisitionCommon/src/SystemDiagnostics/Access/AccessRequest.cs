@@ -267,7 +267,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemDiagnostics.Acces
         /// </summary>
         /// <param name="stream"></param>
         /// <returns></returns>
-        public static AccessRequest Decode(Stream stream)
+        public static AccessRequest Decode(System.IO.Stream stream)
         {
             try
             {
@@ -305,7 +305,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemDiagnostics.Acces
         /// Encodes the access request as a base64 stream.
         /// </summary>
         /// <returns>The encoded stream, or null if encoding failed.</returns>
-        public Stream Encode()
+        public System.IO.Stream Encode()
         {
             try
             {
@@ -436,7 +436,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemDiagnostics.Acces
                 {
                     using (MemoryStream hashInput = new MemoryStream())
                     {
-                        using (Stream encodedStream = Encode())
+                        using (System.IO.Stream encodedStream = Encode())
                         {
                             encodedStream.CopyTo(hashInput);
                         }

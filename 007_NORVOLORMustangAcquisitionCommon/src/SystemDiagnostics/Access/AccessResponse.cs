@@ -213,7 +213,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemDiagnostics.Acces
 		/// <summary>
 		///		Decodes a serialized access response
 		/// </summary>
-		public static AccessResponse Decode(uint serialNumber, Stream stream)
+		public static AccessResponse Decode(uint serialNumber, System.IO.Stream stream)
 		{
 			try
 			{
@@ -243,7 +243,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemDiagnostics.Acces
 		/// <summary>
 		///		Decodes a serialized access response
 		/// </summary>
-		internal static AccessResponse DecodeBase64(Stream stream)
+		internal static AccessResponse DecodeBase64(System.IO.Stream stream)
 		{
 			try
 			{
@@ -270,7 +270,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemDiagnostics.Acces
 		/// <summary>
 		///		Encodes the access response
 		/// </summary>
-		public Stream Encode()
+		public System.IO.Stream Encode()
 		{
 			try
 			{
@@ -307,7 +307,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemDiagnostics.Acces
 		/// <summary>
 		///		Encodes the access response
 		/// </summary>
-		internal Stream EncodeBase64()
+		internal System.IO.Stream EncodeBase64()
 		{
 			try
 			{

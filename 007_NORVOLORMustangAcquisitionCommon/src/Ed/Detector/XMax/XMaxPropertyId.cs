@@ -8,8 +8,6 @@ using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag;
 using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyParameterTypes.Operation;
 using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyParameterTypes.Sensor;
 using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyParameterTypes.Slide;
-using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyParameterTypes.Temperature;
-using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyParameterTypes.Voltage;
 
 
 namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Ed.Detector.XMax

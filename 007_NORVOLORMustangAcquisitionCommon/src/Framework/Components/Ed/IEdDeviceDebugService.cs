@@ -3,7 +3,6 @@ using System.ServiceModel;
 using System.ServiceModel.Web;
 using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.ComponentManagement;
 using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests;
-using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Utility;
 
 namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Framework.Components.Ed
 {

@@ -62,6 +62,21 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Framework.Components.PL
 		/// Marks the end of a ParameterList
 		/// </summary>
 		EndOfData             = 0xFF, // 255
+
+		// The older list protocol reserves 0xF0 to 0xFC as one group (Bookmark and Event among them).
+		Reserved_F0           = 0xF0,
+		Reserved_F1           = 0xF1,
+		Reserved_F2           = 0xF2,
+		Reserved_F3           = 0xF3,
+		Reserved_F4           = 0xF4,
+		Reserved_F5           = 0xF5,
+		Reserved_F6           = 0xF6,
+		Reserved_F7           = 0xF7,
+		Reserved_F8           = 0xF8,
+		Reserved_F9           = 0xF9,
+		Reserved_FA           = 0xFA,
+		Reserved_FB           = 0xFB,
+		Reserved_FC           = 0xFC,
 	}
 
 	/// <summary>

@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Utility;
 using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag;
 
 namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Framework.Components.PLTM

@@ -63,6 +63,15 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.PropertyObj
 
             return (TValue)value;
         }
+
+        /// <summary>
+        /// Keeps the written value as the cached object, then notifies as every manager does.
+        /// </summary>
+        public override void SetValue(TValue value)
+        {
+            cachedValue = new PropertyObject(PropertyObjectInfo, value, NextRef(), DateTime.Now);
+            base.SetValue(value);
+        }
         /// <summary>
         /// The next GetValue restores the default value and raises a change notice.
         /// </summary>

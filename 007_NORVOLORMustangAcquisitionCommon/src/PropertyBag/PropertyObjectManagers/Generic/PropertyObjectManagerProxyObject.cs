@@ -10,7 +10,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.PropertyObj
     /// <summary>
     /// This is used to specify proxy objects.
     /// </summary>
-    public class PropertyObjectManagerProxyObject : IPropertyObjectManagerWithPeerBag
+    public class PropertyObjectManagerProxyObject : IPropertyObjectManager, IPropertyObjectManagerWithPeerBag
     {
 
         /// <summary>

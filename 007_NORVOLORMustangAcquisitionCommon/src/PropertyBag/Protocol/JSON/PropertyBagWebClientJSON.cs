@@ -9,11 +9,11 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.Protocol.JS
     using System.ServiceModel.Channels;
     using log4net;
     using Saturn.PropertyBag;
-    using PropertyBag.PropertyObjectManagers;
+    using Saturn.PropertyBag.PropertyObjectManagers;
     using Infrastructure;
     using System.ServiceModel;
     using Microsoft.Practices.EnterpriseLibrary.Validation;
-    using PropertyBag.WriteCollection;
+    using Saturn.PropertyBag.WriteCollection;
     using System.Text.RegularExpressions;
     using System.Globalization;
     using System.Reflection;

@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.ComponentManagement;
-using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Infrastructure.Security;
 using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.WriteCollection;
 
 namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.Protocol.JSON

@@ -208,7 +208,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.Protocol.WC
                 {
                     CollectionChanged(this, e);
                 }
-            }, suppressExceptions: false);
+            }, rethrowException: true);
         }
 
         private void OnPropertyBagPropertyChanged(PropertyObjectChangedEventArgs e)
@@ -219,7 +219,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.Protocol.WC
                 {
                     PropertyChanged(this, e);
                 }
-            }, suppressExceptions: false);
+            }, rethrowException: true);
         }
 
         #endregion

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Threading;
 
 namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Stream.FileSystem.CommandHandlers
 {
@@ -17,6 +18,11 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Stream.FileSystem.Comma
 			}
 			this.stream = stream;
 			this.protocolVersion = protocolVersion;
+		}
+
+		public CommandHandlerBase(System.IO.Stream stream, short protocolVersion, CancellationToken cancellationToken)
+			: this(stream, protocolVersion) {
+			this.cancellationToken = cancellationToken;
 		}
 
 		#endregion
@@ -56,9 +62,31 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Stream.FileSystem.Comma
 			}
 		}
 
+		/// <summary>
+		/// Reads the response id and status that start every reply and throws when the id is not
+		/// the command's or the status is a failure.
+		/// </summary>
+		protected void CheckResponseHeader(FileSystemProtocol.CommandId commandId) {
+			cancellationToken.ThrowIfCancellationRequested();
+			using (var responseReader = new BinaryReader(stream, FileSystemProtocol.PROTOCOL_ENCODING, true)) {
+				var responseId = responseReader.ReadInt32();
+				if (responseId != (int)commandId) {
+					throw new InvalidDataException(String.Format(CultureInfo.InvariantCulture, "Command '{0}' received unexpected response id ({1})", commandId, responseId));
+				}
+
+				ThrowExceptionFromStatusId(commandId, responseReader.ReadInt32());
+			}
+		}
+
 		#endregion
 
 		#region Properties
+
+		protected System.IO.Stream Stream {
+			get { return stream; }
+		}
+
+		protected CancellationToken cancellationToken;
 
 		protected System.IO.Stream stream;
 

@@ -65,9 +65,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Stream.FileSystem.Comma
 			// stream open afterwards.
 			using (var responseReader = new BinaryReader(stream, FileSystemProtocol.PROTOCOL_ENCODING, true)) {
 				var responseId = responseReader.ReadInt32();
-				// The response id checked here is ReadDirectory, not GetFreeSpace, so a reply must
-				// carry that id to be accepted.
-				if (responseId != (int)FileSystemProtocol.CommandId.ReadDirectory) {
+				if (responseId != (int)FileSystemProtocol.CommandId.GetFreeSpace) {
 					throw new InvalidDataException(String.Format(CultureInfo.InvariantCulture, "Get free space command received unexpected response id ({0})", responseId));
 				}
 

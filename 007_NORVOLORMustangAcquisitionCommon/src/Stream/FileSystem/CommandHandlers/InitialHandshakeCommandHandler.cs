@@ -155,7 +155,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Stream.FileSystem.Comma
             // bytes reach the buffer.
             if (protocolVersion == 1)
             {
-                SendHandshakeVersion1(binaryWriter, clientId, componentType, componentId);
+                SendHandshakeVersion1(binaryWriter, componentId, componentType, clientId);
                 return;
             }
 
