@@ -1,3 +1,4 @@
+using System.Windows;
 using NORVOLOR.Extender.Data;
 
 namespace NORVOLOR.Extender.Acquisition
@@ -12,5 +13,12 @@ namespace NORVOLOR.Extender.Acquisition
         /// </summary>
         /// <param name="chordList">The chords to scan, in order.</param>
         void CreateChordListRegion(ChordList chordList);
+
+        /// <summary>
+        /// Makes the region a rectangle of the field, line by line.
+        /// </summary>
+        /// <param name="region">The rectangle, in fractions of the field width.</param>
+        /// <param name="pixelSize">The pixel size, as a fraction of the field width.</param>
+        void CreateRectangleRegion(Rect region, double pixelSize);
     }
 }

@@ -14,8 +14,19 @@ namespace NORVOLOR.Extender.Acquisition
         /// </summary>
         /// <param name="errors">What is wrong with the settings.</param>
         public InvalidSettingsException(IEnumerable<string> errors)
-            : base(string.Join(" ", errors))
+            : this(new ValidationResults(errors))
         {
         }
+
+        private InvalidSettingsException(ValidationResults results)
+            : base(string.Join(" ", results.ValidationErrors))
+        {
+            ValidationResults = results;
+        }
+
+        /// <summary>
+        /// Gets what is wrong with the settings.
+        /// </summary>
+        public ValidationResults ValidationResults { get; }
     }
 }

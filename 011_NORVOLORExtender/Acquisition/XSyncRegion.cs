@@ -1,3 +1,4 @@
+using System.Windows;
 using NORVOLOR.Extender.Data;
 using NORVOLOR.Extender.Data.Region;
 
@@ -17,6 +18,12 @@ namespace NORVOLOR.Extender.Acquisition
         public void CreateChordListRegion(ChordList chordList)
         {
             Region = new ChordListRegion(chordList);
+        }
+
+        /// <inheritdoc />
+        public void CreateRectangleRegion(Rect region, double pixelSize)
+        {
+            Region = ScanRegion.Create(region, pixelSize);
         }
     }
 }

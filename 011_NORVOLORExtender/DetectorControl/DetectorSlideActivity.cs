@@ -12,6 +12,18 @@ namespace NORVOLOR.Extender.DetectorControl
         DrivingIn,
 
         /// <summary>Moving out.</summary>
-        DrivingOut
+        DrivingOut,
+
+        /// <summary>Moving out on its own, as the protection of the detector retracts it.</summary>
+        MovingOutAutoRetract,
+
+        /// <summary>The name the harness gives <see cref="Idle"/>.</summary>
+        NotMoving = Idle,
+
+        /// <summary>The name the harness gives <see cref="DrivingIn"/>.</summary>
+        MovingIn = DrivingIn,
+
+        /// <summary>The name the harness gives <see cref="DrivingOut"/>.</summary>
+        MovingOut = DrivingOut
     }
 }

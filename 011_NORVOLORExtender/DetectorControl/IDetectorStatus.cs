@@ -5,6 +5,9 @@ namespace NORVOLOR.Extender.DetectorControl
     /// </summary>
     public interface IDetectorStatus
     {
+        /// <summary>Gets a value indicating whether the detector can count: inserted, cooled, high voltage and shutter on.</summary>
+        bool IsDetectorReady { get; }
+
         /// <summary>Gets a description of the detector's state, for a user.</summary>
         string StatusDescription { get; }
     }

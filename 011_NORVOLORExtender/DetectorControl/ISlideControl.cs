@@ -1,3 +1,4 @@
+using System;
 using NORVOLOR.Extender.Data.Ed;
 
 namespace NORVOLOR.Extender.DetectorControl
@@ -7,6 +8,9 @@ namespace NORVOLOR.Extender.DetectorControl
     /// </summary>
     public interface ISlideControl
     {
+        /// <summary>Raised when the slide's position or activity changes.</summary>
+        event EventHandler StatusChanged;
+
         /// <summary>Gets the detector's hardware id.</summary>
         EdHardwareId HardwareId { get; }
 
@@ -23,6 +27,14 @@ namespace NORVOLOR.Extender.DetectorControl
         /// <summary>Tells whether the slide can drive out now.</summary>
         /// <returns>true if it has a motor and is inserted and still.</returns>
         bool CanDriveOut();
+
+        /// <summary>Tells whether the slide can be stopped now.</summary>
+        /// <returns>true while it moves.</returns>
+        bool CanStop();
+
+        /// <summary>Stops the moving slide where it is.</summary>
+        /// <exception cref="DetectorControlException">The slide refused.</exception>
+        void Stop();
 
         /// <summary>Starts driving the slide in.</summary>
         /// <exception cref="DetectorControlException">The slide refused.</exception>

@@ -15,7 +15,11 @@ namespace NORVOLOR.Extender.DetectorControl
         {
             HardwareId = hardwareId;
             this.detector = detector;
+            detector.StateChanged += (sender, e) => StatusChanged?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <inheritdoc />
+        public event EventHandler StatusChanged;
 
         /// <inheritdoc />
         public EdHardwareId HardwareId { get; }
@@ -41,13 +45,25 @@ namespace NORVOLOR.Extender.DetectorControl
         /// <inheritdoc />
         public bool CanDriveIn()
         {
-            return HasMotorControl && detector.SlideState == SlideState.Retracted;
+            return HasMotorControl && (detector.SlideState == SlideState.Retracted || detector.SlideState == SlideState.Stopped);
         }
 
         /// <inheritdoc />
         public bool CanDriveOut()
         {
-            return HasMotorControl && detector.SlideState == SlideState.Inserted;
+            return HasMotorControl && (detector.SlideState == SlideState.Inserted || detector.SlideState == SlideState.Stopped);
+        }
+
+        /// <inheritdoc />
+        public bool CanStop()
+        {
+            return detector.SlideState == SlideState.DrivingIn || detector.SlideState == SlideState.DrivingOut;
+        }
+
+        /// <inheritdoc />
+        public void Stop()
+        {
+            Command(detector.StopSlide);
         }
 
         /// <inheritdoc />
@@ -62,13 +78,16 @@ namespace NORVOLOR.Extender.DetectorControl
             Command(detector.DriveOut);
         }
 
-        private static void Command(Action command)
+        /// <summary>
+        /// Runs a command of the detector, its refusal thrown as a <see cref="DetectorControlException"/>.
+        /// </summary>
+        internal static void Command(Action command)
         {
             try
             {
                 command();
             }
-            catch (InvalidOperationException e)
+            catch (Exception e) when (e is InvalidOperationException || e is ArgumentException)
             {
                 throw new DetectorControlException(e.Message, e);
             }

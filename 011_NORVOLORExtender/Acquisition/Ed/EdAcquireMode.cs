@@ -1,7 +1,7 @@
 namespace NORVOLOR.Extender.Acquisition.Ed
 {
     /// <summary>
-    /// Which time ends a timed ED acquisition.
+    /// How an ED acquisition is timed and ended.
     /// </summary>
     public enum EdAcquireMode
     {
@@ -9,6 +9,18 @@ namespace NORVOLOR.Extender.Acquisition.Ed
         ElapsedTime,
 
         /// <summary>The acquisition ends when its live time reaches the acquisition time.</summary>
-        LiveTime
+        LiveTime,
+
+        /// <summary>The acquisition integrates frames until their count is reached or it is stopped.</summary>
+        Integral,
+
+        /// <summary>Each pixel is counted for the acquisition time, the scan following the detectors.</summary>
+        Time,
+
+        /// <summary>The beam steps along a line, each point counted for the acquisition time.</summary>
+        XYLinescan,
+
+        /// <summary>The name the harness gives <see cref="ElapsedTime"/>.</summary>
+        RealTime = ElapsedTime
     }
 }

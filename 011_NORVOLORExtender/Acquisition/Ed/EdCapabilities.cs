@@ -26,6 +26,18 @@ namespace NORVOLOR.Extender.Acquisition.Ed
         /// <inheritdoc />
         public IReadOnlyList<int> AllowedNumberOfChannels { get; }
 
+        /// <inheritdoc />
+        public bool HasHardwareConnection
+        {
+            get { return EdHardware.Detectors.Count > 0; }
+        }
+
+        /// <inheritdoc />
+        public TimeSpan MinimumAcquisitionTime { get; } = TimeSpan.FromMilliseconds(10);
+
+        /// <inheritdoc />
+        public TimeSpan MaximumAcquisitionTime { get; } = TimeSpan.FromHours(24);
+
         /// <summary>
         /// Lists what in the settings the hardware cannot do.
         /// </summary>
@@ -49,7 +61,7 @@ namespace NORVOLOR.Extender.Acquisition.Ed
                 errors.Add($"{settings.NumberOfChannels} channels are not offered.");
             }
 
-            if (!settings.IsHardwareEnabled.Any(p => p.Value && EdHardware.Detectors.ContainsKey(p.Key)))
+            if (!HasHardwareConnection || !settings.IsHardwareEnabled.Any(p => p.Value && EdHardware.Detectors.ContainsKey(p.Key)))
             {
                 errors.Add("No ED device is enabled.");
             }

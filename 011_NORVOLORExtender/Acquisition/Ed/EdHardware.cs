@@ -76,8 +76,15 @@ namespace NORVOLOR.Extender.Acquisition.Ed
             {
                 foreach (EdDetector detector in detectors)
                 {
-                    detector.EnergyRange = settings.EnergyRange;
-                    detector.ProcessTime = settings.ProcessTime;
+                    if (!settings.AutoEnergyRange)
+                    {
+                        detector.EnergyRange = settings.EnergyRange;
+                    }
+
+                    if (!settings.AutoProcessTime)
+                    {
+                        detector.ProcessTime = settings.ProcessTime;
+                    }
                 }
             }
             catch (Exception e) when (e is ArgumentException || e is InvalidOperationException)
@@ -86,6 +93,36 @@ namespace NORVOLOR.Extender.Acquisition.Ed
             }
 
             return detectors;
+        }
+
+        /// <summary>
+        /// Gets each device's energy scale factor, set by an energy calibration (1 until then).
+        /// </summary>
+        public static Dictionary<EdHardwareId, double> EnergyScale { get; } = Detectors.Keys.ToDictionary(id => id, id => 1.0);
+
+        /// <summary>
+        /// Creates an empty spectrum on the energy scale of the first (primary) device.
+        /// </summary>
+        public static EdSpectrum CreateSpectrum(IEdSettings settings, List<EdDetector> detectors)
+        {
+            double scale;
+            lock (EnergyScale)
+            {
+                scale = EnergyScale[Id(detectors[0])];
+            }
+
+            return new EdSpectrum(
+                settings.NumberOfChannels,
+                scale * ZeroChannelValue(detectors[0], detectors[0].EnergyRange),
+                scale * detectors[0].EnergyRange / (double)settings.NumberOfChannels);
+        }
+
+        /// <summary>
+        /// Gets a device's hardware id.
+        /// </summary>
+        public static EdHardwareId Id(EdDetector detector)
+        {
+            return Detectors.First(p => p.Value == detector).Key;
         }
 
         /// <summary>
@@ -123,10 +160,15 @@ namespace NORVOLOR.Extender.Acquisition.Ed
         /// </summary>
         public static void Bin(IEnumerable<short> events, int[] channels)
         {
+            // Each event is spread over its device channel's width around the channel's energy (by
+            // the golden ratio's fractions, the same for the same events), so that spectrum
+            // channels narrower than a device channel are not left empty between full ones.
+            double position = 0;
             foreach (short e in events)
             {
-                int channel = e * channels.Length / EdDetector.ChannelsPerRange;
-                if (channel < channels.Length)
+                position = (position + 0.6180339887498949) % 1;
+                int channel = (int)Math.Floor((e + position - 0.5) * channels.Length / EdDetector.ChannelsPerRange);
+                if (channel >= 0 && channel < channels.Length)
                 {
                     channels[channel]++;
                 }

@@ -38,6 +38,18 @@ namespace NORVOLOR.Extender.Acquisition.Ed
         public TimeSpan AcquisitionTime { get; set; } = TimeSpan.FromSeconds(10);
 
         /// <inheritdoc />
+        public bool AutoEnergyRange { get; set; }
+
+        /// <inheritdoc />
+        public bool AutoProcessTime { get; set; }
+
+        /// <inheritdoc />
+        public bool AutoNumberOfChannels { get; set; }
+
+        /// <inheritdoc />
+        public bool SynchronizationModeSlave { get; set; }
+
+        /// <inheritdoc />
         public EdHardwareId PrimaryHardwareId
         {
             get
@@ -92,6 +104,10 @@ namespace NORVOLOR.Extender.Acquisition.Ed
             AcquisitionMode = other.AcquisitionMode;
             TimeMode = other.TimeMode;
             AcquisitionTime = other.AcquisitionTime;
+            AutoEnergyRange = other.AutoEnergyRange;
+            AutoProcessTime = other.AutoProcessTime;
+            AutoNumberOfChannels = other.AutoNumberOfChannels;
+            SynchronizationModeSlave = other.SynchronizationModeSlave;
             foreach (var pair in other.IsHardwareEnabled.Where(p => isHardwareEnabled.ContainsKey(p.Key)))
             {
                 isHardwareEnabled[pair.Key] = pair.Value;

@@ -19,6 +19,9 @@ namespace NORVOLOR.Extender.Acquisition.Ed
         private const int ReadIntervalMilliseconds = 20;
 
         private readonly AcquisitionThread acquisition = new AcquisitionThread();
+        private readonly Queue<Tuple<IEdSettings, EdSpectrum>> queue = new Queue<Tuple<IEdSettings, EdSpectrum>>();
+        private bool isRunning;
+        private bool isMultiple;
 
         /// <inheritdoc />
         public event EventHandler<AcquisitionStartedEventArgs<IEdSpectrum>> ExperimentStarted;
@@ -27,7 +30,65 @@ namespace NORVOLOR.Extender.Acquisition.Ed
         public event EventHandler<AcquisitionFinishedEventArgs<IEdSpectrum>> ExperimentFinished;
 
         /// <inheritdoc />
+        public bool IsAcquiring
+        {
+            get { lock (queue) { return isRunning || queue.Count > 0; } }
+        }
+
+        /// <inheritdoc />
         public IEdSpectrum StartAcquisition(IEdSpectrumSettings settings)
+        {
+            IEdSettings edSettings = Check(settings);
+            EdSpectrum spectrum = EdHardware.CreateSpectrum(edSettings, EdHardware.Enabled(edSettings));
+            Start(edSettings, spectrum);
+            return spectrum;
+        }
+
+        /// <inheritdoc />
+        public void ResumeAcquisition(IEdSpectrumSettings settings, IEdSpectrum spectrum)
+        {
+            IEdSettings edSettings = Check(settings);
+            var resumed = spectrum as EdSpectrum;
+            if (resumed == null || resumed.NumberOfChannels != edSettings.NumberOfChannels)
+            {
+                throw new ArgumentException("The spectrum is not one of this API with the settings' number of channels.", nameof(spectrum));
+            }
+
+            Start(edSettings, resumed);
+        }
+
+        /// <inheritdoc />
+        public void StopAcquisition()
+        {
+            acquisition.Stop();
+        }
+
+        /// <inheritdoc />
+        public void BeginMultipleAcquisition()
+        {
+            lock (queue)
+            {
+                isMultiple = true;
+            }
+        }
+
+        /// <inheritdoc />
+        public void EndMultipleAcquisition()
+        {
+            lock (queue)
+            {
+                isMultiple = false;
+            }
+        }
+
+        /// <inheritdoc />
+        public bool IsEdHardwareReady(IEdSpectrumSettings settings)
+        {
+            List<EdDetector> detectors = EdHardware.Enabled(settings.EdSettings);
+            return detectors.Count > 0 && detectors.All(d => d.IsHighVoltageOn);
+        }
+
+        private static IEdSettings Check(IEdSpectrumSettings settings)
         {
             IEdSettings edSettings = settings.EdSettings;
             List<string> errors = EdHardware.Capabilities.Check(edSettings);
@@ -41,15 +102,40 @@ namespace NORVOLOR.Extender.Acquisition.Ed
                 throw new InvalidSettingsException(errors);
             }
 
+            var copy = new EdSettings();
+            copy.CopyFrom(edSettings);
+            return copy;
+        }
+
+        private void Start(IEdSettings edSettings, EdSpectrum spectrum)
+        {
+            lock (queue)
+            {
+                if (isRunning && isMultiple)
+                {
+                    spectrum.IsAcquiring = true;
+                    queue.Enqueue(Tuple.Create(edSettings, spectrum));
+                    return;
+                }
+
+                Run(edSettings, spectrum);
+            }
+        }
+
+        /// <summary>
+        /// Claims the hardware and counts into the spectrum on the acquisition thread.
+        /// </summary>
+        private void Run(IEdSettings edSettings, EdSpectrum spectrum)
+        {
             EdHardware.Claim();
             try
             {
                 List<EdDetector> detectors = EdHardware.Configure(edSettings);
-                var spectrum = new EdSpectrum(edSettings.NumberOfChannels, EdHardware.ZeroChannelValue(detectors[0], edSettings.EnergyRange));
                 EdAcquireMode mode = edSettings.AcquisitionMode;
                 double acquisitionTime = edSettings.AcquisitionTime.TotalSeconds;
-                acquisition.Start("ED spectrum acquisition", stop => Run(spectrum, detectors, mode, acquisitionTime, stop));
-                return spectrum;
+                isRunning = true;
+                spectrum.IsAcquiring = true;
+                acquisition.Start("ED spectrum acquisition", stop => Count(spectrum, detectors, mode, acquisitionTime, stop));
             }
             catch
             {
@@ -58,20 +144,7 @@ namespace NORVOLOR.Extender.Acquisition.Ed
             }
         }
 
-        /// <inheritdoc />
-        public void StopAcquisition()
-        {
-            acquisition.Stop();
-        }
-
-        /// <inheritdoc />
-        public bool IsEdHardwareReady(IEdSpectrumSettings settings)
-        {
-            List<EdDetector> detectors = EdHardware.Enabled(settings.EdSettings);
-            return detectors.Count > 0 && detectors.All(d => d.IsHighVoltageOn);
-        }
-
-        private void Run(EdSpectrum spectrum, List<EdDetector> detectors, EdAcquireMode mode, double acquisitionTime, WaitHandle stop)
+        private void Count(EdSpectrum spectrum, List<EdDetector> detectors, EdAcquireMode mode, double acquisitionTime, WaitHandle stop)
         {
             Exception error = null;
             try
@@ -88,7 +161,7 @@ namespace NORVOLOR.Extender.Acquisition.Ed
                         : acquisitionTime - spectrum.RealTimeSeconds;
                     if (step >= remaining)
                     {
-                        step = remaining;
+                        step = Math.Max(0, remaining);
                         done = true;
                     }
 
@@ -105,9 +178,27 @@ namespace NORVOLOR.Extender.Acquisition.Ed
             finally
             {
                 EdHardware.Release();
+                spectrum.IsAcquiring = false;
             }
 
             ExperimentFinished?.Invoke(this, new AcquisitionFinishedEventArgs<IEdSpectrum>(spectrum, error));
+            lock (queue)
+            {
+                isRunning = false;
+                while (queue.Count > 0 && !isRunning)
+                {
+                    var next = queue.Dequeue();
+                    try
+                    {
+                        Run(next.Item1, next.Item2);
+                    }
+                    catch (AcquisitionStartException e)
+                    {
+                        next.Item2.IsAcquiring = false;
+                        ExperimentFinished?.Invoke(this, new AcquisitionFinishedEventArgs<IEdSpectrum>(next.Item2, e));
+                    }
+                }
+            }
         }
     }
 }

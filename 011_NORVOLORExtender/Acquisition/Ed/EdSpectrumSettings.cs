@@ -7,5 +7,14 @@ namespace NORVOLOR.Extender.Acquisition.Ed
     {
         /// <inheritdoc />
         public IEdSettings EdSettings { get; } = new EdSettings();
+
+        /// <inheritdoc />
+        public IEdCapabilities EdCapabilities
+        {
+            get { return EdHardware.Capabilities; }
+        }
+
+        /// <inheritdoc />
+        public ISpectrumScanSettings ScanSettings { get; } = new SpectrumScanSettings();
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace NORVOLOR.Extender.Acquisition.Ed
@@ -15,5 +16,14 @@ namespace NORVOLOR.Extender.Acquisition.Ed
 
         /// <summary>Gets the channel counts.</summary>
         IReadOnlyList<int> AllowedNumberOfChannels { get; }
+
+        /// <summary>Gets a value indicating whether ED hardware is connected.</summary>
+        bool HasHardwareConnection { get; }
+
+        /// <summary>Gets the shortest acquisition time of a spectrum.</summary>
+        TimeSpan MinimumAcquisitionTime { get; }
+
+        /// <summary>Gets the longest acquisition time of a spectrum.</summary>
+        TimeSpan MaximumAcquisitionTime { get; }
     }
 }

@@ -34,6 +34,18 @@ namespace NORVOLOR.Extender.Acquisition.Ed
         /// <exception cref="InvalidOperationException">The device is unknown or not enabled.</exception>
         EdHardwareId PrimaryHardwareId { get; set; }
 
+        /// <summary>Gets or sets a value indicating whether the devices choose the energy range.</summary>
+        bool AutoEnergyRange { get; set; }
+
+        /// <summary>Gets or sets a value indicating whether the devices choose the process time.</summary>
+        bool AutoProcessTime { get; set; }
+
+        /// <summary>Gets or sets a value indicating whether the devices choose the number of channels.</summary>
+        bool AutoNumberOfChannels { get; set; }
+
+        /// <summary>Gets or sets a value indicating whether the devices follow the scan's timing (XSync line sync).</summary>
+        bool SynchronizationModeSlave { get; set; }
+
         /// <summary>Gets whether each device counts.</summary>
         IReadOnlyDictionary<EdHardwareId, bool> IsHardwareEnabled { get; }
 

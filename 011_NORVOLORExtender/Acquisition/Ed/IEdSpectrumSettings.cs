@@ -9,5 +9,15 @@ namespace NORVOLOR.Extender.Acquisition.Ed
         /// Gets the ED hardware settings.
         /// </summary>
         IEdSettings EdSettings { get; }
+
+        /// <summary>
+        /// Gets what the ED hardware offers.
+        /// </summary>
+        IEdCapabilities EdCapabilities { get; }
+
+        /// <summary>
+        /// Gets the scan settings: where the beam is while the spectrum is acquired.
+        /// </summary>
+        ISpectrumScanSettings ScanSettings { get; }
     }
 }

@@ -17,6 +17,15 @@ namespace NORVOLOR.Extender.Acquisition.XSync
         /// <summary>Raised, on the acquisition's thread, when the acquisition has ended.</summary>
         event EventHandler<AcquisitionFinishedEventArgs<IEdMapAcquisitionData>> ExperimentFinished;
 
+        /// <summary>Raised when the acquisition pauses, as the scan was paused.</summary>
+        event EventHandler<PauseScanEventArgs> PauseRequested;
+
+        /// <summary>Raised when the acquisition resumes, as the scan was resumed.</summary>
+        event EventHandler<ResumeScanEventArgs> ResumeRequested;
+
+        /// <summary>Raised, on the acquisition's thread, when a frame has been scanned.</summary>
+        event EventHandler<FrameCompletedEventArgs> FrameCompleted;
+
         /// <summary>
         /// Starts acquiring a map of the settings' region.
         /// </summary>
@@ -36,5 +45,18 @@ namespace NORVOLOR.Extender.Acquisition.XSync
         /// </summary>
         /// <param name="map">The map.</param>
         void Delete(IEdMap map);
+
+        /// <summary>
+        /// Tells the acquisition that the microscope's scan has paused or resumed: the acquisition
+        /// waits at the next line until it resumes.
+        /// </summary>
+        /// <param name="isPaused">Whether the scan is paused.</param>
+        void NotifyPauseResume(bool isPaused);
+
+        /// <summary>
+        /// Gets the synchronisation's counters and state now.
+        /// </summary>
+        /// <returns>The diagnostics.</returns>
+        IXSyncDiagnostics GetDiagnostics();
     }
 }

@@ -18,5 +18,11 @@ namespace NORVOLOR.Extender.Acquisition.XSync
 
         /// <summary>Gets or sets a value indicating whether a sum spectrum is acquired with the map.</summary>
         bool AcquireSpectrum { get; set; }
+
+        /// <summary>
+        /// Checks the settings against the hardware and scan.
+        /// </summary>
+        /// <returns>What is wrong, if anything.</returns>
+        ValidationResults Validate();
     }
 }

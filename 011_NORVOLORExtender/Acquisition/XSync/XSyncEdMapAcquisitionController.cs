@@ -18,6 +18,11 @@ namespace NORVOLOR.Extender.Acquisition.XSync
     {
         private readonly AcquisitionThread acquisition = new AcquisitionThread();
         private readonly List<IEdMap> maps = new List<IEdMap>();
+        private readonly ManualResetEvent running = new ManualResetEvent(true);
+        private int frames;
+        private int lines;
+        private long pixels;
+        private volatile bool isAcquiring;
 
         /// <inheritdoc />
         public event EventHandler<AcquisitionStartingEventArgs<IEdMapAcquisitionData>> ExperimentStarting;
@@ -29,48 +34,55 @@ namespace NORVOLOR.Extender.Acquisition.XSync
         public event EventHandler<AcquisitionFinishedEventArgs<IEdMapAcquisitionData>> ExperimentFinished;
 
         /// <inheritdoc />
+        public event EventHandler<PauseScanEventArgs> PauseRequested;
+
+        /// <inheritdoc />
+        public event EventHandler<ResumeScanEventArgs> ResumeRequested;
+
+        /// <inheritdoc />
+        public event EventHandler<FrameCompletedEventArgs> FrameCompleted;
+
+        /// <inheritdoc />
         public IEdMapAcquisitionData StartAcquisition(IXSyncEdMapSettings settings)
         {
+            ValidationResults validation = settings.Validate();
+            if (!validation.IsValid)
+            {
+                throw new InvalidSettingsException(validation.ValidationErrors);
+            }
+
             IEdSettings edSettings = settings.EdSettings;
-            var region = (settings.XSyncSettings.AcquisitionRegion as XSyncRegion)?.Region as IChordListRegion;
-            List<string> errors = EdHardware.Capabilities.Check(edSettings);
-            if (region == null || !region.ChordList.Any())
+            IXSyncSettings scan = settings.XSyncSettings;
+            IChordListRegion region = ((XSyncEdMapSettings)settings).Region;
+            Dictionary<EdDeviceSegment, EdDetector> segments = PixelScan.Claim(edSettings);
+            EdSpectrum spectrum = EdHardware.CreateSpectrum(edSettings, segments.Values.ToList());
+            var map = new EdMap(region, edSettings.NumberOfChannels, segments.Keys, spectrum.ZeroChannelValue);
+            var data = new EdMapAcquisitionData(map, spectrum);
+            lock (maps)
             {
-                errors.Add("The acquisition region is not a chord list with chords.");
+                maps.Add(map);
             }
 
-            int frameCount = settings.XSyncSettings.FrameCount;
-            if (frameCount < 1)
+            Microscope microscope = Hardware.Microscope;
+            int linesPerRow = 1;
+            if (scan.SynchronizationMode == XSyncMode.Master)
             {
-                errors.Add("At least one frame must be scanned.");
+                microscope.PixelDwellTime = TimeSpan.FromTicks((long)(scan.SyncSettings.DwellTimeMicroSeconds * 10));
+            }
+            else if (scan.SynchronizationMode == XSyncMode.LineSync)
+            {
+                microscope.PixelDwellTime = TimeSpan.FromTicks((long)(scan.LineSync.DwellTimeMicroSeconds * 10));
+                linesPerRow = scan.LineSync.BinFactorY;
             }
 
-            if (errors.Count > 0)
-            {
-                throw new InvalidSettingsException(errors);
-            }
-
-            EdHardware.Claim();
-            try
-            {
-                List<EdDetector> detectors = EdHardware.Configure(edSettings);
-                var segments = detectors.ToDictionary(d => new EdDeviceSegment());
-                var map = new EdMap(region, edSettings.NumberOfChannels, segments.Keys, EdHardware.ZeroChannelValue(detectors[0], edSettings.EnergyRange));
-                var data = new EdMapAcquisitionData(map);
-                lock (maps)
-                {
-                    maps.Add(map);
-                }
-
-                ExperimentStarting?.Invoke(this, new AcquisitionStartingEventArgs<IEdMapAcquisitionData>(data));
-                acquisition.Start("XSync ED map acquisition", stop => Run(data, map, segments, region.ChordList, frameCount, stop));
-                return data;
-            }
-            catch
-            {
-                EdHardware.Release();
-                throw;
-            }
+            running.Set();
+            frames = lines = 0;
+            pixels = 0;
+            isAcquiring = true;
+            spectrum.IsAcquiring = settings.AcquireSpectrum;
+            ExperimentStarting?.Invoke(this, new AcquisitionStartingEventArgs<IEdMapAcquisitionData>(data));
+            acquisition.Start("XSync ED map acquisition", stop => Run(data, map, settings.AcquireSpectrum ? spectrum : null, segments, region.ChordList, scan.FrameCount, linesPerRow, stop));
+            return data;
         }
 
         /// <inheritdoc />
@@ -90,7 +102,29 @@ namespace NORVOLOR.Extender.Acquisition.XSync
             map.Dispose();
         }
 
-        private void Run(IEdMapAcquisitionData data, EdMap map, Dictionary<EdDeviceSegment, EdDetector> segments, ChordList chords, int frameCount, WaitHandle stop)
+        /// <inheritdoc />
+        public void NotifyPauseResume(bool isPaused)
+        {
+            if (isPaused)
+            {
+                running.Reset();
+                PauseRequested?.Invoke(this, new PauseScanEventArgs());
+            }
+            else
+            {
+                running.Set();
+                ResumeRequested?.Invoke(this, new ResumeScanEventArgs());
+            }
+        }
+
+        /// <inheritdoc />
+        public IXSyncDiagnostics GetDiagnostics()
+        {
+            var state = !isAcquiring ? SynchronizationStates.Idle : running.WaitOne(0) ? SynchronizationStates.Synchronized : SynchronizationStates.Paused;
+            return new XSyncDiagnostics((uint)Volatile.Read(ref frames), (ushort)Volatile.Read(ref lines), (uint)Interlocked.Read(ref pixels), state);
+        }
+
+        private void Run(IEdMapAcquisitionData data, EdMap map, EdSpectrum spectrum, Dictionary<EdDeviceSegment, EdDetector> segments, ChordList chords, int frameCount, int linesPerRow, WaitHandle stop)
         {
             Exception error = null;
             try
@@ -99,26 +133,27 @@ namespace NORVOLOR.Extender.Acquisition.XSync
                 Microscope microscope = Hardware.Microscope;
                 for (int frame = 0; frame < frameCount; frame++)
                 {
+                    Volatile.Write(ref lines, 0);
                     foreach (Chord chord in chords)
                     {
-                        double dwell = microscope.PixelDwellTime.TotalSeconds;
-                        if (!microscope.ScanLine(chord.Length, stop))
+                        if (WaitHandle.WaitAny(new[] { running, stop }) == 1)
                         {
                             return;
                         }
 
-                        foreach (var segment in segments)
+                        double dwell = microscope.PixelDwellTime.TotalSeconds * linesPerRow;
+                        if (!microscope.ScanLine(chord.Length * linesPerRow, stop))
                         {
-                            for (int x = chord.X; x < chord.X + chord.Length; x++)
-                            {
-                                double live;
-                                short[] events = segment.Value.Collect(dwell, out live);
-                                map.AddPixel(x, chord.Y, events, dwell, live);
-                            }
-
-                            map.OnDataChanged(chord, segment.Key);
+                            return;
                         }
+
+                        PixelScan.Scan(chord, (x, y) => PixelScan.Centre(x, y, chords.PixelSize), dwell, segments, map, spectrum, null);
+                        Interlocked.Increment(ref lines);
+                        Interlocked.Add(ref pixels, chord.Length);
                     }
+
+                    Interlocked.Increment(ref frames);
+                    FrameCompleted?.Invoke(this, new FrameCompletedEventArgs(frame + 1));
                 }
             }
             catch (Exception e)
@@ -128,6 +163,12 @@ namespace NORVOLOR.Extender.Acquisition.XSync
             finally
             {
                 EdHardware.Release();
+                if (spectrum != null)
+                {
+                    spectrum.IsAcquiring = false;
+                }
+
+                isAcquiring = false;
                 ExperimentFinished?.Invoke(this, new AcquisitionFinishedEventArgs<IEdMapAcquisitionData>(data, error));
             }
         }

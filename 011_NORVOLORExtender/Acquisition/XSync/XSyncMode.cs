@@ -6,6 +6,15 @@ namespace NORVOLOR.Extender.Acquisition.XSync
     public enum XSyncMode
     {
         /// <summary>The scan moves the beam and gates the detectors for each pixel.</summary>
-        GateAndBeam
+        GateAndBeam,
+
+        /// <summary>The scan signals each line; the pixels of a line are timed by the line's dwell.</summary>
+        LineSync,
+
+        /// <summary>The scan signals each pixel.</summary>
+        PixelSync,
+
+        /// <summary>The acquisition drives the scan, with the pixel dwell of its settings.</summary>
+        Master
     }
 }

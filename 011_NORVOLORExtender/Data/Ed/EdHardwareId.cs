@@ -25,6 +25,12 @@ namespace NORVOLOR.Extender.Data.Ed
         /// <summary>Gets the detector's id.</summary>
         public string DetectorDeviceId { get; }
 
+        /// <summary>Gets the name shown for the device: its ED device and detector.</summary>
+        public string DisplayName
+        {
+            get { return ToString(); }
+        }
+
         /// <summary>Compares two ids by their names.</summary>
         public static bool operator ==(EdHardwareId left, EdHardwareId right)
         {

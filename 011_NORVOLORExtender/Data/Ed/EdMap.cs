@@ -15,12 +15,14 @@ namespace NORVOLOR.Extender.Data.Ed
         private readonly object syncLock = new object();
         private readonly List<EdDeviceSegment> segments;
         private readonly double zeroChannelValue;
+        private readonly SortedSet<int> identifiedElements = new SortedSet<int>();
         private Dictionary<int, Pixel> pixels = new Dictionary<int, Pixel>();
 
         public EdMap(IChordListRegion region, int numberOfChannels, IEnumerable<EdDeviceSegment> segments, double zeroChannelValue)
         {
             Region = region;
             Width = region.ChordList.Max(c => c.X + c.Length);
+            Height = region.ChordList.Max(c => c.Y) + 1;
             PixelSize = region.ChordList.PixelSize;
             NumberOfChannels = numberOfChannels;
             this.segments = segments.ToList();
@@ -36,8 +38,20 @@ namespace NORVOLOR.Extender.Data.Ed
         /// <inheritdoc />
         public int Width { get; }
 
+        /// <summary>Gets the height of the region in pixels.</summary>
+        public int Height { get; }
+
         /// <inheritdoc />
         public double PixelSize { get; }
+
+        /// <inheritdoc />
+        public string Label { get; set; } = string.Empty;
+
+        /// <summary>Gets the elements identified in the map.</summary>
+        public IEnumerable<int> IdentifiedElements
+        {
+            get { lock (syncLock) { return identifiedElements.ToList(); } }
+        }
 
         /// <inheritdoc />
         public int NumberOfChannels { get; }
@@ -109,6 +123,59 @@ namespace NORVOLOR.Extender.Data.Ed
             }
 
             return spectra;
+        }
+
+        /// <inheritdoc />
+        public void GetLiveTimes(int binFactor, float[] liveTimes)
+        {
+            if (binFactor < 1)
+            {
+                throw new ArgumentOutOfRangeException(nameof(binFactor), binFactor, "The bin factor must be positive.");
+            }
+
+            int width = (Width + binFactor - 1) / binFactor;
+            Array.Clear(liveTimes, 0, liveTimes.Length);
+            lock (syncLock)
+            {
+                if (pixels == null)
+                {
+                    throw new ObjectDisposedException(nameof(EdMap));
+                }
+
+                foreach (var pixel in pixels)
+                {
+                    int block = ((pixel.Key / Width / binFactor) * width) + (pixel.Key % Width / binFactor);
+                    if (block < liveTimes.Length)
+                    {
+                        liveTimes[block] += (float)(pixel.Value.LiveTime / segments.Count);
+                    }
+                }
+            }
+        }
+
+        /// <inheritdoc />
+        public void SetIdentifiedElements(IEnumerable<int> atomicNumbers, bool isIdentified)
+        {
+            lock (syncLock)
+            {
+                if (isIdentified)
+                {
+                    identifiedElements.UnionWith(atomicNumbers);
+                }
+                else
+                {
+                    identifiedElements.ExceptWith(atomicNumbers);
+                }
+            }
+        }
+
+        /// <inheritdoc />
+        public void ClearIdentifiedElements()
+        {
+            lock (syncLock)
+            {
+                identifiedElements.Clear();
+            }
         }
 
         /// <inheritdoc />

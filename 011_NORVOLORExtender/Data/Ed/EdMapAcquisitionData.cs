@@ -5,12 +5,16 @@ namespace NORVOLOR.Extender.Data.Ed
     /// </summary>
     internal sealed class EdMapAcquisitionData : IEdMapAcquisitionData
     {
-        public EdMapAcquisitionData(IEdMap edMap)
+        public EdMapAcquisitionData(IEdMap edMap, IEdSpectrum edSpectrum)
         {
             EdMap = edMap;
+            EdSpectrum = edSpectrum;
         }
 
         /// <inheritdoc />
         public IEdMap EdMap { get; }
+
+        /// <inheritdoc />
+        public IEdSpectrum EdSpectrum { get; }
     }
 }

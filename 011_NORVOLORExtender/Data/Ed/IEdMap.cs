@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace NORVOLOR.Extender.Data.Ed
 {
@@ -24,5 +25,27 @@ namespace NORVOLOR.Extender.Data.Ed
 
         /// <summary>Gets the region acquired, such as an <see cref="Region.IChordListRegion"/>.</summary>
         object Region { get; }
+
+        /// <summary>Gets or sets the map's label.</summary>
+        string Label { get; set; }
+
+        /// <summary>
+        /// Copies each pixel's live time, summed over blocks of pixels.
+        /// </summary>
+        /// <param name="binFactor">The pixels along each side of a block.</param>
+        /// <param name="liveTimes">An array of a value per block, filled line by line.</param>
+        void GetLiveTimes(int binFactor, float[] liveTimes);
+
+        /// <summary>
+        /// Marks elements as identified in the map, or not; map processing makes their images.
+        /// </summary>
+        /// <param name="atomicNumbers">The elements.</param>
+        /// <param name="isIdentified">Whether they are identified.</param>
+        void SetIdentifiedElements(IEnumerable<int> atomicNumbers, bool isIdentified);
+
+        /// <summary>
+        /// Marks no element as identified.
+        /// </summary>
+        void ClearIdentifiedElements();
     }
 }

@@ -9,5 +9,10 @@ namespace NORVOLOR.Extender.Data.Ed
         /// Gets the map.
         /// </summary>
         IEdMap EdMap { get; }
+
+        /// <summary>
+        /// Gets the sum spectrum of the map's pixels.
+        /// </summary>
+        IEdSpectrum EdSpectrum { get; }
     }
 }

@@ -1,0 +1,14 @@
+namespace NORVOLOR.Extender.Spectrum
+{
+    /// <summary>
+    /// How a spectrum viewer scales its counts axis.
+    /// </summary>
+    public enum ScaleType
+    {
+        /// <summary>Linear counts.</summary>
+        Linear,
+
+        /// <summary>Logarithmic counts.</summary>
+        Log
+    }
+}

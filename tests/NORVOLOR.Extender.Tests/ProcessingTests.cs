@@ -1,0 +1,131 @@
+using System;
+using System.Linq;
+using System.Threading;
+using NORVOLOR.Extender.Acquisition;
+using NORVOLOR.Extender.Acquisition.Ed;
+using NORVOLOR.Extender.Data.Ed;
+using NORVOLOR.Extender.Processing;
+using NORVOLOR.Extender.Processing.Ed;
+using NORVOLOR.Extender.Processing.Quant;
+using Xunit;
+
+namespace NORVOLOR.Extender.Tests
+{
+    /// <summary>
+    /// Spectrum processing as the harness's measurement and quantification tabs call it, on
+    /// spectra computed by the instrument stand-in from its steel sample.
+    /// </summary>
+    public class ProcessingTests
+    {
+        private readonly IEdSpectrumProcessing processing = ProcessingFactory.CreateSpectrumProcessing();
+
+        [Fact]
+        public void IdentifiesTheSteelsElementsWithKnownAndExcludedElementsHonoured()
+        {
+            IEdSpectrum spectrum = Acquire(4);
+            IAutoIdSettings settings = ProcessingFactory.CreateAutoIdSettings();
+
+            Assert.Equal(new[] { 24, 26, 28 }, processing.IdentifyElements(spectrum, settings));
+            Assert.Equal(new[] { 24, 26, 28 }, spectrum.IdentifiedElements);
+
+            settings.SetKnownElement(79, true);
+            settings.SetExcludedElement(24, true);
+            var identified = processing.IdentifyElements(spectrum, settings);
+            Assert.Contains(79, identified);
+            Assert.DoesNotContain(24, identified);
+            Assert.Contains(26, identified);
+            Assert.Throws<ArgumentOutOfRangeException>(() => settings.SetKnownElement(settings.DisabledElements.First(), true));
+        }
+
+        [Fact]
+        public void PeakParametersGiveTheMainLinesCentreAndWidth()
+        {
+            IEdSpectrum spectrum = Acquire(2);
+
+            IPeakParameters iron = processing.CalculatePeakParameters(spectrum, ElementProperties.GetAtomicNumberByElementSymbol("Fe"));
+
+            Assert.InRange(iron.Centre, 6.383, 6.423);
+            Assert.InRange(iron.FWHM, 90, 170);
+            Assert.Throws<InvalidOperationException>(() => processing.CalculatePeakParameters(spectrum, 1));
+        }
+
+        [Fact]
+        public void NormalisedQuantSharesOutTheLineIntensitiesTo100Percent()
+        {
+            IEdSpectrum spectrum = Acquire(2);
+            processing.IdentifyElements(spectrum, ProcessingFactory.CreateAutoIdSettings());
+            ISEMQuantSettings settings = ProcessingFactory.CreateSEMQuantSettings();
+
+            ISEMQuantStatus status = processing.SEMQuantifySpectrum(spectrum, settings);
+
+            Assert.Equal(QuantAnalysisStatus.Complete, status.Status);
+            Assert.Equal(100, status.Results.Sum(r => r.WeightPercent), 6);
+            Assert.Equal(100, status.Results.Sum(r => r.AtomicPercent), 6);
+            Assert.Equal(26, status.Results.OrderByDescending(r => r.WeightPercent).First().AtomicNumber);
+            Assert.All(status.Results, r => Assert.True(r.IsQuantLine && r.LineType == "K" && r.WeightPercentSigma > 0));
+
+            settings.SetDeconvolutionElement(25, true);
+            settings.Thresholding = true;
+            settings.SigmaLevel = 3;
+            status = processing.SEMQuantifySpectrum(spectrum, settings);
+            Assert.DoesNotContain(status.Results, r => r.AtomicNumber == 25);
+            Assert.Equal(100, status.Results.Sum(r => r.WeightPercent), 6);
+
+            settings.TypeOfElementList = ElementListType.Fixed;
+            Assert.Throws<QuantificationException>(() => processing.SEMQuantifySpectrum(spectrum, settings));
+        }
+
+        [Fact]
+        public void StoichiometricQuantAddsOxygenForEachElementsOxide()
+        {
+            IEdSpectrum spectrum = Acquire(1);
+            processing.IdentifyElements(spectrum, ProcessingFactory.CreateAutoIdSettings());
+            ISEMQuantSettings settings = ProcessingFactory.CreateSEMQuantSettings();
+            settings.ProcessingOption = ProcessingOption.ElementByStoichiometry;
+            settings.CombinedElement = 8;
+            settings.TypeOfIon = IonType.AsOxide;
+
+            var results = processing.SEMQuantifySpectrum(spectrum, settings).Results.ToList();
+
+            ISEMQuantResult oxygen = results.Single(r => r.AtomicNumber == 8);
+            Assert.False(oxygen.IsQuantLine);
+            Assert.Equal(100, results.Sum(r => r.WeightPercent), 6);
+            double cations = results.Where(r => r.AtomicNumber != 8).Sum(r => r.AtomicPercent * (r.AtomicNumber == 26 ? 3 : r.AtomicNumber == 24 ? 3 : 2) / 2);
+            Assert.Equal(cations, oxygen.AtomicPercent, 6);
+        }
+
+        [Fact]
+        public void BitmapDrawsTheSpectrumScaledToItsHighestPeak()
+        {
+            IEdSpectrum spectrum = Acquire(1);
+            int[] counts = DataTests.Counts(spectrum);
+            int ironColumn = Array.IndexOf(counts, counts.Max()) * 200 / counts.Length;
+
+            using (System.Drawing.Bitmap bitmap = processing.CreateBitmap(spectrum, 200, 100))
+            {
+                Func<int, int> filled = x => Enumerable.Range(0, 100).Count(y => bitmap.GetPixel(x, y).ToArgb() != System.Drawing.Color.White.ToArgb());
+                Assert.InRange(filled(ironColumn), 98, 100);
+                Assert.InRange(filled(150), 0, 10);
+            }
+
+            Assert.Throws<ArgumentException>(() => processing.CreateBitmap(spectrum, 0, 100));
+        }
+
+        /// <summary>
+        /// Acquires a spectrum of the steel for a real time, as the harness's measurement tab does.
+        /// </summary>
+        internal static IEdSpectrum Acquire(double seconds)
+        {
+            IEdSpectrumSettings settings = AcquireFactory.CreateEdSpectrumSettings();
+            settings.EdSettings.AcquisitionMode = EdAcquireMode.RealTime;
+            settings.EdSettings.AcquisitionTime = TimeSpan.FromSeconds(seconds);
+            settings.ScanSettings.AcquisitionRegion.CreateMicroscopeRegion();
+            IEdSpectrumAcquisitionController controller = AcquireFactory.CreateEdSpectrumServer();
+            var finished = new ManualResetEventSlim();
+            controller.ExperimentFinished += (s, e) => finished.Set();
+            IEdSpectrum spectrum = controller.StartAcquisition(settings);
+            Assert.True(finished.Wait(TimeSpan.FromSeconds(seconds + 10)));
+            return spectrum;
+        }
+    }
+}
