@@ -983,7 +983,7 @@ namespace NORVOLOR.Mustang.Controls
             using (var notifier = new NotificationPublisher())
             {
                 var notification = new NotificationDataPublished(SpherePlotVisual.NotificationSenderId, SpherePlotVisual.InsufficientMemoryForRender,
-                    new DisplayString(() => Resources.LowMemoryInPoleFigureRendering),
+                    new DisplayString(() => Properties.Resources.LowMemoryInPoleFigureRendering),
                     "Unable to render view of pole figure due to lack of memory.",
                     Severity.Warning);
                 notifier.SendNotification(notification);

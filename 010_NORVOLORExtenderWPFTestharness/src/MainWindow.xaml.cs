@@ -23,7 +23,6 @@ using NORVOLOR.Extender.Data.Image;
 using NORVOLOR.Extender.MonitorControl;
 using NORVOLOR.Extender.Processing;
 using NORVOLOR.Extender.Processing.Ed;
-using NORVOLOR.Extender.Processing.Image;
 using NORVOLOR.Extender.Processing.Quant;
 using NORVOLOR.Extender.Controls;
 using ImageViewerVisualSettings = NORVOLOR.Extender.Controls.ImageViewerVisualSettings;

@@ -1,4 +1,3 @@
-using Dorlezo.Sdd.Analytic.Common.Diagnostics.BCL;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -48,14 +47,14 @@ namespace NORVOLOR.Extender.WPF.Testharness
             InitializeComponent();
             DataContext = this;
 
-            autoIdSettings = Factory.ProcessingFactory.CreateAutoIdSettings();
+            autoIdSettings = Processing.ProcessingFactory.CreateAutoIdSettings();
 
             // In the designer, no settings, controller or timer are created. Only the auto-ID
             // settings exist.
             if (DesignerProperties.GetIsInDesignMode(this) == false)
             {
-                spectrumProcessing = Factory.ProcessingFactory.CreateSpectrumProcessing();
-                Settings = Factory.AcquireFactory.CreateXSyncEdMapSettings();
+                spectrumProcessing = Processing.ProcessingFactory.CreateSpectrumProcessing();
+                Settings = Acquisition.AcquireFactory.CreateXSyncEdMapSettings();
                 // The mode must be set before the width. The MapWidth_Pixels setter runs
                 // FixUpSettings, which branches on this mode.
                 Settings.XSyncSettings.SynchronizationMode = Acquisition.XSync.XSyncMode.LineSync;
@@ -68,7 +67,7 @@ namespace NORVOLOR.Extender.WPF.Testharness
                 // The setter only does this when the value differs from the current field.
                 PrimaryHardwareId = Settings.EdSettings.PrimaryHardwareId;
 
-                controller = Factory.AcquireFactory.CreateXSyncEdMapServer();
+                controller = Acquisition.AcquireFactory.CreateXSyncEdMapServer();
                 controller.ExperimentStarting += this.ExperimentStarting;
                 controller.ExperimentStarted += OnExperimentStarted;
                 controller.ExperimentFinished += OnExperimentFinished;
@@ -544,8 +543,8 @@ namespace NORVOLOR.Extender.WPF.Testharness
             // Elements are identified on the map before the processor starts. Identification
             // failures are caught inside, so processing still begins.
             PerformAutoId(mapData);
-            var processor = Factory.ProcessingFactory.CreateEdMapFLSProcessor();
-            var processingSettings = Factory.ProcessingFactory.CreateEdMapFLSSettings();
+            var processor = Processing.ProcessingFactory.CreateEdMapFLSProcessor();
+            var processingSettings = Processing.ProcessingFactory.CreateEdMapFLSSettings();
 
             try
             {
@@ -564,8 +563,8 @@ namespace NORVOLOR.Extender.WPF.Testharness
         private void StartWindowIntegralProcessing(Data.Ed.IEdMapAcquisitionData mapData)
         {
             PerformAutoId(mapData);
-            var processor = Factory.ProcessingFactory.CreateEdMapWindowIntegralProcessor();
-            var processingSettings = Factory.ProcessingFactory.CreateEdMapWindowIntegralSettings();
+            var processor = Processing.ProcessingFactory.CreateEdMapWindowIntegralProcessor();
+            var processingSettings = Processing.ProcessingFactory.CreateEdMapWindowIntegralSettings();
 
             try
             {

@@ -7,14 +7,16 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using NORVOLOR.Extender.Controls.Styles;
+using NORVOLOR.Mustang.Controls;
 
 namespace NORVOLOR.Extender.Controls
 {
     /// <summary>
-    /// A periodic table of the elements 1 to 103. Each element is unset, included or excluded;
-    /// a click selects it and steps it from unset to included to excluded and back. In single
-    /// selection mode an element newly included leaves it the only one included. Colours and
-    /// fonts come from <see cref="PeriodicTableStyle"/>.
+    /// A periodic table of the elements 1 to 103: the periodic table of NORVOLOR.Controls, its
+    /// elements laid out where <see cref="PeriodicTableElement"/> places them. Each element is
+    /// unset, included or excluded; a click selects it and steps it from unset to included to
+    /// excluded and back. In single selection mode an element newly included leaves it the only
+    /// one included. Colours and fonts come from <see cref="PeriodicTableStyle"/>.
     /// </summary>
     public class PeriodicTableControl : UserControl, INotifyPropertyChanged
     {
@@ -39,41 +41,31 @@ namespace NORVOLOR.Extender.Controls
             SelectionMode = SelectionMode.Single;
             Background = new SolidColorBrush(PeriodicTableStyle.BackgroundColor);
 
-            var grid = new Grid();
-            for (int i = 0; i < 18; i++)
-            {
-                grid.ColumnDefinitions.Add(new ColumnDefinition());
-            }
-
-            for (int i = 0; i < 10; i++)
-            {
-                grid.RowDefinitions.Add(new RowDefinition { Height = i == 7 ? new GridLength(6) : new GridLength(1, GridUnitType.Star) });
-            }
-
+            var table = new PeriodicTable { ItemsPanel = new ItemsPanelTemplate(new FrameworkElementFactory(typeof(ElementPanel))) };
+            table.Background = Brushes.Transparent;
+            ScrollViewer.SetHorizontalScrollBarVisibility(table, ScrollBarVisibility.Disabled);
+            ScrollViewer.SetVerticalScrollBarVisibility(table, ScrollBarVisibility.Disabled);
             for (int z = 1; z <= LastElement; z++)
             {
-                int row, column;
-                GetPosition(z, out row, out column);
+                var info = LookupElementInfo(z);
                 var cell = new Border
                 {
                     Margin = new Thickness(1),
                     BorderThickness = new Thickness(1),
-                    Tag = z,
+                    Tag = new PeriodicTableElement(z, info.ElementName, info.ElementSymbol),
                     Child = new TextBlock
                     {
-                        Text = LookupElementInfo(z).ElementSymbol,
+                        Text = info.ElementSymbol,
                         HorizontalAlignment = HorizontalAlignment.Center,
                         VerticalAlignment = VerticalAlignment.Center
                     }
                 };
                 cell.MouseLeftButtonUp += OnCellClick;
-                Grid.SetRow(cell, row);
-                Grid.SetColumn(cell, column);
-                grid.Children.Add(cell);
+                table.Items.Add(cell);
                 cells.Add(z, cell);
             }
 
-            Content = grid;
+            Content = table;
             UpdateCells();
         }
 
@@ -217,38 +209,6 @@ namespace NORVOLOR.Extender.Controls
             UpdateCells();
         }
 
-        private static void GetPosition(int z, out int row, out int column)
-        {
-            if (z >= 57 && z <= 71 || z >= 89 && z <= 103)
-            {
-                row = z < 89 ? 8 : 9;
-                column = 2 + z - (z < 89 ? 57 : 89);
-                return;
-            }
-
-            int[] periodStarts = { 1, 3, 11, 19, 37, 55, 87 };
-            int period = periodStarts.Count(s => s <= z) - 1;
-            int offset = z - periodStarts[period];
-            row = period;
-            switch (period)
-            {
-                case 0:
-                    column = z == 1 ? 0 : 17;
-                    break;
-                case 1:
-                case 2:
-                    column = offset < 2 ? offset : offset + 10;
-                    break;
-                case 3:
-                case 4:
-                    column = offset;
-                    break;
-                default:
-                    column = offset < 2 ? offset : offset - 14;
-                    break;
-            }
-        }
-
         private void Move(int z, ObservableCollection<int> target)
         {
             foreach (var list in new[] { IncludedElements, ExcludedElements, UnsetElements })
@@ -267,7 +227,7 @@ namespace NORVOLOR.Extender.Controls
 
         private void OnCellClick(object sender, MouseButtonEventArgs e)
         {
-            int z = (int)((Border)sender).Tag;
+            int z = ((PeriodicTableElement)((Border)sender).Tag).AtomicNumber;
             if (IncludedElements.Contains(z))
             {
                 ExcludeElements(z);
@@ -318,6 +278,41 @@ namespace NORVOLOR.Extender.Controls
         private void RaisePropertyChanged(string propertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        /// <summary>
+        /// Lays the table's cells out in the rows and columns their elements give.
+        /// </summary>
+        private sealed class ElementPanel : Panel
+        {
+            protected override Size MeasureOverride(Size availableSize)
+            {
+                var cell = CellSize(availableSize);
+                foreach (UIElement child in InternalChildren)
+                {
+                    child.Measure(cell);
+                }
+
+                return double.IsInfinity(availableSize.Width) || double.IsInfinity(availableSize.Height)
+                    ? new Size(cell.Width * 18, cell.Height * 9) : availableSize;
+            }
+
+            protected override Size ArrangeOverride(Size finalSize)
+            {
+                var cell = CellSize(finalSize);
+                foreach (UIElement child in InternalChildren)
+                {
+                    var element = (PeriodicTableElement)((Border)((ContentControl)child).Content).Tag;
+                    child.Arrange(new Rect(new Point(element.Column * cell.Width, element.Row * cell.Height), cell));
+                }
+
+                return finalSize;
+            }
+
+            private static Size CellSize(Size size)
+            {
+                return new Size(double.IsInfinity(size.Width) ? 30 : size.Width / 18, double.IsInfinity(size.Height) ? 30 : size.Height / 9);
+            }
         }
     }
 }

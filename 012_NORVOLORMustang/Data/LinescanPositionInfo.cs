@@ -1,11 +1,12 @@
 using System.Windows;
+using NORVOLOR.Mustang.Data.Linescan;
 
 namespace NORVOLOR.Mustang.Data
 {
     /// <summary>
     /// Where a line scan lies on the image: NumberOfPoints points evenly spaced from Start to End.
     /// </summary>
-    public class LinescanPositionInfo
+    public class LinescanPositionInfo : ILinescanPositionInfo
     {
         public LinescanPositionInfo(Point start, Point end, int numberOfPoints)
         {

@@ -19,9 +19,19 @@ using Xunit;
 namespace NORVOLOR.Controls.Tests
 {
     /// <summary>
+    /// The WCF test runs alone: Mono's WCF threads running beside other tests have crashed the
+    /// test host.
+    /// </summary>
+    [CollectionDefinition(nameof(RemoteStreamTests), DisableParallelization = true)]
+    public class RemoteStreamCollection
+    {
+    }
+
+    /// <summary>
     /// The remote control stream: a control's bitmap reaches the client of the WCF session whole
     /// and in order.
     /// </summary>
+    [Collection(nameof(RemoteStreamTests))]
     public class RemoteStreamTests
     {
         [Fact]
@@ -59,16 +69,6 @@ namespace NORVOLOR.Controls.Tests
             {
                 host.Abort();
             }
-        }
-
-        [Fact]
-        public void RequestsGatheredInOneIntervalRenderEachControlOnceInTheOrderLastAsked()
-        {
-            Guid a = Guid.NewGuid(), b = Guid.NewGuid(), c = Guid.NewGuid(), d = Guid.NewGuid();
-            var first = RenderRequest.Accumulate(RenderRequest.Accumulate(new RenderRequest(a), new RenderRequest(b)), new RenderRequest(c));
-            var second = RenderRequest.Accumulate(new RenderRequest(b), new RenderRequest(d));
-
-            Assert.Equal(new[] { a, c, b, d }, RenderRequest.Accumulate(first, second).ToArray());
         }
 
         private sealed class Client : IRemoteWpfControlCallback

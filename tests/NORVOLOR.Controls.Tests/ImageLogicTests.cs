@@ -4,15 +4,16 @@ using System.Windows;
 using NORVOLOR.Mustang.AcquisitionCoordination.Calculators;
 using NORVOLOR.Mustang.Controls.ImageViewers.Microscope.EditorTools;
 using NORVOLOR.Mustang.Data.Regions;
+using NORVOLOR.Mustang.Project.Core.Entity.Data.Image;
 using NORVOLOR.Mustang.Utilities;
 using Xunit;
 
 namespace NORVOLOR.Controls.Tests
 {
     /// <summary>
-    /// The geometry under the microscope image viewer's tools: the oblique line selection's hit
-    /// tests and line edits, and the map-area calculator the calculator selection tool moves and
-    /// resizes its area with.
+    /// The logic under the image viewers and keys: the oblique line selection's hit tests and line
+    /// edits, the map-area calculator the calculator selection tool moves and resizes its area
+    /// with, the key's text contrast and the debounce of the line tool's redraws.
     /// </summary>
     public class ImageLogicTests
     {
@@ -96,6 +97,17 @@ namespace NORVOLOR.Controls.Tests
             calculator.ResizeWidth(ref wider);
             Assert.Equal(0.4, area.ChordRegion.Rectangle.Width, 9);
             Assert.Equal(0.2, area.ChordRegion.Rectangle.Height, 9);
+        }
+
+        [Fact]
+        public void KeyTextContrastIsMeasuredAgainstWhiteAndBlack()
+        {
+            // The customizable key writes white text on a colour whose contrast with white is the
+            // larger: black on white is 21:1, and dark blue stands out more against white.
+            Assert.Equal(21.0, ColorKeyItem.ContrastRatio(0, 0, 0, 255, 255, 255), 9);
+            Assert.Equal(1.0, ColorKeyItem.ContrastRatio(10, 200, 30, 10, 200, 30), 9);
+            Assert.True(ColorKeyItem.ContrastRatio(0, 0, 139, 255, 255, 255) > ColorKeyItem.ContrastRatio(0, 0, 139, 0, 0, 0));
+            Assert.True(ColorKeyItem.ContrastRatio(255, 255, 0, 255, 255, 255) < ColorKeyItem.ContrastRatio(255, 255, 0, 0, 0, 0));
         }
 
         [Fact]

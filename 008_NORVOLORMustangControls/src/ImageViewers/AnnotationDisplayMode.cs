@@ -5,5 +5,6 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers
     ShowNone,
     ShowSelected,
     ShowAll,
+    Highlight,
   }
 }

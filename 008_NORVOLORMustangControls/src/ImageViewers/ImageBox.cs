@@ -57,7 +57,8 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers
             drawingContext.Pop();
         }
 
-        private static void Draw(DrawingContext drawingContext, IImageCorrection image)
+        /// <summary>Draws the corrected image at its image rectangle.</summary>
+        internal static void Draw(DrawingContext drawingContext, IImageCorrection image)
         {
             var rect = ImageViewer.GetImageRectangle(image?.ImageData);
             if (image?.Bitmap != null && !rect.IsEmpty)

@@ -29,7 +29,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers
         /// <summary>Image units to the viewer's pixels.</summary>
         public static readonly DependencyProperty TransformProperty = DependencyProperty.RegisterAttached(
             "Transform", typeof(Transform), typeof(ImageViewer),
-            new FrameworkPropertyMetadata(Transform.Identity, FrameworkPropertyMetadataOptions.Inherits));
+            new FrameworkPropertyMetadata(Transform.Identity, FrameworkPropertyMetadataOptions.Inherits | FrameworkPropertyMetadataOptions.AffectsRender));
 
         /// <summary>A locked viewer is neither panned nor zoomed.</summary>
         public static readonly DependencyProperty LockedProperty = DependencyProperty.RegisterAttached(
@@ -51,7 +51,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers
         /// <summary>The image shown.</summary>
         public static readonly DependencyProperty DisplayImageProperty = DependencyProperty.Register(
             nameof(DisplayImage), typeof(IImageCorrection), typeof(ImageViewer),
-            new FrameworkPropertyMetadata(null, OnDisplayImageChanged));
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender, OnDisplayImageChanged));
 
         /// <summary>The tool that receives the mouse and keys.</summary>
         public static readonly DependencyProperty EditorToolProperty = DependencyProperty.Register(
@@ -65,8 +65,6 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers
         public static readonly DependencyProperty ShadowCursorVisibilityProperty = DependencyProperty.Register(
             nameof(ShadowCursorVisibility), typeof(Visibility), typeof(ImageViewer), new FrameworkPropertyMetadata(Visibility.Collapsed));
 
-        private readonly ImageBox imageBox = new ImageBox();
-
         static ImageViewer()
         {
             FocusableProperty.OverrideMetadata(typeof(ImageViewer), new FrameworkPropertyMetadata(true));
@@ -75,30 +73,34 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers
         public ImageViewer()
         {
             InfoPopup = new Popup { AllowsTransparency = true, Placement = PlacementMode.Relative };
-            AddVisualChild(imageBox);
             SizeChanged += (s, e) => CalculateAndApplyTransform(this, ActualWidth);
         }
 
+        /// <summary>Raised for every change of the viewer's dependency properties, by the property's name.</summary>
         public event PropertyChangedEventHandler PropertyChanged;
 
+        /// <summary>The image shown.</summary>
         public IImageCorrection DisplayImage
         {
             get { return (IImageCorrection)GetValue(DisplayImageProperty); }
             set { SetValue(DisplayImageProperty, value); }
         }
 
+        /// <summary>The tool that receives the mouse and keys; it is loaded when set and unloaded when replaced.</summary>
         public IEditorTool EditorTool
         {
             get { return (IEditorTool)GetValue(EditorToolProperty); }
             set { SetValue(EditorToolProperty, value); }
         }
 
+        /// <summary>The image point marked by the shadow cursor; (-1, -1) for none.</summary>
         public Point ShadowCursorPosition
         {
             get { return (Point)GetValue(ShadowCursorPositionProperty); }
             set { SetValue(ShadowCursorPositionProperty, value); }
         }
 
+        /// <summary>Whether the shadow cursor is shown.</summary>
         public Visibility ShadowCursorVisibility
         {
             get { return (Visibility)GetValue(ShadowCursorVisibilityProperty); }
@@ -108,6 +110,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers
         /// <summary>The popup the information tools write into.</summary>
         public Popup InfoPopup { get; }
 
+        // The accessors of the attached properties above.
         public static Point GetOrigin(DependencyObject d) => (Point)d.GetValue(OriginProperty);
 
         public static void SetOrigin(DependencyObject d, Point value) => d.SetValue(OriginProperty, value);
@@ -168,38 +171,16 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers
             return new Rect(data.Offset.X, data.Offset.Y, data.ImageWidth * data.PixelSize, data.ImageHeight * data.PixelSize);
         }
 
-        /// <summary>Shows the whole image: the field starts at its corner and spans its width.</summary>
-        public void FitToView()
+        /// <summary>
+        /// Draws the image through the transform, over a transparent background that takes the
+        /// mouse everywhere in the viewer; a template's parts are drawn over it.
+        /// </summary>
+        protected override void OnRender(DrawingContext drawingContext)
         {
-            Rect rect = GetImageRectangle(this);
-            if (rect.IsEmpty || rect.Width <= 0)
-            {
-                return;
-            }
-
-            double width = rect.Width;
-            if (ActualWidth > 0 && ActualHeight > 0 && rect.Height / rect.Width > ActualHeight / ActualWidth)
-            {
-                width = rect.Height * ActualWidth / ActualHeight;
-            }
-
-            SetOrigin(this, rect.TopLeft);
-            SetBaseline(this, width);
-        }
-
-        protected override int VisualChildrenCount => Template == null ? 1 : base.VisualChildrenCount;
-
-        protected override Visual GetVisualChild(int index) => Template == null ? imageBox : base.GetVisualChild(index);
-
-        protected override Size ArrangeOverride(Size arrangeBounds)
-        {
-            if (Template == null)
-            {
-                imageBox.Arrange(new Rect(arrangeBounds));
-                return arrangeBounds;
-            }
-
-            return base.ArrangeOverride(arrangeBounds);
+            drawingContext.DrawRectangle(Brushes.Transparent, null, new Rect(RenderSize));
+            drawingContext.PushTransform(GetTransform(this));
+            ImageBox.Draw(drawingContext, DisplayImage);
+            drawingContext.Pop();
         }
 
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
@@ -277,7 +258,6 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers
         {
             var viewer = (ImageViewer)d;
             var image = (IImageCorrection)e.NewValue;
-            viewer.imageBox.DisplayImage = image;
             SetImageRectangle(viewer, GetImageRectangle(image?.ImageData));
         }
 

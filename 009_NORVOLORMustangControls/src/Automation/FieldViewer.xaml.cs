@@ -2,7 +2,6 @@ using NORVOLOR.Mustang.Automation;
 using NORVOLOR.Mustang.Automation.AreasAndLayouts;
 using NORVOLOR.Mustang.Automation.Stage;
 using NORVOLOR.Mustang.Controls.Automation.EditTools;
-using NORVOLOR.Mustang.Controls.Themes.Animation;
 using NORVOLOR.Mustang.Data;
 using NORVOLOR.Mustang.Utilities;
 using System;

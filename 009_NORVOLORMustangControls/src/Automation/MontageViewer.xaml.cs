@@ -1447,7 +1447,7 @@ namespace NORVOLOR.Mustang.Controls.Automation
             if (imageViewer != null)
             {
                 IImageData imageData = imageViewer.DisplayImage.ImageData;
-                baseLine = imageData.ImageWidth * imageData.PixelSize.Width;
+                baseLine = imageData.ImageWidth * imageData.PixelSize;
 
                 Point point = imageData.Offset;
 

@@ -128,7 +128,7 @@ namespace NORVOLOR.Mustang.Controls.ImageKey
             // GenerateTooltipText moved to closure function to avoid using multiple variables for temp names.
             string GetTooltipText(IImageCorrectionLegendInformation legendInformation)
             {
-                string tooltipText = ImageKeyMode == ImageKeyMode.VisibilityToggling ? Resources.ImageKeyTooltipTextForVisibilityTogglingMode : Resources.ImageKeyTooltipDefaultText;
+                string tooltipText = ImageKeyMode == ImageKeyMode.VisibilityToggling ? Properties.Resources.ImageKeyTooltipTextForVisibilityTogglingMode : Properties.Resources.ImageKeyTooltipDefaultText;
                 return string.Format(CultureInfo.CurrentCulture, tooltipText, legendInformation.LongName);
             }
 
@@ -354,14 +354,14 @@ namespace NORVOLOR.Mustang.Controls.ImageKey
 
                 FileDialogSettings fileDialogSettings = new FileDialogSettings()
                 {
-                    Title = Resources.ExportImageDialogTitle,
+                    Title = Properties.Resources.ExportImageDialogTitle,
                     Filters =
                     {
-                        new FileDialogFilter(Resources.ExportImageDialogFilterBitmap, "bmp"),
-                        new FileDialogFilter(Resources.ExportImageDialogFilterGif, "gif"),
-                        new FileDialogFilter(Resources.ExportImageDialogFilterJpg, "jpg;jpeg"),
-                        new FileDialogFilter(Resources.ExportImageDialogFilterPng, "png"),
-                        new FileDialogFilter(Resources.ExportImageDialogFilterTif, "tif;tiff")
+                        new FileDialogFilter(Properties.Resources.ExportImageDialogFilterBitmap, "bmp"),
+                        new FileDialogFilter(Properties.Resources.ExportImageDialogFilterGif, "gif"),
+                        new FileDialogFilter(Properties.Resources.ExportImageDialogFilterJpg, "jpg;jpeg"),
+                        new FileDialogFilter(Properties.Resources.ExportImageDialogFilterPng, "png"),
+                        new FileDialogFilter(Properties.Resources.ExportImageDialogFilterTif, "tif;tiff")
                     },
                     DefaultFileName = RemoveInvalidFileNameCharacters(defaultFileName),
                     DefaultExtension = "png",
@@ -401,7 +401,7 @@ namespace NORVOLOR.Mustang.Controls.ImageKey
                     {
                         using NotificationPublisher notificationPublisher = new NotificationPublisher();
 
-                        DisplayString displayString = DisplayString.Format(() => Resources.ExportFailedAccessDenied);
+                        DisplayString displayString = DisplayString.Format(() => Properties.Resources.ExportFailedAccessDenied);
 
                         notificationPublisher.SendNotification(new NotificationDataPublished(
                             NotificationSenderId,
@@ -417,13 +417,13 @@ namespace NORVOLOR.Mustang.Controls.ImageKey
                         if (FileSystemHelper.IsDiskFullError(exception))
                         {
                             using NotificationPublisher notificationPublisher = new NotificationPublisher();
-                            DisplayString displayString = DisplayString.Format(() => Resources.ExportFailedInsufficientDiskSpace);
+                            DisplayString displayString = DisplayString.Format(() => Properties.Resources.ExportFailedInsufficientDiskSpace);
                             notificationPublisher.SendNotification(new NotificationDataPublished(NotificationSenderId, SaveToImageFileFailedId, displayString, $"Export failed due to insufficient disk space at the save location: {exception.Message}", Severity.Warning));
                         }
                         else
                         {
                             using NotificationPublisher notificationPublisher = new NotificationPublisher();
-                            DisplayString displayString = DisplayString.Format(() => Resources.ExportFailed);
+                            DisplayString displayString = DisplayString.Format(() => Properties.Resources.ExportFailed);
                             notificationPublisher.SendNotification(new NotificationDataPublished(NotificationSenderId, SaveToImageFileFailedId, displayString, $"Export failed: {exception.Message}", Severity.Warning));
                         }
                     }
@@ -447,7 +447,7 @@ namespace NORVOLOR.Mustang.Controls.ImageKey
             catch (Exception exception)
             {
                 using NotificationPublisher notificationPublisher = new NotificationPublisher();
-                DisplayString displayString = DisplayString.Format(() => Resources.ExportFailed);
+                DisplayString displayString = DisplayString.Format(() => Properties.Resources.ExportFailed);
                 notificationPublisher.SendNotification(new NotificationDataPublished(NotificationSenderId, CopyToClipboardFailedId, displayString, $"Export failed: {exception.Message}", Severity.Warning));
             }
         }
@@ -471,11 +471,11 @@ namespace NORVOLOR.Mustang.Controls.ImageKey
                 {
                     FileDialogSettings fileDialogSettings = new FileDialogSettings()
                     {
-                        Title = Resources.ExportImageDataTitle,
+                        Title = Properties.Resources.ExportImageDataTitle,
                         Filters =
                         {
-                            new FileDialogFilter(Resources.CsvFileFilterName, "csv"),
-                            new FileDialogFilter(Resources.TsvFileFilterName, "tsv")
+                            new FileDialogFilter(Properties.Resources.CsvFileFilterName, "csv"),
+                            new FileDialogFilter(Properties.Resources.TsvFileFilterName, "tsv")
                         },
                         DefaultFileName = RemoveInvalidFileNameCharacters(defaultFileName),
                         DefaultExtension = "csv",
@@ -505,7 +505,7 @@ namespace NORVOLOR.Mustang.Controls.ImageKey
                         {
                             using NotificationPublisher notificationPublisher = new NotificationPublisher();
 
-                            DisplayString displayString = DisplayString.Format(() => Resources.ExportFailedAccessDenied);
+                            DisplayString displayString = DisplayString.Format(() => Properties.Resources.ExportFailedAccessDenied);
 
                             notificationPublisher.SendNotification(new NotificationDataPublished(
                                 NotificationSenderId,
@@ -519,13 +519,13 @@ namespace NORVOLOR.Mustang.Controls.ImageKey
                             if (FileSystemHelper.IsDiskFullError(exception))
                             {
                                 using NotificationPublisher notificationPublisher = new NotificationPublisher();
-                                DisplayString displayString = DisplayString.Format(() => Resources.ExportFailedInsufficientDiskSpace);
+                                DisplayString displayString = DisplayString.Format(() => Properties.Resources.ExportFailedInsufficientDiskSpace);
                                 notificationPublisher.SendNotification(new NotificationDataPublished(NotificationSenderId, SaveToCsvTsvFileFailedId, displayString, $"Export failed due to insufficient disk space at the save location: {exception.Message}", Severity.Warning));
                             }
                             else
                             {
                                 using NotificationPublisher notificationPublisher = new NotificationPublisher();
-                                DisplayString displayString = DisplayString.Format(() => Resources.ExportFailed);
+                                DisplayString displayString = DisplayString.Format(() => Properties.Resources.ExportFailed);
                                 notificationPublisher.SendNotification(new NotificationDataPublished(NotificationSenderId, SaveToCsvTsvFileFailedId, displayString, $"Export failed: {exception.Message}", Severity.Warning));
                             }
                         }
@@ -580,7 +580,7 @@ namespace NORVOLOR.Mustang.Controls.ImageKey
                     catch (Exception exception)
                     {
                         using NotificationPublisher notificationPublisher = new NotificationPublisher();
-                        DisplayString displayString = DisplayString.Format(() => Resources.ExportFailed);
+                        DisplayString displayString = DisplayString.Format(() => Properties.Resources.ExportFailed);
                         notificationPublisher.SendNotification(new NotificationDataPublished(NotificationSenderId, CopyToClipboardFailedId, displayString, $"Export failed: {exception.Message}", Severity.Warning));
                     }
                 }

@@ -224,7 +224,7 @@ namespace NORVOLOR.Mustang.Controls.ImageKey
             }
         }
 
-        private void OnHistogramDataChanged(EventPattern<EventArgs> ep)
+        private void OnHistogramDataChanged(EventPattern<object> ep)
         {
             PopulateHistogram();
         }
