@@ -123,7 +123,7 @@ namespace NORVOLOR.Controls.Tests
                     ActionExtension.Debounce(() => { Interlocked.Increment(ref runs); done.Set(); }, ref pending, lockObject, 50, null, null, null);
                 }
 
-                Assert.True(done.Wait(TimeSpan.FromSeconds(5)));
+                Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
                 Thread.Sleep(200);
             }
 

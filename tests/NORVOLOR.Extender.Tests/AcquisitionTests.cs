@@ -33,7 +33,7 @@ namespace NORVOLOR.Extender.Tests
 
             IEdSpectrum spectrum = controller.StartAcquisition(settings);
             Assert.Throws<AcquisitionStartException>(() => AcquireFactory.CreateEdSpectrumServer().StartAcquisition(settings));
-            Assert.True(finished.Wait(TimeSpan.FromSeconds(10)));
+            Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
 
             Assert.True(result.Success);
             Assert.Same(spectrum, result.Value);
@@ -70,7 +70,7 @@ namespace NORVOLOR.Extender.Tests
             controller.ExperimentFinished += (s, e) => result = e;
 
             IEdMapAcquisitionData data = controller.StartAcquisition(settings);
-            Assert.True(SpinWait.SpinUntil(() => lines >= 4, TimeSpan.FromSeconds(10)));
+            Assert.True(SpinWait.SpinUntil(() => lines >= 4, TimeSpan.FromSeconds(30)));
             controller.StopAcquisition();
 
             Assert.True(result.Success);

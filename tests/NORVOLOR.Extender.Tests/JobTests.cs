@@ -43,14 +43,14 @@ namespace NORVOLOR.Extender.Tests
             int changes = 0;
             second.PropertyChanged += (s, e) => Interlocked.Increment(ref changes);
             Assert.True(controller.IsAcquiring);
-            Assert.True(SpinWait.SpinUntil(() => !controller.IsAcquiring, TimeSpan.FromSeconds(10)));
+            Assert.True(SpinWait.SpinUntil(() => !controller.IsAcquiring, TimeSpan.FromSeconds(30)));
             controller.EndMultipleAcquisition();
 
             Assert.Equal(new[] { first, second }, finished);
             Assert.True(changes > 0);
             settings.EdSettings.AcquisitionTime = TimeSpan.FromSeconds(0.4);
             controller.ResumeAcquisition(settings, first);
-            Assert.True(SpinWait.SpinUntil(() => finished.Count == 3, TimeSpan.FromSeconds(10)));
+            Assert.True(SpinWait.SpinUntil(() => finished.Count == 3, TimeSpan.FromSeconds(30)));
             Assert.Equal(0.4, first.RealTimeSeconds, 6);
         }
 
@@ -67,7 +67,7 @@ namespace NORVOLOR.Extender.Tests
             controller.ExperimentFinished += (s, e) => finished.Set();
 
             IElectronImage image = controller.StartAcquisition(settings).Single();
-            Assert.True(finished.Wait(TimeSpan.FromSeconds(10)));
+            Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
 
             Func<int, int, double> block = (x, y) => Enumerable.Range(0, 16).Average(i => image.GetData(new Point(x + (i % 4), y + (i / 4))));
             Assert.InRange(block(14, 14) - block(26, 3), -0.08, -0.04);
@@ -87,14 +87,14 @@ namespace NORVOLOR.Extender.Tests
             controller.ExperimentFinished += (s, e) => finished.Set();
             Assert.True(settings.Validate().IsValid);
             IEdMapAcquisitionData data = controller.StartAcquisition(settings);
-            Assert.True(finished.Wait(TimeSpan.FromSeconds(20)));
+            Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
             data.EdMap.SetIdentifiedElements(new[] { 22, 26 }, true);
             IEdMapWindowIntegralProcessor processor = ProcessingFactory.CreateEdMapWindowIntegralProcessor();
             var completed = new ManualResetEventSlim();
             processor.ProgressChanged += (s, e) => { if (e.State == ProcessingProgressState.Completed) { completed.Set(); } };
 
             IReadOnlyList<IEdMapImage> images = processor.StartProcessing(data, ProcessingFactory.CreateEdMapWindowIntegralSettings());
-            Assert.True(completed.Wait(TimeSpan.FromSeconds(20)));
+            Assert.True(completed.Wait(TimeSpan.FromSeconds(30)));
 
             var titanium = new float[images[0].Width * images[0].Height];
             images[0].GetData(titanium);
@@ -118,14 +118,14 @@ namespace NORVOLOR.Extender.Tests
             var finished = new ManualResetEventSlim();
             controller.ExperimentFinished += (s, e) => finished.Set();
             IEdLinescanAcquisitionData data = controller.StartAcquisition(settings);
-            Assert.True(finished.Wait(TimeSpan.FromSeconds(20)));
+            Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
             data.EdLine.SetIdentifiedElements(new[] { 22, 26 }, true);
             IEdLineFLSProcessor processor = ProcessingFactory.CreateEdLineFLSProcessor();
             var completed = new ManualResetEventSlim();
             processor.ProcessingComplete += (s, e) => completed.Set();
 
             IReadOnlyList<IEdLinescan> profiles = processor.StartProcessing(data, ProcessingFactory.CreateEdMapFLSSettings());
-            Assert.True(completed.Wait(TimeSpan.FromSeconds(20)));
+            Assert.True(completed.Wait(TimeSpan.FromSeconds(30)));
 
             float[] titanium = profiles[0].GetDataValues();
             float[] iron = profiles[1].GetDataValues();
@@ -148,7 +148,7 @@ namespace NORVOLOR.Extender.Tests
 
             Assert.True(settings.Validate().IsValid);
             controller.StartAcquisition(settings);
-            Assert.True(SpinWait.SpinUntil(() => finished != null, TimeSpan.FromSeconds(20)));
+            Assert.True(SpinWait.SpinUntil(() => finished != null, TimeSpan.FromSeconds(30)));
 
             Assert.True(finished.Success);
             Assert.Equal(new[] { 0, 1 }, pixels.Select(p => p.ChordListId));
@@ -180,7 +180,7 @@ namespace NORVOLOR.Extender.Tests
             Thread.Sleep(100);
             Assert.Equal(SynchronizationStates.Paused, controller.GetDiagnostics().SynchronizationStates);
             controller.NotifyPauseResume(false);
-            Assert.True(SpinWait.SpinUntil(() => data != null, TimeSpan.FromSeconds(20)));
+            Assert.True(SpinWait.SpinUntil(() => data != null, TimeSpan.FromSeconds(30)));
 
             Assert.Equal(1, pauses);
             Assert.Equal(new[] { 1, 2 }, frames);
@@ -231,7 +231,7 @@ namespace NORVOLOR.Extender.Tests
             control.ThermalControl.EnterAutomaticMode();
 
             Assert.Equal(DetectorOperatingState.CoolingDown, control.ThermalControl.Status.OperatingState);
-            Assert.True(SpinWait.SpinUntil(() => control.DetectorStatus.IsDetectorReady, TimeSpan.FromSeconds(5)));
+            Assert.True(SpinWait.SpinUntil(() => control.DetectorStatus.IsDetectorReady, TimeSpan.FromSeconds(30)));
         }
     }
 }

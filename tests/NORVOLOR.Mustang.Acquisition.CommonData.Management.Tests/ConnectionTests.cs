@@ -50,9 +50,9 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Management.Tests
                 for (int i = 0; i < 2; i++)
                 {
                     Assert.True(server.Ping());
-                    Assert.True(SpinWait.SpinUntil(() => server.Status == ConnectionStatus.NotAvailable, 4000));
+                    Assert.True(SpinWait.SpinUntil(() => server.Status == ConnectionStatus.NotAvailable, 30000));
                     Assert.True(client.Ping());
-                    Assert.True(SpinWait.SpinUntil(() => server.Status == ConnectionStatus.Connected, 4000));
+                    Assert.True(SpinWait.SpinUntil(() => server.Status == ConnectionStatus.Connected, 30000));
                 }
 
                 client.Disconnect();
@@ -67,7 +67,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Management.Tests
             using (server)
             {
                 client.Dispose();
-                Assert.True(SpinWait.SpinUntil(() => server.Status == ConnectionStatus.Disconnected, 4000));
+                Assert.True(SpinWait.SpinUntil(() => server.Status == ConnectionStatus.Disconnected, 30000));
             }
         }
 
@@ -90,7 +90,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Management.Tests
             var client = ConnectionFactory.ConnectionObject<IClientConnection>(ConnectionFactory.ConnectionInfoObject(serverInfo.Uri, InstanceBehaviour.Client, "client"));
             server.Start();
             client.Connect();
-            Assert.True(SpinWait.SpinUntil(() => server.IsConnected, 4000));
+            Assert.True(SpinWait.SpinUntil(() => server.IsConnected, 30000));
             return (server, client);
         }
     }

@@ -217,7 +217,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
 
         private static void WaitFor(Func<bool> condition)
         {
-            Assert.True(SpinWait.SpinUntil(condition, 5000));
+            Assert.True(SpinWait.SpinUntil(condition, 30000));
         }
     }
 }

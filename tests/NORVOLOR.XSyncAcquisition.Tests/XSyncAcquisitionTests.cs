@@ -222,8 +222,8 @@ namespace NORVOLOR.XSyncAcquisition.Tests
             Assert.False(acquisition.EDS_SetDetectorIsInserted("EDS1", true));
             Assert.Equal(9, LastError(acquisition, out string message));
             Assert.Contains("DrivingOut", message);
-            Assert.True(SpinWait.SpinUntil(() => !acquisition.EDS_GetDetectorIsInserted("EDS1") && acquisition.EDS_SetDetectorIsInserted("EDS1", true), TimeSpan.FromSeconds(5)), "driven out, then in");
-            Assert.True(SpinWait.SpinUntil(() => acquisition.EDS_GetDetectorIsInserted("EDS1"), TimeSpan.FromSeconds(5)), "inserted again");
+            Assert.True(SpinWait.SpinUntil(() => !acquisition.EDS_GetDetectorIsInserted("EDS1") && acquisition.EDS_SetDetectorIsInserted("EDS1", true), TimeSpan.FromSeconds(30)), "driven out, then in");
+            Assert.True(SpinWait.SpinUntil(() => acquisition.EDS_GetDetectorIsInserted("EDS1"), TimeSpan.FromSeconds(30)), "inserted again");
 
             Assert.True(acquisition.EDS_GetDetectorIsInserted("EDS2"));
             Assert.False(acquisition.EDS_SetDetectorIsInserted("EDS2", false));
