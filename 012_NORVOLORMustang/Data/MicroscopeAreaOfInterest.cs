@@ -5,5 +5,7 @@ namespace NORVOLOR.Mustang.Data
     /// </summary>
     public class MicroscopeAreaOfInterest
     {
+        /// <summary>Gets or sets the microscope's conditions when the data was acquired.</summary>
+        public MicroscopeConditions MicroscopeConditions { get; set; }
     }
 }

@@ -11,6 +11,8 @@ using NORVOLOR.Mustang.Data.Ebsd.Crystallography;
 using NORVOLOR.Mustang.Data.Ebsd.PoleFigures;
 using NORVOLOR.Mustang.EBSD.DataAnalysis.PoleFigure;
 using NORVOLOR.Mustang.EbsdProcessing.SystemCalibration;
+using NORVOLOR.Mustang.Notification.Interfaces;
+using NORVOLOR.Mustang.Automation.Montage;
 using NORVOLOR.Mustang.Controls.Remote;
 using NORVOLOR.Remote.Controls;
 using NORVOLOR.Remote.DataStream;
@@ -28,8 +30,8 @@ namespace NORVOLOR.Controls.Tests
     }
 
     /// <summary>
-    /// The remote control stream: a control's bitmap reaches the client of the WCF session whole
-    /// and in order.
+    /// The controls' WCF: a control's bitmap reaches the client of the remote session whole, render
+    /// requests are gathered, and a notification with no service to take it is not an error.
     /// </summary>
     [Collection(nameof(RemoteStreamTests))]
     public class RemoteStreamTests
@@ -68,6 +70,17 @@ namespace NORVOLOR.Controls.Tests
             finally
             {
                 host.Abort();
+            }
+        }
+
+        [Fact]
+        public void NotificationToAnAbsentServiceIsLoggedNotThrown()
+        {
+            // The sphere plot warns of low memory this way; nothing listens at the default address here.
+            using (var publisher = new NotificationPublisher())
+            {
+                publisher.SendNotification(new NotificationDataPublished(78, 1, new DisplayString("Not enough memory"),
+                    "low memory", DateTime.Now, Severity.Warning));
             }
         }
 
@@ -260,6 +273,22 @@ namespace NORVOLOR.Controls.Tests
             public System.Collections.Generic.IEnumerable<Point> GetHighlighted(Euler orientation) => new Point[0];
             public int ScatteredDataArraySize() => 0;
             public void GetScatteredData(int[] pixels) { }
+        }
+    }
+
+    /// <summary>
+    /// The montage viewer redraws once for all the annotation changes gathered in an interval.
+    /// </summary>
+    public class MontageAnnotationChangeTests
+    {
+        [Fact]
+        public void GatheredChangesNameEachImageOnceInTheOrderOfItsFirstChange()
+        {
+            // The rate limit combines the first held change with nothing (null).
+            var first = new AccumulationEventArgs<string>(new AccumulationEventArgs<string>(null, new AccumulationEventArgs<string>("b")), new AccumulationEventArgs<string>("a"));
+            var all = new AccumulationEventArgs<string>(first, new AccumulationEventArgs<string>(new AccumulationEventArgs<string>("b"), new AccumulationEventArgs<string>("c")));
+
+            Assert.Equal(new[] { "b", "a", "c" }, all.AccumulatedEventArgs);
         }
     }
 }

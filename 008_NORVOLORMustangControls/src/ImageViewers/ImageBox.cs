@@ -30,15 +30,31 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers
             set { SetValue(OverlayImageProperty, value); }
         }
 
-        /// <summary>The part of the image in view, in image units.</summary>
+        /// <summary>
+        /// The part of the image in view, in image units: as set (a montage shows only the part of
+        /// a field inside its canvas, and the drawing is clipped to it), else what the transform
+        /// shows of the box.
+        /// </summary>
         public Rect VisibleRect
         {
             get
             {
+                if (!visibleRect.IsEmpty)
+                {
+                    return visibleRect;
+                }
+
                 var inverse = ((Transform)GetValue(ImageViewer.TransformProperty)).Inverse;
                 return inverse == null ? Rect.Empty : inverse.TransformBounds(new Rect(RenderSize));
             }
+            set
+            {
+                visibleRect = value;
+                InvalidateVisual();
+            }
         }
+
+        private Rect visibleRect = Rect.Empty;
 
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
@@ -52,8 +68,16 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers
         protected override void OnRender(DrawingContext drawingContext)
         {
             drawingContext.PushTransform((Transform)GetValue(ImageViewer.TransformProperty));
+            if (!visibleRect.IsEmpty)
+            {
+                drawingContext.PushClip(new RectangleGeometry(visibleRect));
+            }
             Draw(drawingContext, DisplayImage);
             Draw(drawingContext, OverlayImage);
+            if (!visibleRect.IsEmpty)
+            {
+                drawingContext.Pop();
+            }
             drawingContext.Pop();
         }
 

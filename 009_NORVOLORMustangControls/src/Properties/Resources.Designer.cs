@@ -414,7 +414,7 @@ namespace NORVOLOR.Mustang.Controls.Properties {
         }
 
         /// <summary>
-        ///   Looks up a localized string similar to Pole: (x={0}, y={1}, z={2}; θ={3}°, phi={4}°); Intensity: {5}.
+        ///   Looks up a localized string similar to Pole: (x={0:F0}, y={1:F0}){3}Intensity: {2:F2}.
         /// </summary>
         internal static string PoleFigureInfoFormatString {
             get {

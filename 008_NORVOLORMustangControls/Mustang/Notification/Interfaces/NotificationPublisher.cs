@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Net.Sockets;
 using System.ServiceModel;
 using log4net;
 
@@ -32,8 +33,9 @@ namespace NORVOLOR.Mustang.Notification.Interfaces
 
                 channel.SendNotification(notification);
             }
-            catch (Exception e) when (e is CommunicationException || e is TimeoutException)
+            catch (Exception e) when (e is CommunicationException || e is TimeoutException || e is SocketException)
             {
+                // Mono's WCF reports a refused connection as a SocketException.
                 Log.Warn($"Notification {notification.SenderId}/{notification.MessageId} not delivered: {notification.LogMessage}", e);
                 Close();
             }
