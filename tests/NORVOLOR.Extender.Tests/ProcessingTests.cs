@@ -112,7 +112,8 @@ namespace NORVOLOR.Extender.Tests
         }
 
         /// <summary>
-        /// Acquires a spectrum of the steel for a real time, as the harness's measurement tab does.
+        /// Acquires a spectrum of the steel for a real time, as the harness's measurement tab does, with
+        /// the beam put back on the field's centre wherever another test's scan left it.
         /// </summary>
         internal static IEdSpectrum Acquire(double seconds)
         {
@@ -120,6 +121,7 @@ namespace NORVOLOR.Extender.Tests
             settings.EdSettings.AcquisitionMode = EdAcquireMode.RealTime;
             settings.EdSettings.AcquisitionTime = TimeSpan.FromSeconds(seconds);
             settings.ScanSettings.AcquisitionRegion.CreateMicroscopeRegion();
+            NORVOLOR.Instrument.Hardware.Microscope.BeamX = NORVOLOR.Instrument.Hardware.Microscope.BeamY = 0.5;
             IEdSpectrumAcquisitionController controller = AcquireFactory.CreateEdSpectrumServer();
             var finished = new ManualResetEventSlim();
             controller.ExperimentFinished += (s, e) => finished.Set();

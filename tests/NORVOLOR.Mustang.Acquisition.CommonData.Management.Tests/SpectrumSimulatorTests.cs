@@ -22,7 +22,11 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Management.Tests
 
         private static int PeakChannel(int[] counts)
         {
-            return Array.IndexOf(counts, counts.Max());
+            // The centroid of the channels around the highest one, which counting noise moves less
+            // than it moves the highest channel itself.
+            var top = Array.IndexOf(counts, counts.Max());
+            var window = Enumerable.Range(top - 15, 31).Where(c => c >= 0 && c < counts.Length).ToList();
+            return (int)Math.Round(window.Sum(c => (double)c * counts[c]) / window.Sum(c => (double)counts[c]));
         }
 
         [Fact]
