@@ -99,7 +99,8 @@ namespace NORVOLOR.Extender.Tests
         {
             IEdSpectrum spectrum = Acquire(1);
             int[] counts = DataTests.Counts(spectrum);
-            int ironColumn = Array.IndexOf(counts, counts.Max()) * 200 / counts.Length;
+            int peak = Array.IndexOf(counts, counts.Max());
+            int ironColumn = Enumerable.Range(0, 200).First(x => (x + 1) * counts.Length / 200 > peak);
 
             using (System.Drawing.Bitmap bitmap = processing.CreateBitmap(spectrum, 200, 100))
             {
