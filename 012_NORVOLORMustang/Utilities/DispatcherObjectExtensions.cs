@@ -20,5 +20,18 @@ namespace NORVOLOR.Mustang.Utilities
                 dispatcherObject.Dispatcher.Invoke(action);
             }
         }
+
+        /// <summary>Runs the action now when on the object's thread, else queues it on its dispatcher and returns.</summary>
+        public static void ExecuteOnDispatcherThread(this DispatcherObject dispatcherObject, Action action)
+        {
+            if (dispatcherObject.CheckAccess())
+            {
+                action();
+            }
+            else
+            {
+                dispatcherObject.Dispatcher.BeginInvoke(action);
+            }
+        }
     }
 }

@@ -7,27 +7,31 @@ namespace NORVOLOR.Mustang.SpectrumAnalysis.Interfaces
     /// The energies, in keV, of the main X-ray lines by atomic number (index 0 is hydrogen); 0
     /// where an element has no such line in the energy-dispersive range.
     /// </summary>
-    internal static class XrayLineEnergies
+    public static class XrayLineEnergies
     {
-        internal static readonly double[] KAlpha = Parse(
+        /// <summary>The Kα line energies.</summary>
+        public static readonly double[] KAlpha = Parse(
             "0 0 0 0.108 0.183 0.277 0.392 0.525 0.677 0.849 1.041 1.254 1.487 1.740 2.013 2.307 2.622 2.957 3.313 " +
             "3.691 4.090 4.510 4.952 5.414 5.898 6.403 6.930 7.477 8.047 8.638 9.251 9.885 10.543 11.221 11.923 " +
             "12.648 13.394 14.164 14.957 15.774 16.614 17.478 18.367 19.278 20.214 21.175 22.162 23.172 24.207 " +
             "25.270 26.357 27.468 28.610 29.775 30.970 32.191 33.440 34.717 36.023 37.359");
 
-        internal static readonly double[] KBeta = Parse(
+        /// <summary>The Kβ line energies.</summary>
+        public static readonly double[] KBeta = Parse(
             "0 0 0 0 0 0 0 0 0 0 1.071 1.302 1.557 1.836 2.139 2.464 2.816 3.190 3.590 4.013 4.461 4.932 5.427 " +
             "5.947 6.490 7.058 7.649 8.265 8.905 9.572 10.264 10.982 11.726 12.496 13.291 14.112 14.961 15.836 " +
             "16.738 17.668 18.623 19.608 20.619 21.657 22.724 23.819 24.942 26.096 27.276 28.486");
 
-        internal static readonly double[] LAlpha = Parse(
+        /// <summary>The Lα line energies.</summary>
+        public static readonly double[] LAlpha = Parse(
             "0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0.341 0.395 0.452 0.511 0.573 0.637 0.705 0.776 0.851 0.930 " +
             "1.012 1.098 1.188 1.282 1.379 1.480 1.586 1.694 1.806 1.923 2.042 2.166 2.293 2.424 2.558 2.696 2.838 " +
             "2.984 3.133 3.287 3.444 3.605 3.769 3.938 4.110 4.287 4.466 4.651 4.840 5.034 5.230 5.432 5.636 5.846 " +
             "6.057 6.273 6.495 6.720 6.949 7.180 7.416 7.655 7.899 8.146 8.398 8.652 8.911 9.175 9.442 9.713 9.989 " +
             "10.268 10.551 10.839 11.131 11.427 11.727 12.031 12.340 12.652 12.969 13.291 13.615 13.944 14.279 14.618");
 
-        internal static readonly double[] LBeta = Parse(
+        /// <summary>The Lβ line energies.</summary>
+        public static readonly double[] LBeta = Parse(
             "0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0.345 0.400 0.458 0.519 0.583 0.649 0.718 0.791 0.869 0.950 " +
             "1.035 1.125 1.219 1.317 1.419 1.526 1.637 1.752 1.872 1.996 2.124 2.257 2.395 2.538 2.683 2.834 2.990 " +
             "3.151 3.316 3.487 3.662 3.843 4.029 4.221 4.418 4.620 4.828 5.042 5.262 5.489 5.722 5.961 6.205 6.456 " +
@@ -35,7 +39,8 @@ namespace NORVOLOR.Mustang.SpectrumAnalysis.Interfaces
             "11.823 12.213 12.614 13.024 13.447 13.876 14.316 14.770 15.236 15.713 16.202 16.702 17.220 17.750 " +
             "18.294 18.852");
 
-        internal static readonly double[] MAlpha = Parse(
+        /// <summary>The Mα line energies.</summary>
+        public static readonly double[] MAlpha = Parse(
             "0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 0 " +
             "0 0 0 0 0 0 0.833 0.883 0.929 0.978 1.032 1.081 1.131 1.185 1.240 1.293 1.348 1.406 1.462 1.521 1.581 " +
             "1.645 1.710 1.775 1.843 1.910 1.980 2.051 2.123 2.195 2.271 2.346 2.423 2.501 2.577 2.655 2.733 2.811 " +
