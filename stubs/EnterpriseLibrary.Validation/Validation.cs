@@ -19,27 +19,14 @@ namespace Microsoft.Practices.EnterpriseLibrary.Validation
         public ValidationResult(string message, object target, string key, string tag, Validator validator)
         {
             Message = message;
-            Target = target;
             Key = key;
-            Tag = tag;
-            Validator = validator;
         }
 
         /// <summary>Gets the message that describes the failure.</summary>
         public string Message { get; private set; }
 
-        /// <summary>Gets the object on which the validation ran.</summary>
-        public object Target { get; private set; }
-
         /// <summary>Gets the key (property name or path) of the failed value.</summary>
         public string Key { get; private set; }
-
-        /// <summary>Gets the tag of the validator that failed.</summary>
-        public string Tag { get; private set; }
-
-        /// <summary>Gets the validator that reported the failure.</summary>
-        [field: NonSerialized]
-        public Validator Validator { get; private set; }
     }
 
     /// <summary>
@@ -54,12 +41,6 @@ namespace Microsoft.Practices.EnterpriseLibrary.Validation
         public bool IsValid
         {
             get { return results.Count == 0; }
-        }
-
-        /// <summary>Gets the number of failures.</summary>
-        public int Count
-        {
-            get { return results.Count; }
         }
 
         /// <summary>Adds a failure.</summary>

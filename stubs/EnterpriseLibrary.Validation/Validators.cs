@@ -150,8 +150,8 @@ namespace Microsoft.Practices.EnterpriseLibrary.Validation.Validators
         /// <summary>
         /// Initializes a new instance of the <see cref="RangeValidator{T}"/> class.
         /// </summary>
-        public RangeValidator(T lowerBound, RangeBoundaryType lowerBoundType, T upperBound, RangeBoundaryType upperBoundType, string messageTemplate, bool negated = false)
-            : base(messageTemplate, null, negated)
+        public RangeValidator(T lowerBound, RangeBoundaryType lowerBoundType, T upperBound, RangeBoundaryType upperBoundType, string messageTemplate)
+            : base(messageTemplate, null, false)
         {
             rangeChecker = new RangeChecker<T>(lowerBound, lowerBoundType, upperBound, upperBoundType);
         }

@@ -244,14 +244,14 @@ namespace NORVOLOR.Instrument
         /// <summary>Gets where the slide is.</summary>
         public SlideState SlideState { get; private set; } = SlideState.Inserted;
 
-        /// <summary>Gets or sets how long the slide takes to move in or out.</summary>
-        public TimeSpan SlideTravelTime { get; set; } = TimeSpan.FromMilliseconds(200);
+        /// <summary>Gets how long the slide takes to move in or out.</summary>
+        public TimeSpan SlideTravelTime { get; } = TimeSpan.FromMilliseconds(200);
 
-        /// <summary>Gets or sets a value indicating whether the detector's high voltage is on.</summary>
-        public bool IsHighVoltageOn { get; set; } = true;
+        /// <summary>Gets a value indicating whether the detector's high voltage is on.</summary>
+        public bool IsHighVoltageOn { get; } = true;
 
-        /// <summary>Gets or sets the X-rays per second reaching the detector when it is inserted.</summary>
-        public double InputCountRate { get; set; }
+        /// <summary>Gets the X-rays per second reaching the detector when it is inserted.</summary>
+        public double InputCountRate { get; }
 
         /// <summary>
         /// Gets or sets the pulse processor's gain relative to its calibration: an event's channel
@@ -268,8 +268,8 @@ namespace NORVOLOR.Instrument
         /// <summary>Gets the sensor's cooling.</summary>
         public ThermalState ThermalState { get; private set; } = ThermalState.Operating;
 
-        /// <summary>Gets or sets how long the sensor takes to cool down.</summary>
-        public TimeSpan CoolDownTime { get; set; } = TimeSpan.FromMilliseconds(300);
+        /// <summary>Gets how long the sensor takes to cool down.</summary>
+        public TimeSpan CoolDownTime { get; } = TimeSpan.FromMilliseconds(300);
 
         /// <summary>Gets a value indicating whether overload protection is on.</summary>
         public bool OverloadDetectionEnabled { get; private set; } = true;

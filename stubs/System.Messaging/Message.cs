@@ -78,15 +78,8 @@ namespace System.Messaging
     /// <summary>
     /// Writes a message body into a message and reads it back.
     /// </summary>
-    public interface IMessageFormatter : ICloneable
+    public interface IMessageFormatter
     {
-        /// <summary>
-        /// Tells whether the formatter can read the message.
-        /// </summary>
-        /// <param name="message">The message.</param>
-        /// <returns>Whether it can.</returns>
-        bool CanRead(Message message);
-
         /// <summary>
         /// Reads the body of a message.
         /// </summary>
