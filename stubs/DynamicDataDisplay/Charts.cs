@@ -13,7 +13,7 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
     /// <summary>
     /// A range of values.
     /// </summary>
-    public struct Range<T> : IEquatable<Range<T>>
+    public struct Range<T>
     {
         /// <summary>Initializes the range.</summary>
         public Range(T min, T max)
@@ -27,40 +27,6 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
 
         /// <summary>Gets the upper end.</summary>
         public T Max { get; }
-
-        /// <summary>Gets whether both ends are the same.</summary>
-        public bool IsEmpty => EqualityComparer<T>.Default.Equals(Min, Max);
-
-        /// <inheritdoc />
-        public bool Equals(Range<T> other) =>
-            EqualityComparer<T>.Default.Equals(Min, other.Min) && EqualityComparer<T>.Default.Equals(Max, other.Max);
-
-        /// <inheritdoc />
-        public override bool Equals(object obj) => obj is Range<T> other && Equals(other);
-
-        /// <inheritdoc />
-        public override int GetHashCode() => (Min, Max).GetHashCode();
-
-        /// <inheritdoc />
-        public override string ToString() => $"[{Min}, {Max}]";
-    }
-
-    /// <summary>
-    /// Where an axis is placed.
-    /// </summary>
-    public enum AxisPlacement
-    {
-        /// <summary>Left of the graphs.</summary>
-        Left,
-
-        /// <summary>Right of the graphs.</summary>
-        Right,
-
-        /// <summary>Above the graphs.</summary>
-        Top,
-
-        /// <summary>Below the graphs.</summary>
-        Bottom
     }
 
     /// <summary>
@@ -122,9 +88,6 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
         /// <summary>Gets the path of the tick marks.</summary>
         public Path TicksPath { get; }
 
-        /// <summary>Gets the tick values of the last update, in viewport coordinates.</summary>
-        public IList<double> Ticks { get; private set; } = new List<double>();
-
         internal void Update(Viewport2D viewport)
         {
             Children.Clear();
@@ -135,11 +98,11 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
                 return;
             }
             var output = viewport.Output;
-            Ticks = isHorizontal
+            var ticks = isHorizontal
                 ? TickHelper.CreateTicks(visible.XMin, visible.XMax, Math.Max(2, (int)(output.Width / 80)))
                 : TickHelper.CreateTicks(visible.YMin, visible.YMax, Math.Max(2, (int)(output.Height / 40)));
             var geometry = new GeometryGroup();
-            foreach (var tick in Ticks)
+            foreach (var tick in ticks)
             {
                 var viewportPoint = isHorizontal ? new Point(tick, visible.YMin) : new Point(visible.XMin, tick);
                 var screen = transform.ViewportToScreen(viewportPoint);

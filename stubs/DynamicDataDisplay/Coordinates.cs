@@ -90,12 +90,6 @@ namespace Microsoft.Research.DynamicDataDisplay
         public static implicit operator DataRect(Rect rect) =>
             rect.IsEmpty ? Empty : new DataRect(rect.X, rect.Y, rect.Width, rect.Height);
 
-        /// <summary>Compares two rectangles.</summary>
-        public static bool operator ==(DataRect a, DataRect b) => a.Equals(b);
-
-        /// <summary>Compares two rectangles.</summary>
-        public static bool operator !=(DataRect a, DataRect b) => !a.Equals(b);
-
         /// <inheritdoc />
         public bool Equals(DataRect other) =>
             (IsEmpty && other.IsEmpty) ||
@@ -106,9 +100,6 @@ namespace Microsoft.Research.DynamicDataDisplay
 
         /// <inheritdoc />
         public override int GetHashCode() => IsEmpty ? 0 : ToRect().GetHashCode();
-
-        /// <inheritdoc />
-        public override string ToString() => IsEmpty ? "Empty" : ToRect().ToString();
     }
 
     /// <summary>
@@ -227,9 +218,6 @@ namespace Microsoft.Research.DynamicDataDisplay
         /// <summary>Screen to viewport.</summary>
         public static Point ScreenToViewport(this Point pt, CoordinateTransform transform) => transform.ScreenToViewport(pt);
 
-        /// <summary>Viewport to screen.</summary>
-        public static Point ViewportToScreen(this Point pt, CoordinateTransform transform) => transform.ViewportToScreen(pt);
-
         /// <summary>Transforms many data points to the screen.</summary>
         public static List<Point> DataToScreenAsList(this CoordinateTransform transform, IEnumerable<Point> points) =>
             points.Select(transform.DataToScreen).ToList();
@@ -237,17 +225,6 @@ namespace Microsoft.Research.DynamicDataDisplay
         /// <summary>Transforms data points to the viewport.</summary>
         public static IEnumerable<Point> DataToViewport(this IEnumerable<Point> points, DataTransform transform) =>
             points.Select(transform.DataToViewport);
-
-        /// <summary>A viewport rectangle expressed in data coordinates.</summary>
-        public static DataRect ViewportToData(this DataRect rect, CoordinateTransform transform)
-        {
-            if (rect.IsEmpty)
-            {
-                return rect;
-            }
-            return new DataRect(transform.DataTransform.ViewportToData(new Point(rect.XMin, rect.YMin)),
-                                transform.DataTransform.ViewportToData(new Point(rect.XMax, rect.YMax)));
-        }
 
         /// <summary>Scales a rectangle about a point by a ratio (above one zooms out).</summary>
         public static DataRect Zoom(this DataRect rect, Point to, double ratio)
@@ -267,9 +244,6 @@ namespace Microsoft.Research.DynamicDataDisplay
 
         /// <summary>True for NaN.</summary>
         public static bool IsNaN(double d) => double.IsNaN(d);
-
-        /// <summary>Degrees to radians.</summary>
-        public static double DegreesToRadians(double degrees) => degrees * Math.PI / 180.0;
     }
 }
 

@@ -17,9 +17,6 @@ namespace Microsoft.Research.DynamicDataDisplay.DataSources
 
         /// <summary>Gets the current point.</summary>
         void GetCurrent(ref Point p);
-
-        /// <summary>Applies the current item's other mappings to a target.</summary>
-        void ApplyMappings(DependencyObject target);
     }
 
     /// <summary>
@@ -94,10 +91,6 @@ namespace Microsoft.Research.DynamicDataDisplay.DataSources
             public bool MoveNext() => items.MoveNext();
 
             public void GetCurrent(ref Point p) => p = mapping(items.Current);
-
-            public void ApplyMappings(DependencyObject target)
-            {
-            }
 
             public void Dispose() => items.Dispose();
         }

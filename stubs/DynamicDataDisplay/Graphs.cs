@@ -77,8 +77,6 @@ namespace Microsoft.Research.DynamicDataDisplay
         public static readonly DependencyProperty VisiblePointsProperty = DependencyProperty.RegisterAttached(
             "VisiblePoints", typeof(ReadOnlyCollection<Point>), typeof(ViewportElement2D), new FrameworkPropertyMetadata(null));
 
-        private Description description;
-
         /// <summary>Gets the plotter.</summary>
         public Plotter Plotter => Plotter2D;
 
@@ -107,16 +105,9 @@ namespace Microsoft.Research.DynamicDataDisplay
         /// <summary>Gets or sets whether the graph keeps the points it left visible.</summary>
         public bool ProvideVisiblePoints { get; set; }
 
-        /// <summary>Gets the legend description.</summary>
-        public Description Description => description ?? (description = CreateDefaultDescription());
-
         /// <summary>Sets the visible points of a graph.</summary>
         public static void SetVisiblePoints(DependencyObject obj, ReadOnlyCollection<Point> points) =>
             obj.SetValue(VisiblePointsProperty, points);
-
-        /// <summary>Gets the visible points of a graph.</summary>
-        public static ReadOnlyCollection<Point> GetVisiblePoints(DependencyObject obj) =>
-            (ReadOnlyCollection<Point>)obj.GetValue(VisiblePointsProperty);
 
         /// <summary>Gets the current transform.</summary>
         public CoordinateTransform GetTransform() => Viewport?.Transform ?? CoordinateTransform.CreateDefault();
@@ -267,9 +258,6 @@ namespace Microsoft.Research.DynamicDataDisplay
             get => (Pen)GetValue(LinePenProperty);
             set => SetValue(LinePenProperty, value);
         }
-
-        /// <inheritdoc />
-        protected override Description CreateDefaultDescription() => new PenDescription();
 
         /// <summary>Sets the content bounds to the points' bounds.</summary>
         protected override void UpdateCore()

@@ -94,30 +94,27 @@ namespace Microsoft.Research.DynamicDataDisplay
         /// <summary>Builds the layout: left panel, central grid and bottom panel.</summary>
         protected Plotter()
         {
-            MainGrid = new Grid();
-            MainGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-            MainGrid.ColumnDefinitions.Add(new ColumnDefinition());
-            MainGrid.RowDefinitions.Add(new RowDefinition());
-            MainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            var mainGrid = new Grid();
+            mainGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            mainGrid.ColumnDefinitions.Add(new ColumnDefinition());
+            mainGrid.RowDefinitions.Add(new RowDefinition());
+            mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             LeftPanel = new StackPanel { Orientation = Orientation.Horizontal };
             BottomPanel = new StackPanel { Orientation = Orientation.Vertical };
             CentralGrid = new Grid { ClipToBounds = true };
             Grid.SetColumn(CentralGrid, 1);
             Grid.SetColumn(BottomPanel, 1);
             Grid.SetRow(BottomPanel, 1);
-            MainGrid.Children.Add(LeftPanel);
-            MainGrid.Children.Add(CentralGrid);
-            MainGrid.Children.Add(BottomPanel);
-            Content = MainGrid;
+            mainGrid.Children.Add(LeftPanel);
+            mainGrid.Children.Add(CentralGrid);
+            mainGrid.Children.Add(BottomPanel);
+            Content = mainGrid;
             Focusable = true;
             Children = new PlotterChildrenCollection(this);
         }
 
         /// <summary>Gets the children.</summary>
         public PlotterChildrenCollection Children { get; }
-
-        /// <summary>Gets the outer grid.</summary>
-        public Grid MainGrid { get; }
 
         /// <summary>Gets the grid the graphs are drawn in.</summary>
         public Grid CentralGrid { get; }
@@ -168,13 +165,6 @@ namespace Microsoft.Research.DynamicDataDisplay
 
         /// <summary>Gets the current transform.</summary>
         public CoordinateTransform Transform => Viewport.Transform;
-
-        /// <summary>Gets or sets the visible rectangle.</summary>
-        public DataRect Visible
-        {
-            get => Viewport.Visible;
-            set => Viewport.Visible = value;
-        }
     }
 
     /// <summary>
@@ -340,8 +330,5 @@ namespace Microsoft.Research.DynamicDataDisplay
 
         /// <summary>Sets whether the element shows in a legend.</summary>
         public static void SetVisibleInLegend(DependencyObject obj, bool value) => obj.SetValue(VisibleInLegendProperty, value);
-
-        /// <summary>Gets whether the element shows in a legend.</summary>
-        public static bool GetVisibleInLegend(DependencyObject obj) => (bool)obj.GetValue(VisibleInLegendProperty);
     }
 }

@@ -32,9 +32,6 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
     /// </summary>
     public enum CommonFileDialogResult
     {
-        /// <summary>Not shown.</summary>
-        None,
-
         /// <summary>Confirmed.</summary>
         Ok,
 
@@ -228,15 +225,6 @@ namespace Microsoft.WindowsAPICodePack.Dialogs.Controls
     /// </summary>
     public abstract class CommonFileDialogControl
     {
-        /// <summary>Initializes the control.</summary>
-        protected CommonFileDialogControl(string name)
-        {
-            Name = name;
-        }
-
-        /// <summary>Gets the name.</summary>
-        public string Name { get; }
-
         /// <summary>Gets or sets whether the control is shown prominently.</summary>
         public bool IsProminent { get; set; }
     }
@@ -248,7 +236,6 @@ namespace Microsoft.WindowsAPICodePack.Dialogs.Controls
     {
         /// <summary>Initializes the combo box.</summary>
         public CommonFileDialogComboBox(string name)
-            : base(name)
         {
         }
 
@@ -267,10 +254,6 @@ namespace Microsoft.WindowsAPICodePack.Dialogs.Controls
         /// <summary>Initializes the item.</summary>
         public CommonFileDialogComboBoxItem(string text)
         {
-            Text = text;
         }
-
-        /// <summary>Gets the text.</summary>
-        public string Text { get; }
     }
 }
