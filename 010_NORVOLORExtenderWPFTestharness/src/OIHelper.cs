@@ -15,8 +15,9 @@ namespace NORVOLOR.Extender.WPF.Testharness
 {
     /// <summary>
     /// Holds the Extender objects the harness's windows share, each made through the Extender
-    /// factories when it is first asked for, so a licence refusal surfaces at that call; and the
-    /// file helpers.
+    /// factories when it is first asked for; and the file helpers. None of these is licence-checked:
+    /// only AcquireFactory.CreateEdChordListServer and CreateXSyncEdMapServer check the licence,
+    /// and their windows make their own servers.
     /// </summary>
     public static class OIHelper
     {

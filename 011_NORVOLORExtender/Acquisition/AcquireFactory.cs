@@ -44,8 +44,10 @@ namespace NORVOLOR.Extender.Acquisition
         /// Creates an XSync ED map acquisition controller.
         /// </summary>
         /// <returns>A new controller.</returns>
+        /// <exception cref="LicenseCheckException">The high-speed mapping module is not licensed.</exception>
         public static IXSyncEdMapAcquisitionController CreateXSyncEdMapServer()
         {
+            LicenseCheck.AssertExtenderHighSpeedMappingModuleEnable();
             return new XSyncEdMapAcquisitionController();
         }
 
@@ -116,8 +118,10 @@ namespace NORVOLOR.Extender.Acquisition
         /// Creates a chord list acquisition controller.
         /// </summary>
         /// <returns>A new controller.</returns>
+        /// <exception cref="LicenseCheckException">The high-speed mapping module is not licensed.</exception>
         public static IEdChordListAcquisitionController CreateEdChordListServer()
         {
+            LicenseCheck.AssertExtenderHighSpeedMappingModuleEnable();
             return new EdChordListAcquisitionController();
         }
 

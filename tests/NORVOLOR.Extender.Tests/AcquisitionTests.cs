@@ -21,6 +21,13 @@ namespace NORVOLOR.Extender.Tests
     public class AcquisitionTests
     {
         [Fact]
+        public void ChordListAndXSyncMapServersRefuseWithoutTheHighSpeedMappingLicence()
+        {
+            Assert.Throws<LicenseCheckException>(() => AcquireFactory.CreateEdChordListServer());
+            Assert.Throws<LicenseCheckException>(() => AcquireFactory.CreateXSyncEdMapServer());
+        }
+
+        [Fact]
         public void ElapsedTimeSpectrumEndsAtItsRealTimeAndHoldsTheHardwareUntilThen()
         {
             IEdSpectrumSettings settings = AcquireFactory.CreateEdSpectrumSettings();
@@ -47,7 +54,7 @@ namespace NORVOLOR.Extender.Tests
         public void MapSettingsOutsideTheCapabilitiesOrWithoutAChordListAreRefused()
         {
             IXSyncEdMapSettings settings = AcquireFactory.CreateXSyncEdMapSettings();
-            IXSyncEdMapAcquisitionController controller = AcquireFactory.CreateXSyncEdMapServer();
+            IXSyncEdMapAcquisitionController controller = new XSyncEdMapAcquisitionController();
             var error = Assert.Throws<InvalidSettingsException>(() => controller.StartAcquisition(settings));
             Assert.Contains("chord list", error.Message);
 
@@ -63,7 +70,7 @@ namespace NORVOLOR.Extender.Tests
             Hardware.Microscope.PixelDwellTime = TimeSpan.FromMilliseconds(1);
             IXSyncEdMapSettings settings = AcquireFactory.CreateXSyncEdMapSettings();
             settings.XSyncSettings.AcquisitionRegion.CreateChordListRegion(new ChordList(Enumerable.Range(0, 100).Select(y => new Chord(0, y, 20)), 0.01));
-            IXSyncEdMapAcquisitionController controller = AcquireFactory.CreateXSyncEdMapServer();
+            IXSyncEdMapAcquisitionController controller = new XSyncEdMapAcquisitionController();
             int lines = 0;
             AcquisitionFinishedEventArgs<IEdMapAcquisitionData> result = null;
             controller.ExperimentStarting += (s, e) => e.Value.EdMap.DataChanged += (m, c) => Interlocked.Increment(ref lines);

@@ -140,7 +140,7 @@ namespace NORVOLOR.Extender.Tests
             IEdChordListSettings settings = AcquireFactory.CreateEdChordListSettings();
             settings.ChordLists = new[] { new ChordList(new[] { new Chord(32, 32, 1) }, PixelSize), new ChordList(new[] { new Chord(40, 32, 1) }, PixelSize) };
             settings.EdSettings.AcquisitionTime = TimeSpan.FromSeconds(0.5);
-            IEdChordListAcquisitionController controller = AcquireFactory.CreateEdChordListServer();
+            IEdChordListAcquisitionController controller = new EdChordListAcquisitionController();
             var pixels = new List<IPixelSEMQuantStatus>();
             AcquisitionFinishedEventArgs finished = null;
             controller.PixelProcessed += (s, e) => pixels.Add(e.Value);
@@ -167,7 +167,7 @@ namespace NORVOLOR.Extender.Tests
             settings.XSyncSettings.SyncSettings.DwellTimeMicroSeconds = 500;
             settings.XSyncSettings.FrameCount = 2;
             settings.XSyncSettings.AcquisitionRegion.CreateRectangleRegion(new System.Windows.Rect(0.5, 0.5, 0.25, 0.25), PixelSize);
-            IXSyncEdMapAcquisitionController controller = AcquireFactory.CreateXSyncEdMapServer();
+            IXSyncEdMapAcquisitionController controller = new XSyncEdMapAcquisitionController();
             var frames = new List<int>();
             int pauses = 0;
             IEdMapAcquisitionData data = null;

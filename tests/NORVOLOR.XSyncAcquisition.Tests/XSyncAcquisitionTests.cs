@@ -153,7 +153,7 @@ namespace NORVOLOR.XSyncAcquisition.Tests
             const int NumberOfSpectra = 5000;
             Hardware.Microscope.PixelDwellTime = TimeSpan.FromTicks(1000);
             IXSyncEdMapSettings mapSettings = AcquireFactory.CreateXSyncEdMapSettings();
-            IXSyncEdMapAcquisitionController mapController = AcquireFactory.CreateXSyncEdMapServer();
+            IXSyncEdMapAcquisitionController mapController = new XSyncEdMapAcquisitionController();
             var acquisition = new XSyncAcquisition(mapSettings, AcquireFactory.CreateEdSpectrumSettings(), AcquireFactory.CreateEdSpectrumServer(), mapController);
             IEdMap map = null;
             mapController.ExperimentStarting += (s, e) => map = e.Value.EdMap;
