@@ -32,6 +32,14 @@ namespace NORVOLOR.Extender.MonitorControl
             {
                 get { return detector.DeadTimePercent; }
             }
+
+            /// <summary>
+            /// Gets the device, its output rate and its dead time, as the status bar shows them.
+            /// </summary>
+            public override string ToString()
+            {
+                return $"{detector.EdDeviceId}: {OutputRate} cps, {DeadTime:F1} % dead time";
+            }
         }
     }
 }

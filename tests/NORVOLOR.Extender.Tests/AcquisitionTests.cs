@@ -28,6 +28,44 @@ namespace NORVOLOR.Extender.Tests
         }
 
         [Fact]
+        public void NewSpectrumTakesItsEnergyScaleFromTheSettingsUnlessTheRangeIsAutomatic()
+        {
+            foreach (EdDetector detector in Hardware.EdDetectors)
+            {
+                detector.EnergyRange = 20;
+            }
+
+            IEdSpectrumSettings settings = AcquireFactory.CreateEdSpectrumSettings();
+            settings.EdSettings.EnergyRange = 10;
+            settings.EdSettings.AutoEnergyRange = true;
+            IEdSpectrumAcquisitionController controller = AcquireFactory.CreateEdSpectrumServer();
+            var spectrum = (EdSpectrum)controller.StartAcquisition(settings);
+            controller.StopAcquisition();
+            // An earlier energy calibration may have scaled the range by a few percent.
+            Assert.InRange(spectrum.ChannelWidth * settings.EdSettings.NumberOfChannels, 19, 21);
+
+            settings.EdSettings.AutoEnergyRange = false;
+            spectrum = (EdSpectrum)controller.StartAcquisition(settings);
+            controller.StopAcquisition();
+            Assert.InRange(spectrum.ChannelWidth * settings.EdSettings.NumberOfChannels, 9.5, 10.5);
+        }
+
+        [Fact]
+        public void ThePrimaryDeviceMayBeOneTheCallerEnablesNextButNotAnUnknownOne()
+        {
+            IEdSettings settings = AcquireFactory.CreateEdSpectrumSettings().EdSettings;
+            EdHardwareId second = settings.IsHardwareEnabled.Keys.Last();
+            settings.EnableDevice(second, false);
+
+            settings.PrimaryHardwareId = second;
+            settings.EnableDevice(second, true);
+
+            Assert.Equal(second, settings.PrimaryHardwareId);
+            Assert.Equal(second, EdHardware.Enabled(settings).Select(EdHardware.Id).First());
+            Assert.Throws<InvalidOperationException>(() => settings.PrimaryHardwareId = new EdHardwareId("EDS9", "EDS9"));
+        }
+
+        [Fact]
         public void ElapsedTimeSpectrumEndsAtItsRealTimeAndHoldsTheHardwareUntilThen()
         {
             IEdSpectrumSettings settings = AcquireFactory.CreateEdSpectrumSettings();

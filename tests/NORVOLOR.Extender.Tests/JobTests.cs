@@ -155,6 +155,7 @@ namespace NORVOLOR.Extender.Tests
             Assert.Equal(new[] { 32, 40 }, pixels.Select(p => p.PixelX));
             Assert.All(pixels, p => Assert.Equal(100, p.QuantStatus.Results.Sum(r => r.WeightPercent), 6));
             Assert.All(pixels, p => Assert.Equal(26, p.QuantStatus.Results.OrderByDescending(r => r.WeightPercent).First().AtomicNumber));
+            Assert.All(pixels, p => Assert.Equal(QuantAnalysisStatus.Pending, p.QuantStatus.Status));
             settings.ChordLists = new ChordList[0];
             Assert.Throws<InvalidSettingsException>(() => controller.StartAcquisition(settings));
         }
@@ -208,6 +209,7 @@ namespace NORVOLOR.Extender.Tests
                 Assert.False(control.DetectorStatus.IsDetectorReady);
                 Assert.Equal(1, changes);
                 Assert.Contains(monitor.EdStatus.Values, s => s.OutputRate == 0);
+                Assert.Contains(monitor.EdStatus, p => p.Value.ToString() == $"{p.Key}: 0 cps, 0.0 % dead time");
                 Assert.Contains(controls, c => c.ShutterControl == null);
             }
             finally

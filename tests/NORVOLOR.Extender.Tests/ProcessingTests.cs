@@ -69,6 +69,11 @@ namespace NORVOLOR.Extender.Tests
             Assert.Equal(26, status.Results.OrderByDescending(r => r.WeightPercent).First().AtomicNumber);
             Assert.All(status.Results, r => Assert.True(r.IsQuantLine && r.LineType == "K" && r.WeightPercentSigma > 0));
 
+            // Removing an element that is not in the list (0 is the harness's start state) changes nothing.
+            settings.SetDeconvolutionElement(0, false);
+            settings.SetDeconvolutionElement(25, false);
+            Assert.Empty(settings.DeconvolutionElements);
+            Assert.Throws<ArgumentOutOfRangeException>(() => settings.SetDeconvolutionElement(0, true));
             settings.SetDeconvolutionElement(25, true);
             settings.Thresholding = true;
             settings.SigmaLevel = 3;

@@ -103,12 +103,9 @@ namespace NORVOLOR.XSyncAcquisition.Tests
             Assert.False(acquisition.EDS_EnableDevice("EDS1", false));
             Assert.True(acquisition.EDS_IsDeviceEnabled("EDS1"));
 
-            // A disabled device cannot be primary, and an unknown one is not found.
-            Assert.False(acquisition.EDS_SetPrimaryDevice("EDS2"));
-            Assert.Equal(2, LastError(acquisition, out string message));
-            Assert.Contains("not an enabled ED device", message);
+            // An unknown device is not found.
             Assert.False(acquisition.EDS_IsDeviceEnabled("EDS9"));
-            Assert.Equal(8, LastError(acquisition, out message));
+            Assert.Equal(8, LastError(acquisition, out string message));
             Assert.Equal(Resources.DetectorNotFound, message);
         }
 

@@ -187,6 +187,7 @@ namespace NORVOLOR.Extender.Acquisition.Ed
                         {
                             var pixel = new Chord(x, chord.Y, 1);
                             EdSpectrum spectrum = EdHardware.CreateSpectrum(edSettings, segments.Values.ToList());
+                            spectrum.IsAcquiring = true;
                             var map = new EdMap(new ChordListRegion(new ChordList(new[] { pixel }, chordLists[id].PixelSize)), edSettings.NumberOfChannels, segments.Keys, spectrum.ZeroChannelValue);
                             if (!PixelScan.Scan(pixel, (px, py) => PixelScan.Centre(px, py, chordLists[id].PixelSize), dwell, segments, map, spectrum, stop))
                             {

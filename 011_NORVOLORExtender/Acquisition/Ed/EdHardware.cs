@@ -101,10 +101,12 @@ namespace NORVOLOR.Extender.Acquisition.Ed
         public static Dictionary<EdHardwareId, double> EnergyScale { get; } = Detectors.Keys.ToDictionary(id => id, id => 1.0);
 
         /// <summary>
-        /// Creates an empty spectrum on the energy scale of the first (primary) device.
+        /// Creates an empty spectrum on the energy scale of the first (primary) device, over the
+        /// settings' energy range (the device's own with AutoEnergyRange).
         /// </summary>
         public static EdSpectrum CreateSpectrum(IEdSettings settings, List<EdDetector> detectors)
         {
+            int energyRange = settings.AutoEnergyRange ? detectors[0].EnergyRange : settings.EnergyRange;
             double scale;
             lock (EnergyScale)
             {
@@ -113,8 +115,8 @@ namespace NORVOLOR.Extender.Acquisition.Ed
 
             return new EdSpectrum(
                 settings.NumberOfChannels,
-                scale * ZeroChannelValue(detectors[0], detectors[0].EnergyRange),
-                scale * detectors[0].EnergyRange / (double)settings.NumberOfChannels);
+                scale * ZeroChannelValue(detectors[0], energyRange),
+                scale * energyRange / (double)settings.NumberOfChannels);
         }
 
         /// <summary>

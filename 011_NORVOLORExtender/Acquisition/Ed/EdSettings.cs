@@ -59,10 +59,9 @@ namespace NORVOLOR.Extender.Acquisition.Ed
 
             set
             {
-                bool isEnabled;
-                if (value == null || !isHardwareEnabled.TryGetValue(value, out isEnabled) || !isEnabled)
+                if (value == null || !isHardwareEnabled.ContainsKey(value))
                 {
-                    throw new InvalidOperationException($"{value} is not an enabled ED device.");
+                    throw new InvalidOperationException($"{value} is not an ED device.");
                 }
 
                 primaryHardwareId = value;

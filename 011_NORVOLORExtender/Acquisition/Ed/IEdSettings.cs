@@ -31,7 +31,7 @@ namespace NORVOLOR.Extender.Acquisition.Ed
         /// <summary>
         /// Gets or sets the primary device, whose zero peak sets the spectra's energy offset.
         /// </summary>
-        /// <exception cref="InvalidOperationException">The device is unknown or not enabled.</exception>
+        /// <exception cref="InvalidOperationException">The device is unknown.</exception>
         EdHardwareId PrimaryHardwareId { get; set; }
 
         /// <summary>Gets or sets a value indicating whether the devices choose the energy range.</summary>

@@ -121,7 +121,7 @@ namespace NORVOLOR.Extender.Processing.Quant
         /// </summary>
         /// <param name="atomicNumber">The element.</param>
         /// <param name="include">Whether it is fitted.</param>
-        /// <exception cref="System.ArgumentOutOfRangeException">No such element.</exception>
+        /// <exception cref="System.ArgumentOutOfRangeException">No such element to add.</exception>
         void SetDeconvolutionElement(int atomicNumber, bool include);
 
         /// <summary>

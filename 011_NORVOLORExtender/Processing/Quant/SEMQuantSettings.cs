@@ -72,7 +72,7 @@ namespace NORVOLOR.Extender.Processing.Quant
 
         private static void Set(SortedSet<int> set, int atomicNumber, bool include)
         {
-            if (atomicNumber < 1 || atomicNumber > ElementProperties.MaximumAtomicNumber)
+            if (include && (atomicNumber < 1 || atomicNumber > ElementProperties.MaximumAtomicNumber))
             {
                 throw new ArgumentOutOfRangeException(nameof(atomicNumber), atomicNumber, "No such element.");
             }
