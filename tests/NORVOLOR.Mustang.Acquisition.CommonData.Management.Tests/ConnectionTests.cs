@@ -61,11 +61,13 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Management.Tests
         }
 
         [Fact]
-        public void TcpStatusShowsALostPeer()
+        public void TcpStatusShowsAPeerLostWhileTheServerWaitsForAPing()
         {
             var (server, client) = ConnectedPair(Dns.GetHostName());
             using (server)
             {
+                Assert.True(server.Ping());
+                Assert.True(SpinWait.SpinUntil(() => server.Status == ConnectionStatus.NotAvailable, 30000));
                 client.Dispose();
                 Assert.True(SpinWait.SpinUntil(() => server.Status == ConnectionStatus.Disconnected, 30000));
             }

@@ -51,6 +51,26 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Management.Tests
         }
 
         [Fact]
+        public void OneUpdateOfBothStatesFiresNoActionsWhenNeitherEndIsInterlocked()
+        {
+            var detector = new Detector { GetSafeState = true, GetInterlockedSlideState = true };
+            using (var interlock = new SoftwareInterlock(Guid.NewGuid().ToString()))
+            {
+                interlock.RegisterInterlockedDevice(detector);
+                var calls = Record(interlock);
+
+                detector.GetSafeState = false;
+                detector.GetInterlockedSlideState = false;
+                interlock.UpdateDetectorState();
+                detector.GetSafeState = true;
+                detector.GetInterlockedSlideState = true;
+                interlock.UpdateDetectorState();
+
+                Assert.Empty(calls);
+            }
+        }
+
+        [Fact]
         public void StateIsUnknownAndNotInterlockedUntilADeviceIsRegisteredOnce()
         {
             using (var interlock = new SoftwareInterlock(Guid.NewGuid().ToString()))

@@ -5,6 +5,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Capabilities;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Ed.Detector;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag;
+    using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.PropertyObjectManagers.Generic;
     using Xunit;
 
     /// <summary>
@@ -67,6 +68,20 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
 
             bag.Dispose();
             Assert.False(PropertyBagInventory.Instance.Contains(bag.Reference.ToString()));
+        }
+
+        [Fact]
+        public void StoredProperty_FirstReadOfAnUnsetValueNotifiesTheDefault()
+        {
+            var bag = new PropertyBag("Detector", true);
+            var stored = (PropertyObjectManagerLocalStoredProperty<string>)bag.AddBagStoredProperty(DetectorPropertyId.ElectronicsId, "E1");
+            PropertyObjectChangedEventArgs seen = null;
+            bag.PropertyChanged += (s, e) => seen = e;
+
+            stored.ClearCache();
+
+            Assert.Equal("E1", bag.GetValue<string>("ElectronicsId"));
+            Assert.Equal("E1", seen.State);
         }
 
         [Fact]

@@ -85,9 +85,15 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Management.Communication
                         // While this flag is set, Status reports NotAvailable.
                         listeningForPing = true;
                         Log.DebugExt(() => $"SERVER: Ready to receive ping from {ConnectionInfo.Uri}");
-                        serverPing = reader.ReadInt64();
+                        try
+                        {
+                            serverPing = reader.ReadInt64();
+                        }
+                        finally
+                        {
+                            listeningForPing = false;
+                        }
                         Log.DebugExt(() => $"SERVER: Received ping: {serverPing}, from {ConnectionInfo.Uri}");
-                        listeningForPing = false;
                     }
 
                     using (var writer = new BinaryWriter(CommunicationStream, Encoding.Unicode, true))

@@ -174,7 +174,10 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Management.SoftwareInterlockin
             if (device == null)
                 return;
             // Setting these may change CurrentState and so fire OnInterlockStateChanged on this
-            // thread.
+            // thread. The state that leaves the interlock is set first, so that no interlocked
+            // state shows between the two.
+            if (device.GetInterlockedSlideState == false)
+                detectorCondition.InsertionState = false;
             detectorCondition.SafeState = device.GetSafeState;
             detectorCondition.InsertionState = device.GetInterlockedSlideState;
         }

@@ -55,9 +55,9 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.PropertyObj
             {
                 // initial get value - set default
                 cachedValue = new PropertyObject(PropertyObjectInfo, defaultValue, NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.PropertyObjectManagers.PropertyObjectManager.NextRef(), DateTime.Now);
-                // Reading an unset value stores the default and raises a change notice, so the
-                // first read after ClearCache notifies listeners.
-                OnPropertyValueChanged(PropertyObjectInfo.FullPath);
+                // Reading an unset value stores the default and raises a change notice carrying
+                // it, so the first read after ClearCache notifies listeners.
+                OnPropertyValueChanged(defaultValue);
                 value = defaultValue;
             }
 
