@@ -14,22 +14,6 @@ namespace NORVOLOR.Instrument.Saturn
     {
         private readonly List<NetworkStream> consumers = new List<NetworkStream>();
 
-        private readonly List<string> clientIds = new List<string>();
-
-        /// <summary>
-        /// Gets the ids the consumers sent in their handshakes.
-        /// </summary>
-        public IList<string> ClientIds
-        {
-            get
-            {
-                lock (consumers)
-                {
-                    return clientIds.ToArray();
-                }
-            }
-        }
-
         /// <summary>
         /// Streams <paramref name="data"/> to every consumer that has completed its handshake.
         /// </summary>
@@ -58,7 +42,6 @@ namespace NORVOLOR.Instrument.Saturn
                 writer.WriteLine(clientId);
                 writer.Flush();
                 consumers.Add(stream);
-                clientIds.Add(clientId);
             }
 
             try

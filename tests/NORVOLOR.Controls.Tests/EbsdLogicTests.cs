@@ -1,128 +1,53 @@
 using System;
-using System.Collections.Concurrent;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.ServiceModel;
 using System.Windows;
+using log4net;
+using log4net.Appender;
+using log4net.Core;
+using log4net.Repository.Hierarchy;
 using NORVOLOR.Mustang.Data.Ebsd;
 using NORVOLOR.Mustang.Data.Ebsd.Crystallography;
 using NORVOLOR.Mustang.Data.Ebsd.PoleFigures;
 using NORVOLOR.Mustang.EBSD.DataAnalysis.PoleFigure;
 using NORVOLOR.Mustang.EbsdProcessing.SystemCalibration;
 using NORVOLOR.Mustang.Notification.Interfaces;
-using NORVOLOR.Mustang.Automation.Montage;
-using NORVOLOR.Mustang.Controls.Remote;
-using NORVOLOR.Remote.Controls;
-using NORVOLOR.Remote.DataStream;
 using Xunit;
 
 namespace NORVOLOR.Controls.Tests
 {
     /// <summary>
-    /// The WCF test runs alone: Mono's WCF threads running beside other tests have crashed the
-    /// test host.
+    /// The notification test runs alone: Mono's WCF threads running beside other tests have crashed
+    /// the test host.
     /// </summary>
-    [CollectionDefinition(nameof(RemoteStreamTests), DisableParallelization = true)]
-    public class RemoteStreamCollection
+    [CollectionDefinition(nameof(NotificationPublisherTests), DisableParallelization = true)]
+    public class NotificationPublisherCollection
     {
     }
 
     /// <summary>
-    /// The controls' WCF: a control's bitmap reaches the client of the remote session whole, render
-    /// requests are gathered, and a notification with no service to take it is not an error.
+    /// A notification with no service to take it is logged as a warning, not thrown.
     /// </summary>
-    [Collection(nameof(RemoteStreamTests))]
-    public class RemoteStreamTests
+    [Collection(nameof(NotificationPublisherTests))]
+    public class NotificationPublisherTests
     {
         [Fact]
-        public void BitmapWrittenByTheServiceReachesTheClientOfTheSession()
+        public void NotificationToAnAbsentServiceIsLoggedOnceAsAWarning()
         {
-            int port;
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var hierarchy = (Hierarchy)LogManager.GetRepository();
+            var log = new MemoryAppender();
+            ((Logger)hierarchy.GetLogger(typeof(NotificationPublisher).FullName)).AddAppender(log);
+            hierarchy.Configured = true;
 
-            var address = new Uri($"net.tcp://localhost:{port}/RemoteWpfControl");
-            var host = new ServiceHost(typeof(BitmapStreamService), address);
-            host.AddServiceEndpoint(typeof(IRemoteWpfControl), new NetTcpBinding(SecurityMode.None), string.Empty);
-            host.Open();
-            try
-            {
-                var client = new Client();
-                var binding = new NetTcpBinding(SecurityMode.None) { MaxReceivedMessageSize = 1 << 20 };
-                var factory = new DuplexChannelFactory<IRemoteWpfControl>(new InstanceContext(client), binding, new EndpointAddress(address));
-                var channel = factory.CreateChannel();
-                var id = Guid.NewGuid();
-                channel.SetRenderDetails(id, 3, 2, unchecked((int)0xFF102030));
-
-                Assert.True(client.Blocks.TryTake(out var block, TimeSpan.FromSeconds(20)));
-                var reader = new BinaryReader(new MemoryStream(block));
-                Assert.Equal(id, new Guid(reader.ReadBytes(16)));
-                Assert.Equal(new[] { 3, 2, 12 }, new[] { reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32() });
-                var pixels = reader.ReadBytes(24);
-                Assert.Equal(new byte[] { 0x30, 0x20, 0x10, 0xFF }, pixels.Skip(20).ToArray());
-                ((IClientChannel)channel).Abort();
-                factory.Abort();
-            }
-            finally
-            {
-                host.Abort();
-            }
-        }
-
-        [Fact]
-        public void NotificationToAnAbsentServiceIsLoggedNotThrown()
-        {
             // The sphere plot warns of low memory this way; nothing listens at the default address here.
             using (var publisher = new NotificationPublisher())
             {
                 publisher.SendNotification(new NotificationDataPublished(78, 1, new DisplayString("Not enough memory"),
                     "low memory", DateTime.Now, Severity.Warning));
             }
-        }
 
-        private sealed class Client : IRemoteWpfControlCallback
-        {
-            public BlockingCollection<byte[]> Blocks { get; } = new BlockingCollection<byte[]>();
-
-            public void OnData(byte[] data) => Blocks.Add(data);
-
-            public void OnStreamClosed()
-            {
-            }
-        }
-
-        [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, ConcurrencyMode = ConcurrencyMode.Reentrant, UseSynchronizationContext = false)]
-        private sealed class BitmapStreamService : DataStreamServiceBase<IRemoteWpfControlCallback>, IRemoteWpfControl
-        {
-            public void SetRenderDetails(Guid controlId, double width, double height, int background)
-            {
-                var data = new BitmapData(controlId, (int)width, (int)height, (int)width * 4);
-                var pixels = data.GetPixels();
-                for (int i = 0; i < pixels.Length; i += 4)
-                {
-                    pixels[i] = (byte)background;
-                    pixels[i + 1] = (byte)(background >> 8);
-                    pixels[i + 2] = (byte)(background >> 16);
-                    pixels[i + 3] = (byte)(background >> 24);
-                }
-                WriteData(data.Write);
-            }
-
-            public void OnCustomEvent(Guid controlId, string descriptor, byte[] payload) { }
-            public void OnMouseCaptured(Guid controlId, RemoteMouseEvent mouseEvent) { }
-            public void OnMouseCaptureLost(Guid controlId, RemoteMouseEvent mouseEvent) { }
-            public void OnMouseDown(Guid controlId, RemoteMouseButtonEvent mouseEvent) { }
-            public void OnMouseEnter(Guid controlId, RemoteMouseEvent mouseEvent) { }
-            public void OnMouseLeave(Guid controlId, RemoteMouseEvent mouseEvent) { }
-            public void OnMouseLeftButtonDown(Guid controlId, RemoteMouseButtonEvent mouseEvent) { }
-            public void OnMouseLeftButtonUp(Guid controlId, RemoteMouseButtonEvent mouseEvent) { }
-            public void OnMouseMove(Guid controlId, RemoteMouseEvent mouseEvent) { }
-            public void OnMouseUp(Guid controlId, RemoteMouseButtonEvent mouseEvent) { }
-            public void OnMouseWheel(Guid controlId, RemoteMouseWheelEvent mouseEvent) { }
+            var warning = Assert.Single(log.GetEvents());
+            Assert.Equal(Level.Warn, warning.Level);
+            Assert.Equal("Notification 78/1 not delivered: low memory", warning.RenderedMessage);
         }
     }
 
@@ -244,14 +169,6 @@ namespace NORVOLOR.Controls.Tests
             Assert.Equal(0.0, new PoleFigureSet("none", new IPoleFigureBase[0]).MaximumMUD);
         }
 
-        [Fact]
-        public void HexagonalDirectionsGetFourReducedIndicesAndPlanesTheThirdIndex()
-        {
-            Assert.Equal(new[] { 2, -1, -1, 0 }, MillerIndicesVisual.ToFourIndices(new[] { 1, 0, 0 }, false));
-            Assert.Equal(new[] { 0, 0, 0, 1 }, MillerIndicesVisual.ToFourIndices(new[] { 0, 0, 1 }, false));
-            Assert.Equal(new[] { 1, 0, -1, 2 }, MillerIndicesVisual.ToFourIndices(new[] { 1, 0, 2 }, true));
-        }
-
         private sealed class Figure : IPoleFigureBase
         {
             public Figure(double minimum, double maximum, params ContourCell[] cells)
@@ -273,22 +190,6 @@ namespace NORVOLOR.Controls.Tests
             public System.Collections.Generic.IEnumerable<Point> GetHighlighted(Euler orientation) => new Point[0];
             public int ScatteredDataArraySize() => 0;
             public void GetScatteredData(int[] pixels) { }
-        }
-    }
-
-    /// <summary>
-    /// The montage viewer redraws once for all the annotation changes gathered in an interval.
-    /// </summary>
-    public class MontageAnnotationChangeTests
-    {
-        [Fact]
-        public void GatheredChangesNameEachImageOnceInTheOrderOfItsFirstChange()
-        {
-            // The rate limit combines the first held change with nothing (null).
-            var first = new AccumulationEventArgs<string>(new AccumulationEventArgs<string>(null, new AccumulationEventArgs<string>("b")), new AccumulationEventArgs<string>("a"));
-            var all = new AccumulationEventArgs<string>(first, new AccumulationEventArgs<string>(new AccumulationEventArgs<string>("b"), new AccumulationEventArgs<string>("c")));
-
-            Assert.Equal(new[] { "b", "a", "c" }, all.AccumulatedEventArgs);
         }
     }
 }

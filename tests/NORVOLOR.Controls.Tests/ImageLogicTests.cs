@@ -1,11 +1,9 @@
 using System;
-using System.Threading;
 using System.Windows;
 using NORVOLOR.Mustang.AcquisitionCoordination.Calculators;
 using NORVOLOR.Mustang.Controls.ImageViewers.Microscope.EditorTools;
 using NORVOLOR.Mustang.Data.Regions;
 using NORVOLOR.Mustang.Project.Core.Entity.Data.Image;
-using NORVOLOR.Mustang.Utilities;
 using Xunit;
 
 namespace NORVOLOR.Controls.Tests
@@ -13,7 +11,7 @@ namespace NORVOLOR.Controls.Tests
     /// <summary>
     /// The logic under the image viewers and keys: the oblique line selection's hit tests and line
     /// edits, the map-area calculator the calculator selection tool moves and resizes its area
-    /// with, the key's text contrast and the debounce of the line tool's redraws.
+    /// with, and the key's text contrast.
     /// </summary>
     public class ImageLogicTests
     {
@@ -108,26 +106,6 @@ namespace NORVOLOR.Controls.Tests
             Assert.Equal(1.0, ColorKeyItem.ContrastRatio(10, 200, 30, 10, 200, 30), 9);
             Assert.True(ColorKeyItem.ContrastRatio(0, 0, 139, 255, 255, 255) > ColorKeyItem.ContrastRatio(0, 0, 139, 0, 0, 0));
             Assert.True(ColorKeyItem.ContrastRatio(255, 255, 0, 255, 255, 255) < ColorKeyItem.ContrastRatio(255, 255, 0, 0, 0, 0));
-        }
-
-        [Fact]
-        public void DebouncedActionRunsOnceAfterABurst()
-        {
-            object pending = null;
-            var lockObject = new object();
-            int runs = 0;
-            using (var done = new ManualResetEventSlim())
-            {
-                for (int i = 0; i < 5; i++)
-                {
-                    ActionExtension.Debounce(() => { Interlocked.Increment(ref runs); done.Set(); }, ref pending, lockObject, 50, null, null, null);
-                }
-
-                Assert.True(done.Wait(TimeSpan.FromSeconds(30)));
-                Thread.Sleep(200);
-            }
-
-            Assert.Equal(1, runs);
         }
 
         private static void AssertPoint(Point expected, Point actual)

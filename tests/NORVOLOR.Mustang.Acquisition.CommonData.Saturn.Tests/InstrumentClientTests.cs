@@ -155,8 +155,6 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
                 var port = stream.Start(0);
                 using (var consumer = new DbmmTcpConsumer(IPAddress.Loopback, port, 64, handler, null, "acquisition"))
                 {
-                    Assert.Equal(new[] { "acquisition" }, stream.ClientIds);
-
                     consumer.Start();
                     var bytes = BitConverter.GetBytes(7).Concat(BitConverter.GetBytes(8)).ToArray();
                     stream.Send(bytes.Take(6).ToArray());

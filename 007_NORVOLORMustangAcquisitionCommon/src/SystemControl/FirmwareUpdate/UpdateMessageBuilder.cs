@@ -90,7 +90,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemControl.FirmwareU
         public UpdateMessage BuildUpdate(IPAddress rpmFileServerIp, int rpmFileServerPort, DateTime buildVersionDate)
         {
             string ipAddress = this.FormatIpAddress(rpmFileServerIp, rpmFileServerPort, string.Empty);
-            // Before Release36 the format is null, and DateTime.ToString with a null format falls
+            // Before Release40 the format is null, and DateTime.ToString with a null format falls
             // back to the general format.
             string buildVersion = buildVersionDate.ToString(
                 UpdateProtocolVersionProvider.BuildVersionFormat(this.protocolVersion),

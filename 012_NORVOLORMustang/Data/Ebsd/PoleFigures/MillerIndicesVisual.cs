@@ -70,7 +70,7 @@ namespace NORVOLOR.Mustang.Data.Ebsd.PoleFigures
         /// with i = -(h + k); a direction [UVW] becomes [uvtw] with u = 2U - V, v = 2V - U,
         /// t = -(u + v), w = 3W, reduced by their common divisor.
         /// </summary>
-        public static int[] ToFourIndices(int[] indices, bool isPlane)
+        private static int[] ToFourIndices(int[] indices, bool isPlane)
         {
             if (isPlane)
             {
