@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using System.Windows.Threading;
 using NORVOLOR.Extender.Controls.Styles;
 using NORVOLOR.Extender.Data.Ed;
 using NORVOLOR.Extender.Processing;
@@ -178,12 +181,22 @@ namespace NORVOLOR.Extender.Controls
 
         /// <summary>
         /// Draws the viewer, at its size or, before it is laid out, at its Width and Height, into
-        /// an image file's bytes.
+        /// an image file's bytes. The spectrum's points, computed in the background and handed
+        /// back through the viewer's dispatcher, are waited for first.
         /// </summary>
         /// <param name="type">The file format.</param>
         /// <returns>The file's bytes.</returns>
         public byte[] CreateImage(ExportImageType type)
         {
+            if (Spectrum != null && SpectrumVisual.Points.Count == 0)
+            {
+                var frame = new DispatcherFrame();
+                PropertyChangedEventHandler arrived = (s, e) => frame.Continue &= e.PropertyName != nameof(SpectrumVisual.Points);
+                SpectrumVisual.PropertyChanged += arrived;
+                Dispatcher.PushFrame(frame);
+                SpectrumVisual.PropertyChanged -= arrived;
+            }
+
             var size = new Size(ActualWidth > 0 ? ActualWidth : Width, ActualHeight > 0 ? ActualHeight : Height);
             if (ActualWidth <= 0)
             {
@@ -222,16 +235,43 @@ namespace NORVOLOR.Extender.Controls
         {
             Background = new SolidColorBrush(SpectrumViewerStyle.SpectrumBackgroundColor);
             SpectrumVisual.Fill = new SolidColorBrush(SpectrumViewerStyle.SpectrumVisualFillColor);
-            foreach (var axis in new[] { XAxis, YAxis }.OfType<Control>())
+            foreach (var axis in new[] { XAxis, YAxis }.OfType<Axis>())
             {
                 axis.Foreground = new SolidColorBrush(SpectrumViewerStyle.AxisTextColor);
                 axis.FontSize = SpectrumViewerStyle.AxisFontSize;
+                axis.IsLineVisible = SpectrumViewerStyle.IsAxisLineVisible;
+                axis.LineBrush = new SolidColorBrush(SpectrumViewerStyle.AxisColor);
+                axis.LineThickness = SpectrumViewerStyle.AxisLineThickness;
+                axis.MajorTickLength = SpectrumViewerStyle.AxisMajorTickLength;
+                axis.MinorTickLength = SpectrumViewerStyle.AxisMinorTickLength;
+                axis.SubMinorTickLength = SpectrumViewerStyle.AxisSubMinorTickLength;
+                axis.LabelMargin = SpectrumViewerStyle.AxisLabelMargin;
             }
+
+            // The peak labels: a label that is not on the spectrum (a comparison spectrum's) in
+            // the alternate colours.
+            var chrome = CreateLabelStyle(typeof(SpectrumLabelChrome), SpectrumLabelChrome.BackgroundProperty, "Child.IsFromMainSpectrum",
+                SpectrumViewerStyle.SpectrumPeakLabelBackgroundColor, SpectrumViewerStyle.AlternatePeakLabelBackground);
+            chrome.Setters.Add(new Setter(SpectrumLabelChrome.BorderBrushProperty, new SolidColorBrush(SpectrumViewerStyle.SpectrumPeakLabelBorderColor)));
+            chrome.Setters.Add(new Setter(SpectrumLabelChrome.BorderThicknessProperty, 1.0));
+            Resources[typeof(SpectrumLabelChrome)] = chrome;
+            Resources[typeof(SpectrumLabelView)] = CreateLabelStyle(typeof(SpectrumLabelView), ForegroundProperty, "IsFromMainSpectrum",
+                SpectrumViewerStyle.SpectrumPeakLabelTextColor, SpectrumViewerStyle.AlternatePeakLabelTextColor);
 
             var background = SpectrumViewerStyle.QuantResultsBackgroundColor;
             background.A = (byte)(255 * SpectrumViewerStyle.QuantResultsBackgroundOpacity);
             quantResults.Background = new SolidColorBrush(background);
             quantResults.Foreground = new SolidColorBrush(SpectrumViewerStyle.SpectrumLabelTextColor);
+        }
+
+        private static Style CreateLabelStyle(Type type, DependencyProperty property, string isFromMainSpectrumPath, Color color, Color alternateColor)
+        {
+            var style = new Style(type);
+            style.Setters.Add(new Setter(property, new SolidColorBrush(color)));
+            var alternate = new DataTrigger { Binding = new Binding(isFromMainSpectrumPath) { RelativeSource = RelativeSource.Self }, Value = false };
+            alternate.Setters.Add(new Setter(property, new SolidColorBrush(alternateColor)));
+            style.Triggers.Add(alternate);
+            return style;
         }
     }
 }

@@ -29,6 +29,13 @@ namespace NORVOLOR.Mustang.Controls.Spectrum
         private bool isNoisePeakExcludedFromScaling;
         private AxisOrientation orientation;
         private ScaleType scaleType;
+        private bool isLineVisible = true;
+        private Brush lineBrush;
+        private double lineThickness = 1;
+        private double majorTickLength = 4;
+        private double minorTickLength;
+        private double subMinorTickLength;
+        private Thickness labelMargin = new Thickness(1);
 
         /// <summary>Initializes an axis over a range that Reset returns to.</summary>
         public Axis(AxisOrientation orientation, double resetMinimum, double resetMaximum)
@@ -127,6 +134,55 @@ namespace NORVOLOR.Mustang.Controls.Spectrum
             set => Set(ref scaleType, value, true);
         }
 
+        /// <summary>Gets or sets whether the axis line is drawn.</summary>
+        public bool IsLineVisible
+        {
+            get => isLineVisible;
+            set => Set(ref isLineVisible, value, true);
+        }
+
+        /// <summary>Gets or sets the brush of the axis line and ticks; the foreground when null.</summary>
+        public Brush LineBrush
+        {
+            get => lineBrush;
+            set => Set(ref lineBrush, value, true);
+        }
+
+        /// <summary>Gets or sets the thickness of the axis line and ticks.</summary>
+        public double LineThickness
+        {
+            get => lineThickness;
+            set => Set(ref lineThickness, value, true);
+        }
+
+        /// <summary>Gets or sets the length of the major (labelled) ticks.</summary>
+        public double MajorTickLength
+        {
+            get => majorTickLength;
+            set => Set(ref majorTickLength, value, true);
+        }
+
+        /// <summary>Gets or sets the length of the minor ticks, half way between the major ones.</summary>
+        public double MinorTickLength
+        {
+            get => minorTickLength;
+            set => Set(ref minorTickLength, value, true);
+        }
+
+        /// <summary>Gets or sets the length of the sub-minor ticks, at the other tenths between the major ones.</summary>
+        public double SubMinorTickLength
+        {
+            get => subMinorTickLength;
+            set => Set(ref subMinorTickLength, value, true);
+        }
+
+        /// <summary>Gets or sets the space between a major tick's end and its value.</summary>
+        public Thickness LabelMargin
+        {
+            get => labelMargin;
+            set => Set(ref labelMargin, value, true);
+        }
+
         /// <inheritdoc />
         public ObservableCollection<IAxisListener> RegisteredListeners { get; } = new ObservableCollection<IAxisListener>();
 
@@ -215,57 +271,73 @@ namespace NORVOLOR.Mustang.Controls.Spectrum
             Invalidate();
         }
 
-        /// <summary>Draws the axis line with its ticks and their values.</summary>
+        /// <summary>Draws the axis line with its ticks and the major ticks' values.</summary>
         protected override void OnRender(DrawingContext drawingContext)
         {
-            var pen = new Pen(Foreground ?? Brushes.Black, 1);
+            var pen = new Pen(LineBrush ?? Foreground ?? Brushes.Black, LineThickness);
             bool isX = Orientation == AxisOrientation.X;
             bool isLeft = HorizontalAlignment != HorizontalAlignment.Left;
             double edge = isX ? 0 : (isLeft ? ActualWidth : 0);
-            drawingContext.DrawLine(pen, isX ? new Point(0, 0) : new Point(edge, 0), isX ? new Point(ActualWidth, 0) : new Point(edge, ActualHeight));
-            foreach (double tick in GetTicks())
+            if (IsLineVisible)
+            {
+                drawingContext.DrawLine(pen, isX ? new Point(0, 0) : new Point(edge, 0), isX ? new Point(ActualWidth, 0) : new Point(edge, ActualHeight));
+            }
+            foreach (var (tick, level) in GetTicks())
             {
                 double at = GetPlotAreaCoordinate(tick);
+                double length = level == 0 ? MajorTickLength : level == 1 ? MinorTickLength : SubMinorTickLength;
+                double tickEnd = isX ? length : isLeft ? edge - length : edge + length;
+                drawingContext.DrawLine(pen, isX ? new Point(at, 0) : new Point(edge, at), isX ? new Point(at, tickEnd) : new Point(tickEnd, at));
+                if (level != 0)
+                {
+                    continue;
+                }
                 var text = new FormattedText(tick.ToString("G4", CultureInfo.CurrentCulture), CultureInfo.CurrentCulture, FlowDirection,
                                              new Typeface(FontFamily, FontStyle, FontWeight, FontStretch), FontSize, Foreground ?? Brushes.Black, 1.0);
                 if (isX)
                 {
-                    drawingContext.DrawLine(pen, new Point(at, 0), new Point(at, 4));
-                    drawingContext.DrawText(text, new Point(at - text.Width / 2, 5));
+                    drawingContext.DrawText(text, new Point(at - text.Width / 2, tickEnd + LabelMargin.Top));
                 }
                 else
                 {
-                    double tickEnd = isLeft ? edge - 4 : edge + 4;
-                    drawingContext.DrawLine(pen, new Point(edge, at), new Point(tickEnd, at));
-                    drawingContext.DrawText(text, new Point(isLeft ? tickEnd - text.Width - 1 : tickEnd + 1, at - text.Height / 2));
+                    drawingContext.DrawText(text, new Point(isLeft ? tickEnd - LabelMargin.Right - text.Width : tickEnd + LabelMargin.Left, at - text.Height / 2));
                 }
             }
         }
 
-        /// <summary>The tick values: 1, 2 or 5 times a power of ten apart, about five over the range (decades on a log scale).</summary>
-        internal IEnumerable<double> GetTicks()
+        /// <summary>
+        /// The ticks, each with its level (0 major, 1 minor, 2 sub-minor): major ticks 1, 2 or 5 times a
+        /// power of ten apart, about five over the range, the minor tick half way and sub-minor ticks at
+        /// the other tenths between them; on a log scale, major ticks at the decades, the minor tick at 5
+        /// times and sub-minor ticks at 2, 3, 4, 6, 7, 8 and 9 times each decade.
+        /// </summary>
+        internal IEnumerable<(double Value, int Level)> GetTicks()
         {
             if (!(Maximum > Minimum))
             {
                 yield break;
             }
-            if (ScaleType == ScaleType.Logarithmic)
+            bool isLog = ScaleType == ScaleType.Logarithmic;
+            double step = 0;
+            double first = Math.Pow(10, Math.Floor(Math.Log10(Math.Max(Minimum, 1))));
+            if (!isLog)
             {
-                for (double decade = Math.Pow(10, Math.Floor(Math.Log10(Math.Max(Minimum, 1)))); decade <= Maximum; decade *= 10)
+                double rough = (Maximum - Minimum) / 5;
+                double power = Math.Pow(10, Math.Floor(Math.Log10(rough)));
+                step = new[] { 1.0, 2.0, 5.0, 10.0 }.Select(m => m * power).First(s => s >= rough);
+                first = Math.Floor(Minimum / step) * step;
+            }
+            double tolerance = step * 1e-9;
+            for (double major = first; major <= Maximum + tolerance; major = isLog ? major * 10 : major + step)
+            {
+                for (int k = 0; k < 10; k++)
                 {
-                    if (decade >= Minimum)
+                    double tick = isLog ? major * Math.Max(k, 1) : major + k * step / 10;
+                    if ((k != 1 || !isLog) && tick >= Minimum - tolerance && tick <= Maximum + tolerance)
                     {
-                        yield return decade;
+                        yield return (Math.Abs(tick) < tolerance ? 0 : tick, k == 0 ? 0 : k == 5 ? 1 : 2);
                     }
                 }
-                yield break;
-            }
-            double rough = (Maximum - Minimum) / 5;
-            double power = Math.Pow(10, Math.Floor(Math.Log10(rough)));
-            double step = new[] { 1.0, 2.0, 5.0, 10.0 }.Select(m => m * power).First(s => s >= rough);
-            for (double tick = Math.Ceiling(Minimum / step) * step; tick <= Maximum + step * 1e-9; tick += step)
-            {
-                yield return Math.Abs(tick) < step * 1e-9 ? 0 : tick;
             }
         }
 

@@ -353,7 +353,10 @@ namespace NORVOLOR.Mustang.Controls.Spectrum
 
         private SpectrumVisual CreateVisual(Axis valueAxis, Brush fill, Brush stroke)
         {
-            return new SpectrumVisual { XAxis = xAxis, YAxis = valueAxis, Fill = fill, Stroke = new Pen(stroke, 1) };
+            var visual = new SpectrumVisual { XAxis = xAxis, YAxis = valueAxis, Fill = fill };
+            // Not a local value, so the stroke that a view's style sets wins over it.
+            visual.SetCurrentValue(SpectrumVisual.StrokeProperty, new Pen(stroke, 1));
+            return visual;
         }
 
         private void WatchSpectrumData()

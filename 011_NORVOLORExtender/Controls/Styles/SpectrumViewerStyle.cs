@@ -40,10 +40,10 @@ namespace NORVOLOR.Extender.Controls.Styles
         /// <summary>Gets or sets the text colour of the peak labels.</summary>
         public static Color SpectrumPeakLabelTextColor { get; set; }
 
-        /// <summary>Gets or sets the background of the peak labels of excluded elements.</summary>
+        /// <summary>Gets or sets the background of the peak labels not on the spectrum (those of comparison spectra).</summary>
         public static Color AlternatePeakLabelBackground { get; set; }
 
-        /// <summary>Gets or sets the text colour of the peak labels of excluded elements.</summary>
+        /// <summary>Gets or sets the text colour of the peak labels not on the spectrum (those of comparison spectra).</summary>
         public static Color AlternatePeakLabelTextColor { get; set; }
 
         /// <summary>Gets or sets the font size of the axis text.</summary>
