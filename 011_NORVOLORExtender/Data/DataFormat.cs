@@ -21,8 +21,9 @@ namespace NORVOLOR.Extender.Data
     /// <item>Electron image (.img): "Format=NORVOLOR.Extender.Image 1", Label, Width, Height,
     /// PixelSize (fraction of the field width), then "Data=" and one line per image line of
     /// comma separated values.</item>
-    /// <item>Exported spectrum (.iex): the EMSA/MAS spectral data text format (ISO 22029): "#KEY :
-    /// value" lines (NPOINTS, XPERCHAN and OFFSET in keV, LIVETIME and REALTIME in s, TITLE),
+    /// <item>Exported spectrum (.iex): the EMSA/MAS spectral data text format (ISO 22029): "#KEY -unit:
+    /// value" lines, the unit optional (NPOINTS, XPERCHAN and OFFSET in the XUNITS, keV when none
+    /// is given, LIVETIME and REALTIME in s, TITLE),
     /// "#SPECTRUM" and one "energy, counts" line per channel up to "#ENDOFDATA".</item>
     /// </list>
     /// </summary>
@@ -72,7 +73,7 @@ namespace NORVOLOR.Extender.Data
                 if (raw.StartsWith("#", StringComparison.Ordinal))
                 {
                     int colon = raw.IndexOf(':');
-                    string key = (colon < 0 ? raw.Substring(1) : raw.Substring(1, colon - 1)).Trim();
+                    string key = (colon < 0 ? raw.Substring(1) : raw.Substring(1, colon - 1)).Split('-')[0].Trim();
                     inData = key.Equals("SPECTRUM", StringComparison.OrdinalIgnoreCase);
                     header[key] = colon < 0 ? string.Empty : raw.Substring(colon + 1).Trim();
                 }
@@ -90,7 +91,8 @@ namespace NORVOLOR.Extender.Data
             }
 
             string value;
-            var spectrum = new EdSpectrum(counts.Count, Number(header["OFFSET"]), Number(header["XPERCHAN"]));
+            double keV = header.TryGetValue("XUNITS", out value) && value.Equals("eV", StringComparison.OrdinalIgnoreCase) ? 0.001 : 1;
+            var spectrum = new EdSpectrum(counts.Count, keV * Number(header["OFFSET"]), keV * Number(header["XPERCHAN"]));
             spectrum.Label = header.TryGetValue("TITLE", out value) ? value : string.Empty;
             spectrum.SetData(
                 counts.ToArray(),

@@ -254,8 +254,8 @@ namespace NORVOLOR.Instrument
         public double InputCountRate { get; }
 
         /// <summary>
-        /// Gets or sets the pulse processor's gain relative to its calibration: an event's channel
-        /// is multiplied by it (1 when calibrated; set otherwise to simulate a drift).
+        /// Gets or sets the pulse processor's gain relative to its calibration: an event's channel,
+        /// spread within its width, is multiplied by it (1 when calibrated; set otherwise to simulate a drift).
         /// </summary>
         public double Gain { get; set; } = 1;
 
@@ -352,7 +352,7 @@ namespace NORVOLOR.Instrument
                 var events = new short[Poisson(OutputCountRate * realSeconds)];
                 for (int i = 0; i < events.Length; i++)
                 {
-                    events[i] = (short)Math.Round(phase.GetSpectrumEvent() * Gain);
+                    events[i] = (short)Math.Round((phase.GetSpectrumEvent() + random.NextDouble() - 0.5) * Gain);
                 }
 
                 return events;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using NORVOLOR.Extender.Acquisition;
+using NORVOLOR.Extender.Acquisition.Ed;
 using NORVOLOR.Extender.Acquisition.Quant;
 using NORVOLOR.Extender.Data.Ed;
 using NORVOLOR.Extender.Processing;
@@ -69,16 +70,19 @@ namespace NORVOLOR.Extender.Tests
             {
                 foreach (EdDetector detector in Hardware.EdDetectors)
                 {
-                    detector.Gain = 1.02;
+                    detector.Gain = 1.03;
                 }
 
                 double drifted = processing.CalculatePeakParameters(ProcessingTests.Acquire(1), 26).Centre;
-                Assert.InRange(drifted, 6.50, 6.56);
+                Assert.InRange(drifted, 6.56, 6.62);
 
-                Calibrate();
+                Assert.Null(Calibrate().Error);
 
-                double calibrated = processing.CalculatePeakParameters(ProcessingTests.Acquire(1), 26).Centre;
-                Assert.InRange(calibrated, 6.383, 6.423);
+                IEdSpectrum calibrated = ProcessingTests.Acquire(4);
+                Assert.InRange(processing.CalculatePeakParameters(calibrated, 26).Centre, 6.383, 6.423);
+                Func<double, int> channel = e => (int)((e - calibrated.ZeroChannelValue) / ((EdSpectrum)calibrated).ChannelWidth);
+                Assert.DoesNotContain(0, DataTests.Counts(calibrated).Skip(channel(7.41)).Take(channel(7.55) - channel(7.41)));
+                Assert.Contains(28, processing.IdentifyElements(calibrated, ProcessingFactory.CreateAutoIdSettings()));
             }
             finally
             {
@@ -87,8 +91,27 @@ namespace NORVOLOR.Extender.Tests
                     detector.Gain = 1;
                 }
 
-                Calibrate();
+                Assert.Null(Calibrate().Error);
             }
+        }
+
+        [Fact]
+        public void EnergyCalibrationOnAnInsignificantPeakFailsAndKeepsTheScale()
+        {
+            var scale = EdHardware.EnergyScale.Values.ToList();
+            Hardware.Microscope.BeamX = Hardware.Microscope.BeamY = 0.95;
+            try
+            {
+                // Co Ka is absent from the Mn standard; once that is reported the rest is counted on the
+                // steel, whose Fe Kb lies beside Co Ka.
+                Assert.NotNull(Calibrate(27, 600, () => Hardware.Microscope.BeamX = Hardware.Microscope.BeamY = 0.5).Error);
+            }
+            finally
+            {
+                Hardware.Microscope.BeamX = Hardware.Microscope.BeamY = 0.5;
+            }
+
+            Assert.Equal(scale, EdHardware.EnergyScale.Values);
         }
 
         [Fact]
@@ -112,14 +135,18 @@ namespace NORVOLOR.Extender.Tests
             return settings;
         }
 
-        private static void Calibrate()
+        private static CalibrationFinishedEventArgs Calibrate(int atomicNumber = 26, int counts = 6000, Action onPeakInsignificant = null)
         {
+            IQuantCalibrationSettings settings = Settings(QuantCalibrationMode.EnergyCalibration);
+            settings.CalibrationElementAtomicNumber = atomicNumber;
+            settings.TotalCountsInSpectrum = counts;
             IQuantCalibrationController controller = AcquireFactory.CreateQuantCalibrationServer();
             CalibrationFinishedEventArgs finished = null;
+            controller.CalibrationPeakInsignificant += (s, e) => onPeakInsignificant?.Invoke();
             controller.EnergyCalibrationFinished += (s, e) => finished = e;
-            controller.StartCalibration(Settings(QuantCalibrationMode.EnergyCalibration));
+            controller.StartCalibration(settings);
             Assert.True(SpinWait.SpinUntil(() => controller.IsIdle, TimeSpan.FromSeconds(30)));
-            Assert.Null(finished.Error);
+            return finished;
         }
     }
 }

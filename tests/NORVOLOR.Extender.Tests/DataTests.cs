@@ -39,11 +39,11 @@ namespace NORVOLOR.Extender.Tests
         {
             IEdSpectrum spectrum = ProcessingTests.Acquire(1);
             int[] counts = Counts(spectrum);
-            var text = new StringBuilder("#FORMAT      : EMSA/MAS Spectral Data File\n#TITLE       : Exported\n");
-            text.AppendFormat(CultureInfo.InvariantCulture, "#NPOINTS     : {0}\n#XPERCHAN    : {1}\n#OFFSET      : {2}\n#LIVETIME    : 1.5\n#SPECTRUM    : Spectral Data Starts Here\n", counts.Length, 20.0 / counts.Length, spectrum.ZeroChannelValue);
+            var text = new StringBuilder("#FORMAT      : EMSA/MAS Spectral Data File\n#TITLE       : Exported\n#XUNITS      : eV\n");
+            text.AppendFormat(CultureInfo.InvariantCulture, "#NPOINTS     : {0}\n#XPERCHAN    : {1}\n#OFFSET      : {2}\n#LIVETIME  -s: 1.5\n#REALTIME  -s: 2\n#SPECTRUM    : Spectral Data Starts Here\n", counts.Length, 20000.0 / counts.Length, 1000 * spectrum.ZeroChannelValue);
             for (int c = 0; c < counts.Length; c++)
             {
-                text.AppendFormat(CultureInfo.InvariantCulture, "{0}, {1}\n", spectrum.ZeroChannelValue + (c * 20.0 / counts.Length), counts[c]);
+                text.AppendFormat(CultureInfo.InvariantCulture, "{0}, {1}\n", 1000 * (spectrum.ZeroChannelValue + (c * 20.0 / counts.Length)), counts[c]);
             }
 
             text.Append("#ENDOFDATA   : \n");
@@ -55,6 +55,7 @@ namespace NORVOLOR.Extender.Tests
             Assert.Equal(counts, Counts(loaded));
             Assert.Equal("Exported", loaded.Label);
             Assert.Equal(1.5, loaded.LiveTimeSeconds);
+            Assert.Equal(2, loaded.RealTimeSeconds);
             Assert.InRange(ProcessingFactory.CreateSpectrumProcessing().CalculatePeakParameters(loaded, 26).Centre, 6.383, 6.423);
         }
 

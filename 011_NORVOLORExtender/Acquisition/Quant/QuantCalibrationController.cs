@@ -46,6 +46,7 @@ namespace NORVOLOR.Extender.Acquisition.Quant
         private TimeSpan estimatedTimeToCompletion;
         private IEnergyRange currentEnergyWindow;
         private IEdSpectrum currentCalibrationSpectrum;
+        private bool peakInsignificant;
 
         /// <inheritdoc />
         public event PropertyChangedEventHandler PropertyChanged;
@@ -216,7 +217,8 @@ namespace NORVOLOR.Extender.Acquisition.Quant
                 {
                     checkedPeak = true;
                     PeakMeasurement peak = SpectrumAnalysis.MeasurePeak(spectrum, Counts(spectrum), line.Energy);
-                    if (peak.NetCounts < 3 * Math.Sqrt(Math.Max(1, peak.BackgroundCounts)))
+                    peakInsignificant = IsInsignificant(peak);
+                    if (peakInsignificant)
                     {
                         CalibrationPeakInsignificant?.Invoke(this, new CalibrationPeakInsignificantEventArgs(
                             peak.NetCounts + peak.BackgroundCounts, peak.LowBackground, peak.HighBackground, clock.Elapsed, estimatedTimeToCompletion));
@@ -248,12 +250,12 @@ namespace NORVOLOR.Extender.Acquisition.Quant
             }
         }
 
-        private static void CalibrateEnergy(EdSpectrum spectrum, List<EdDetector> detectors, XrayLine line)
+        private void CalibrateEnergy(EdSpectrum spectrum, List<EdDetector> detectors, XrayLine line)
         {
             PeakMeasurement peak = SpectrumAnalysis.MeasurePeak(spectrum, Counts(spectrum), line.Energy);
-            if (peak.NetCounts <= 0)
+            if (peakInsignificant || IsInsignificant(peak))
             {
-                throw new InvalidOperationException($"The {ElementProperties.GetElementSymbol(line.AtomicNumber)} {line.Name} line has no counts over the background.");
+                throw new InvalidOperationException($"The {ElementProperties.GetElementSymbol(line.AtomicNumber)} {line.Name} line does not stand out of the background.");
             }
 
             lock (EdHardware.EnergyScale)
@@ -263,6 +265,11 @@ namespace NORVOLOR.Extender.Acquisition.Quant
                     EdHardware.EnergyScale[EdHardware.Id(detector)] *= line.Energy / peak.Centre;
                 }
             }
+        }
+
+        private static bool IsInsignificant(PeakMeasurement peak)
+        {
+            return peak.NetCounts < 3 * Math.Sqrt(Math.Max(1, peak.BackgroundCounts));
         }
 
         private static double[] Counts(EdSpectrum spectrum)
