@@ -73,6 +73,16 @@ namespace NORVOLOR.Mustang.Data.Linescan
             set => Set(ref displayThickness, value, nameof(DisplayThickness));
         }
 
+        /// <summary>Stores measured values from a point on and raises DataChanged for them.</summary>
+        public void SetValues(int startIndex, float[] newValues)
+        {
+            lock (valuesLock)
+            {
+                Array.Copy(newValues, 0, values, startIndex, newValues.Length);
+            }
+            DataChanged?.Invoke(this, new LineDataChangedEventArgs(startIndex, newValues.Length));
+        }
+
         /// <summary>A copy of the values, lent from the shared buffers; dispose it when done.</summary>
         public CachedBuffer<float> DataValues()
         {
