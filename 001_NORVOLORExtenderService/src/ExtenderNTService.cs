@@ -84,6 +84,16 @@ namespace NORVOLOR.Extender.Service
         protected override void OnStart(string[] args)
         {
             this.StartService();
+            if (host == null || host.State != CommunicationState.Opened)
+            {
+                if (host != null)
+                {
+                    host.Abort();
+                    host = null;
+                }
+
+                throw new InvalidOperationException("The service host could not be opened.");
+            }
         }
 
         protected override void OnStop()
