@@ -235,7 +235,7 @@ namespace NORVOLOR.XSyncAcquisition
 
                         foreach (PixelSpectrum pixelSpectrum in correctedSpectraList)
                         {
-                            correctedSpectra.Add(pixelSpectrum);
+                            correctedSpectra.Add(pixelSpectrum, token);
                             // The index only advances after the spectrum is in the buffer, which
                             // is what the wait above in the other tasks relies on; Add blocks
                             // while the buffer holds width spectra, so a slow client throttles
