@@ -541,10 +541,11 @@ namespace NORVOLOR.XSyncAcquisition
             try
             {
                 // The lock covers only the check and the move to StartingSpectrum, so two callers
-                // cannot both pass the check. This overload checks spectrum states only.
+                // cannot both pass the check. Both spectrum and spectrum-image states are checked.
                 lock (acquisitionSyncLock)
                 {
-                    if (EDS_IsAcquiring())
+                    int spectrumIndex = -1;
+                    if (EDS_IsAcquiring() || EDS_IsAcquiring(ref spectrumIndex))
                     {
                         lastError = new ErrorStatus(ErrorCode.AlreadyAcquiring, Resources.AlreadyAcquiring);
                         return false;
@@ -728,7 +729,7 @@ namespace NORVOLOR.XSyncAcquisition
                     int lastSpectrumIndex = -1;
                     // The ref overload covers StartingMap and AcquiringMap. It may also move a
                     // finished map run to Idle before this check.
-                    if (EDS_IsAcquiring(ref lastSpectrumIndex))
+                    if (EDS_IsAcquiring() || EDS_IsAcquiring(ref lastSpectrumIndex))
                     {
                         lastError = new ErrorStatus(ErrorCode.AlreadyAcquiring, Resources.AlreadyAcquiring);
                         return false;

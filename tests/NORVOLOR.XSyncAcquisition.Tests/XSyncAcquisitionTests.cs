@@ -127,6 +127,8 @@ namespace NORVOLOR.XSyncAcquisition.Tests
             Assert.True(acquisition.EDS_IsAcquiring());
             Assert.False(acquisition.EDS_StartSpectrumAcquisition());
             Assert.Equal(6, LastError(acquisition, out _));
+            Assert.False(acquisition.EDS_StartSIAcquisition(1));
+            Assert.Equal(6, LastError(acquisition, out _));
             Assert.True(finished.Wait(TimeSpan.FromSeconds(10)));
 
             var data = new int[2048];
@@ -158,6 +160,7 @@ namespace NORVOLOR.XSyncAcquisition.Tests
 
             Assert.False(acquisition.EDS_StartSIAcquisition(0));
             Assert.True(acquisition.EDS_StartSIAcquisition(NumberOfSpectra));
+            Assert.False(acquisition.EDS_StartSpectrumAcquisition());
             int last = -1;
             Assert.True(SpinWait.SpinUntil(() => acquisition.EDS_IsAcquiring(ref last) && last >= 2999, TimeSpan.FromSeconds(30)));
 
