@@ -67,7 +67,7 @@ namespace NORVOLOR.Mustang.PubSub
 
                 var s = new JsonSerializerSettings
                 {
-                    TypeNameHandling = TypeNameHandling.All,
+                    TypeNameHandling = TypeNameHandling.None,
                     TypeNameAssemblyFormatHandling = TypeNameAssemblyFormatHandling.Full,
                 };
                 o = JsonConvert.DeserializeObject<TDataType>(jsonString, s);
