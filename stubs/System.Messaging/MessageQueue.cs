@@ -458,10 +458,17 @@ namespace System.Messaging
     /// <summary>
     /// Rights on a queue.
     /// </summary>
+    [Flags]
     public enum MessageQueueAccessRights
     {
+        /// <summary>Sending messages to the queue.</summary>
+        WriteMessage = 1,
+
+        /// <summary>Reading the queue's properties.</summary>
+        GetQueueProperties = 2,
+
         /// <summary>All rights.</summary>
-        FullControl,
+        FullControl = ~0,
     }
 
     /// <summary>

@@ -132,7 +132,7 @@ namespace NORVOLOR.Mustang.PubSub.Tests
             var message = new Message(sample, formatter);
 
             formatter.Write(message, sample);
-            var read = Assert.IsType<TopicSample<double>>(formatter.Read(message));
+            var read = Assert.IsType<TopicSample<double>>(new JsonMessageFormatter<TopicSample<double>>().Read(message));
 
             Assert.Equal(1.5, read.Sample);
             Assert.Equal(publication, read.PublicationId);

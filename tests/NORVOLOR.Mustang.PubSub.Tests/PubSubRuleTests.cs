@@ -40,7 +40,7 @@ namespace NORVOLOR.Mustang.PubSub.Tests
                 publisher.Publish("busy");
 
                 var history = MessageQueue.GetPrivateQueuesByMachine(".").Single(q => q.QueueName.StartsWith(@"private$\NORVOLOR_h_", StringComparison.OrdinalIgnoreCase));
-                history.Formatter = new JsonMessageFormatter<ITopicSample>();
+                history.Formatter = new JsonMessageFormatter<TopicSample<string>>();
                 var message = Assert.Single(history.GetAllMessages());
                 Assert.Equal("busy", ((ITopicSample<string>)message.Body).Sample);
             }

@@ -2,10 +2,12 @@ using NORVOLOR.Mustang.PubSub.Domain;
 using NORVOLOR.Mustang.PubSub.Topics;
 using NORVOLOR.Mustang.PubSub.Publish;
 using NORVOLOR.Mustang.PubSub.Utility;
+using Newtonsoft.Json;
 using System;
 using System.Globalization;
 using System.Linq;
 using System.Messaging;
+using System.Threading;
 
 namespace NORVOLOR.Mustang.PubSub.Subscribe
 {
@@ -37,7 +39,7 @@ namespace NORVOLOR.Mustang.PubSub.Subscribe
 
             this.MyTopic = new Topic<TDataType>(topicName);
 
-            this.Id = DateTime.Now.Ticks;
+            this.Id = NextId();
             var qname = string.Format(CultureInfo.InvariantCulture, @".\Private$\NORVOLOR_{0:x}", this.Id);
             if (MessageQueue.Exists(qname))
             {
@@ -46,14 +48,28 @@ namespace NORVOLOR.Mustang.PubSub.Subscribe
             else
             {
                 subscriptionQueue = MessageQueue.Create(qname);
-                subscriptionQueue.SetPermissions(Utilities.EveryoneGroupName, MessageQueueAccessRights.FullControl);
+                subscriptionQueue.SetPermissions(Utilities.EveryoneGroupName, MessageQueueAccessRights.WriteMessage | MessageQueueAccessRights.GetQueueProperties);
                 subscriptionQueue.Category = participant.DomainGuid;
                 subscriptionQueue.Label = this.MyTopic.ToString();
             }
 
             subscriptionQueue.MessageReadPropertyFilter.SetAll();
-            subscriptionQueue.Formatter = new JsonMessageFormatter<ITopicSample>();
+            subscriptionQueue.Formatter = new JsonMessageFormatter<TopicSample<TDataType>>();
             subscriptionQueue.ReceiveCompleted += SubscriptionQueuePeekCompleted;
+        }
+
+        private static long lastId;
+
+        private static long NextId()
+        {
+            long candidate, previous;
+            do
+            {
+                previous = Interlocked.Read(ref lastId);
+                candidate = Math.Max(DateTime.Now.Ticks, previous + 1);
+            }
+            while (Interlocked.CompareExchange(ref lastId, candidate, previous) != previous);
+            return candidate;
         }
 
         private void SubscriptionQueuePeekCompleted(object sender, ReceiveCompletedEventArgs e)
@@ -62,15 +78,27 @@ namespace NORVOLOR.Mustang.PubSub.Subscribe
             try
             {
                 var msg = queue.EndReceive(e.AsyncResult);
-                if (msg.Body is ITopicSample<TDataType> sample)
+                if (msg.Body is ITopicSample<TDataType> sample && sample.TopicId == MyTopic.TopicId)
                 {
                     sample.Arrived = msg.ArrivedTime;
                     OnSampleArrived(sample);
                 }
             }
+            catch (Exception)
+            {
+            }
             finally
             {
-                queue.BeginReceive();
+                try
+                {
+                    queue.BeginReceive();
+                }
+                catch (MessageQueueException)
+                {
+                }
+                catch (ObjectDisposedException)
+                {
+                }
             }
         }
 
@@ -83,15 +111,22 @@ namespace NORVOLOR.Mustang.PubSub.Subscribe
                 using (var historyQueue = new MessageQueue(queueName, QueueAccessMode.Peek))
                 {
                     historyQueue.MessageReadPropertyFilter.SetAll();
-                    historyQueue.Formatter = new JsonMessageFormatter<ITopicSample>();
+                    historyQueue.Formatter = new JsonMessageFormatter<TopicSample<TDataType>>();
                     var lastMessage = historyQueue.GetAllMessages().OrderByDescending(m => m.ArrivedTime).FirstOrDefault();
                     historyQueue.Close();
                     if (lastMessage != null)
                     {
-                        if (lastMessage.Body is ITopicSample<TDataType> sample)
+                        try
                         {
-                            sample.Arrived = lastMessage.ArrivedTime;
-                            OnSampleArrived(sample);
+                            if (lastMessage.Body is ITopicSample<TDataType> sample && sample.TopicId == MyTopic.TopicId)
+                            {
+                                sample.Arrived = lastMessage.ArrivedTime;
+                                OnSampleArrived(sample);
+                            }
+                        }
+                        catch (JsonException)
+                        {
+                            // The topic's last sample was published with another data type.
                         }
                     }
                 }
