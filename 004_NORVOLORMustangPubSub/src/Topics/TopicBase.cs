@@ -62,7 +62,7 @@ namespace NORVOLOR.Mustang.PubSub.Topics
         private static Guid GetDeterministicGuid(string typeName)
         {
             var md5 = new MD5CryptoServiceProvider();
-            byte[] bytes = Encoding.Default.GetBytes(typeName);
+            byte[] bytes = Encoding.UTF8.GetBytes(typeName);
             byte[] hash = md5.ComputeHash(bytes);
 
             return new Guid(hash);
