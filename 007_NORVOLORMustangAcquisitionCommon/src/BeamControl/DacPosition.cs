@@ -49,9 +49,9 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl
 
         public override int GetHashCode()
         {
-            // The hash comes from the object reference, so equal positions usually hash
-            // differently; hashed collections will not match them by value.
-            return base.GetHashCode();
+            // The hash comes from X and Y, so equal positions hash alike and hashed
+            // collections match them by value.
+            return unchecked(((int)X * 397) ^ (int)Y);
         }
 
         public override string ToString()
