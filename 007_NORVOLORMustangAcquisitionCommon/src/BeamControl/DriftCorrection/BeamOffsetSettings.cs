@@ -103,7 +103,6 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl.DriftCorrec
             unchecked
             {
                 // Hash methods accumulate factored hashcodes:
-                hashCode = (FactorHashCode * hashCode) ^ base.GetHashCode();
                 hashCode = (FactorHashCode * hashCode) ^ this.Offset.GetHashCode();
                 hashCode = (FactorHashCode * hashCode) ^ this.Velocity.GetHashCode();
                 hashCode = (FactorHashCode * hashCode) ^ this.Resolution.GetHashCode();
