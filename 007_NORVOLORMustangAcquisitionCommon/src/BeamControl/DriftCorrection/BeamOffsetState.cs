@@ -79,7 +79,6 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl.DriftCorrec
             unchecked
             {
                 // Hash methods accumulate factored hashcodes:
-                hashCode = (FactorHashCode * hashCode) ^ base.GetHashCode();
                 hashCode = (FactorHashCode * hashCode) ^ this.Offset.GetHashCode();
                 hashCode = (FactorHashCode * hashCode) ^ this.PixelIndex.GetHashCode();
                 hashCode = (FactorHashCode * hashCode) ^ this.Reason.GetHashCode();
