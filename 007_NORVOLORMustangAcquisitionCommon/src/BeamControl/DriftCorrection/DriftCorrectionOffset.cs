@@ -47,7 +47,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl.DriftCorrec
             unchecked
             {
                 // Hash methods accumulate factored hashcodes:
-                hashCode = (FactorHashCode * hashCode) ^ base.GetHashCode();
+                hashCode = (FactorHashCode * hashCode) ^ typeof(DriftCorrectionOffset).GetHashCode();
                 hashCode = (FactorHashCode * hashCode) ^ this.Offset.GetHashCode();
             }
 
