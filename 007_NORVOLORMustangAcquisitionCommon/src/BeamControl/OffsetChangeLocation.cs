@@ -54,9 +54,9 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl
 
         public override int GetHashCode()
         {
-            // Hash comes from the reference, not the indexes, so equal locations usually hash
-            // differently in dictionaries and sets.
-            return base.GetHashCode();
+            // Hash comes from the chord and pixel indexes, so equal locations hash alike in
+            // dictionaries and sets.
+            return ChordCount.GetHashCode() ^ PixelCount.GetHashCode();
         }
 
         /// <summary>
