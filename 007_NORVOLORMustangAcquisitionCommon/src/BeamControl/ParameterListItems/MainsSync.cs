@@ -53,13 +53,30 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl.ParameterLi
 
         public override string ToString()
         {
-            // Decoding adds 1 to the wire code to skip Unknown, so the printed name is only right
-            // where enum order matches the wire codes.
+            // Decoding maps each wire code back to its mode, since enum order does not match the
+            // wire codes.
             return string.Format(
                 CultureInfo.InvariantCulture,
                 "MainsSync, Mode: {0} ({1})",
-                (MainsSyncMode)(this.Data + 1),
+                GetModeFromWireCode((uint)this.Data),
                 this.ToStringSimple());
+        }
+
+        private static MainsSyncMode GetModeFromWireCode(uint code)
+        {
+            switch (code)
+            {
+                case 0:
+                    return MainsSyncMode.Disabled;
+                case 1:
+                    return MainsSyncMode.Internal_50Hz;
+                case 2:
+                    return MainsSyncMode.Internal_60Hz;
+                case 3:
+                    return MainsSyncMode.ExternalSense;
+                default:
+                    return MainsSyncMode.Unknown;
+            }
         }
     }
 }
