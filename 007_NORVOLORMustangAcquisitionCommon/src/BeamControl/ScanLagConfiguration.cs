@@ -55,9 +55,12 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl
 
         public override int GetHashCode()
         {
-            // The reference-based hash is inconsistent with the value-based Equals above, so
-            // hashed lookups by value fail.
-            return base.GetHashCode();
+            // The hash combines the same fields compared by the value-based Equals above.
+            unchecked
+            {
+                int durationHash = Duration_us == 0.0 ? 0 : Duration_us.GetHashCode();
+                return (Mode.GetHashCode() * 397) ^ durationHash;
+            }
         }
 
         /// <summary>
