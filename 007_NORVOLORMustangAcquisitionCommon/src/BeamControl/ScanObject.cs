@@ -102,14 +102,11 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Globalization", "CA1305:SpecifyIFormatProvider", MessageId = "System.String.Format(System.String,System.Object,System.Object,System.Object)", Justification = "Needs invariant")]
         public override string ToString()
         {
-            // Only the outer Format gets the invariant culture; the inner Format, which does the
-            // actual substitution, uses the current culture, and the outer call sees no
-            // placeholders unless the shape or property text contains braces.
+            // A single Format does the substitution with the invariant culture.
             return string.Format(
     CultureInfo.InvariantCulture,
-    string.Format(
     "Id: {0}; Shape: {1}; Properties: {2}",
-    Identifier.HasValue ? Identifier.ToString() : "-", Shape, Properties));
+    Identifier.HasValue ? Identifier.ToString() : "-", Shape, Properties);
         }
     }
 }
