@@ -20,7 +20,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl
     {
         /// <summary>
         /// Holds the scan objects themselves; this is the only list Json.NET writes, so lines are
-        /// rebuilt only by the constructors, not by JSON deserialization.
+        /// rebuilt from it after deserialization.
         /// </summary>
         [DataMember]
         [JsonProperty]
@@ -41,6 +41,29 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl
         /// </summary>
         public ScanObjectCollection()
         {
+        }
+
+        /// <summary>
+        /// Rebuilds the line list from the held objects once deserialization has finished, where
+        /// no lines came with the data (JSON skips them); a data contract line list is kept.
+        /// </summary>
+        /// <param name="context">Streaming context of the deserialization.</param>
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            if (scanObjectsLines != null && scanObjectsLines.Count > 0)
+            {
+                return;
+            }
+
+            scanObjectsLines = new List<ILineScanShape>();
+            foreach (IScanObject obj in scanObjects)
+            {
+                if (obj?.Shape?.Lines != null)
+                {
+                    scanObjectsLines.AddRange(obj.Shape.Lines);
+                }
+            }
         }
 
         /// <summary>
