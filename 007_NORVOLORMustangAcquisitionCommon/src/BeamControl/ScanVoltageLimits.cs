@@ -134,7 +134,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl
 
             // Wraps the enum so it serializes through the NORVOLORWriteAccess member instead of the
             // plain property.
-            WriteAccess = new Types.Enums.NORVOLOREnum<WriteAccess>(writeAccess);
+            norvolorWriteAccess = new Types.Enums.NORVOLOREnum<WriteAccess>(writeAccess);
         }
 
         /// <summary>
@@ -200,14 +200,16 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl
                 throw new ArgumentException("newSettings must be of type ScanLimits", "newSettings");
             }
 
-            // Each range validator reads the named property from newSettings; all four must pass
-            // for the composite result to be valid.
+            // Each voltage validator reads the named limit from newSettings; each span is checked on
+            // the axis maximum minus minimum. All must pass for the result to be valid.
             var validator = new Microsoft.Practices.EnterpriseLibrary.Validation.Validators.AndCompositeValidator(
-                new Microsoft.Practices.EnterpriseLibrary.Validation.Validators.PropertyValueValidator<ScanVoltageLimits>("X_Span", GetRangeValidator(SpanCapabilities_X, "x span")),
-                new Microsoft.Practices.EnterpriseLibrary.Validation.Validators.PropertyValueValidator<ScanVoltageLimits>("X_Voltage", GetRangeValidator(VoltageCapabilities_X, "x voltage")),
-                new Microsoft.Practices.EnterpriseLibrary.Validation.Validators.PropertyValueValidator<ScanVoltageLimits>("Y_Span", GetRangeValidator(SpanCapabilities_Y, "y span")),
-                new Microsoft.Practices.EnterpriseLibrary.Validation.Validators.PropertyValueValidator<ScanVoltageLimits>("Y_Voltage", GetRangeValidator(VoltageCapabilities_Y, "y voltage")));
+                new Microsoft.Practices.EnterpriseLibrary.Validation.Validators.PropertyValueValidator<ScanVoltageLimits>("X_Minimum", GetRangeValidator(VoltageCapabilities_X, "x voltage")),
+                new Microsoft.Practices.EnterpriseLibrary.Validation.Validators.PropertyValueValidator<ScanVoltageLimits>("X_Maximum", GetRangeValidator(VoltageCapabilities_X, "x voltage")),
+                new Microsoft.Practices.EnterpriseLibrary.Validation.Validators.PropertyValueValidator<ScanVoltageLimits>("Y_Minimum", GetRangeValidator(VoltageCapabilities_Y, "y voltage")),
+                new Microsoft.Practices.EnterpriseLibrary.Validation.Validators.PropertyValueValidator<ScanVoltageLimits>("Y_Maximum", GetRangeValidator(VoltageCapabilities_Y, "y voltage")));
             var validationResults = validator.Validate(newSettings);
+            GetRangeValidator(SpanCapabilities_X, "x span").Validate(castNewSettings.X_Maximum - castNewSettings.X_Minimum, validationResults);
+            GetRangeValidator(SpanCapabilities_Y, "y span").Validate(castNewSettings.Y_Maximum - castNewSettings.Y_Minimum, validationResults);
 
             // Rules about whether a change is allowed in the current acquisition state are added
             // to the same results collection, so callers get both kinds of failure at once.
