@@ -131,15 +131,15 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl.Shapes
         public LineScanShape Translate(Vector translation)
         {
             // LineSteps here already includes over-scan, and the offset is already shifted, so the
-            // new line adds the over-scan to both a second time.
-            return new LineScanShape(this.Offset + translation, this.Step, this.LineSteps, this.OverScanStart, this.OverScanEnd);
+            // raw step count and the unshifted offset are passed and the new line applies it once.
+            return new LineScanShape(this.Offset + this.OverScanStart * this.Step + translation, this.Step, this.lineSteps, this.OverScanStart, this.OverScanEnd);
         }
 
         protected override IEnumerable<ILineScanShape> CreateLines()
         {
-            // Passing LineSteps and the shifted Offset back in applies the over-scan again on top
-            // of the existing one.
-            yield return new LineScanShape(this.Offset, this.Step, this.LineSteps, OverScanStart, OverScanEnd);
+            // The raw step count and the unshifted offset are passed so the new line applies the
+            // over-scan only once.
+            yield return new LineScanShape(this.Offset + this.OverScanStart * this.Step, this.Step, this.lineSteps, OverScanStart, OverScanEnd);
         }
 
         public override object Clone()
