@@ -86,14 +86,14 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl.Shapes
             {
                 if (moveForward)
                 {
-                    // Over-scan end and start are passed in swapped order compared with the line
-                    // constructor parameters.
-                    yield return new LineScanShape(line.Offset, line.Step, line.LineSteps, OverScanEnd, OverScanStart);
+                    // Over-scan start and end are passed in the order of the line constructor
+                    // parameters.
+                    yield return new LineScanShape(line.Offset, line.Step, line.LineSteps, OverScanStart, OverScanEnd);
                 }
                 else
                 {
                     // A reversed line starts at the old end point and steps backwards.
-                    yield return new LineScanShape(line.EndPoint, -line.Step, line.LineSteps, OverScanEnd, OverScanStart);
+                    yield return new LineScanShape(line.EndPoint, -line.Step, line.LineSteps, OverScanStart, OverScanEnd);
                 }
 
                 if (this.ScanDirection == Direction.Alternating)
