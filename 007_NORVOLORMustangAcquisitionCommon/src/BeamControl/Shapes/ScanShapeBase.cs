@@ -55,7 +55,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl.Shapes
 		protected ScanShapeBase(double x, double y)
 		{
 			var newOffset = new Point(x, y);
-			if (!ValidPositionArea.Contains(Offset))
+			if (!ValidPositionArea.Contains(newOffset))
 				throw new ArgumentException("x and y needs to be in the range 0.0 .. 1.0");
 			Offset = newOffset;
 		}
