@@ -31,9 +31,9 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl
         [DataMember]
         public uint EncodingMask_FractionalPart
         {
-            // Get-only auto-properties are set only by the constructor; data contract
-            // deserialization writes the backing fields directly.
-            get;
+            // Set by the constructor; data contract deserialization uses the
+            // private setter.
+            get; private set;
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl
         [DataMember]
         public uint EncodingMask_IntegerPart
         {
-            get;
+            get; private set;
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl
         [DataMember]
         public double Maximum
         {
-            get;
+            get; private set;
         }
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl
         [DataMember]
         public double Minimum
         {
-            get;
+            get; private set;
         }
     }
 }
