@@ -35,11 +35,11 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Capabilities
                 case RangeBoundaryType.Ignore:
                     break;
                 case RangeBoundaryType.Inclusive:
-                    if (value.CompareTo(LowerBound) >= 0) break;
+                    if (value.CompareTo(Convert.ToDouble(LowerBound)) >= 0) break;
                     invalid = true;
                     break;
                 case RangeBoundaryType.Exclusive:
-                    if (value.CompareTo(LowerBound) > 0) break;
+                    if (value.CompareTo(Convert.ToDouble(LowerBound)) > 0) break;
                     invalid = true;
                     break;
                 default:
@@ -51,11 +51,11 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Capabilities
                 case RangeBoundaryType.Ignore:
                     break;
                 case RangeBoundaryType.Inclusive:
-                    if (value.CompareTo(UpperBound) <= 0) break;
+                    if (value.CompareTo(Convert.ToDouble(UpperBound)) <= 0) break;
                     invalid = true;
                     break;
                 case RangeBoundaryType.Exclusive:
-                    if (value.CompareTo(UpperBound) < 0) break;
+                    if (value.CompareTo(Convert.ToDouble(UpperBound)) < 0) break;
                     invalid = true;
                     break;
                 default:
