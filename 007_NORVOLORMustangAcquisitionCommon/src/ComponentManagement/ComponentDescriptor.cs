@@ -87,9 +87,8 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.ComponentManagement
                 return false;
             }
 
-            // Ends in object.Equals, which compares references, so two distinct descriptors are
-            // never equal even when every field matches.
-            return base.Equals(obj);
+            // Every compared field matches, so the descriptors are equal by value.
+            return true;
         }
 
         /// <summary>
@@ -98,8 +97,15 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.ComponentManagement
         /// <returns>The hash code.</returns>
         public override int GetHashCode()
         {
-            // Reference-based hash, consistent with the reference check at the end of Equals.
-            return base.GetHashCode();
+            // Value-based hash over fields compared in Equals, with Id hashed ignoring case.
+            unchecked
+            {
+                int hash = this.Category.GetHashCode();
+                hash = (hash * 397) ^ this.ComponentType.GetHashCode();
+                hash = (hash * 397) ^ (this.Id == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(this.Id));
+                hash = (hash * 397) ^ this.Location;
+                return hash;
+            }
         }
 
         /// <summary>
