@@ -118,9 +118,9 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Configuration
                 writer.Write(jsonData);
                 writer.Write(crc);
 
-                // GetBuffer returns the stream's whole internal buffer, which can be longer than
-                // the bytes actually written.
-                return ms.GetBuffer();
+                // ToArray returns only the bytes actually written, not the stream's whole internal
+                // buffer.
+                return ms.ToArray();
             }
         }
         #endregion public member functions
