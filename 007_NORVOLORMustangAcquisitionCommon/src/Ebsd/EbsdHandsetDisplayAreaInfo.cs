@@ -30,7 +30,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Ebsd
         /// unique id for a display area
         /// </summary>
         [DataMember]
-        public string Identifier { get; }
+        public string Identifier { get; private set; }
 
         /// <summary>
         /// override for tostring
