@@ -101,6 +101,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Ed.Detector.Cassandra
         /// The only value defined is Success, so any other byte from the device has no name;
         /// StringEnumConverter then writes it as a number.
         /// </summary>
+        [EnumMember]
         Success = 0,
     }
 
@@ -117,22 +118,36 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Ed.Detector.Cassandra
         /// The low bits, 1 to 256, mark readings out of limits. Bits 16 to 19 describe the
         /// detector's state, and bits 9 to 15 are left unused.
         /// </summary>
+        [EnumMember]
         None = 0,
+        [EnumMember]
         VRefOutOfLimits = 1,
+        [EnumMember]
         N5VOutOfLimits = 2,
+        [EnumMember]
         P5VOutOfLimits = 4,
+        [EnumMember]
         HVOutOfLimits = 8,
+        [EnumMember]
         HPTemperatureVoltageOutOfLimits = 16,
+        [EnumMember]
         SDDTemperatureVoltageOutOfLimits = 32,
+        [EnumMember]
         N15VOutOfLimits = 64,
+        [EnumMember]
         P15VOutOfLimits = 128,
+        [EnumMember]
         BoardTemperatureOutOfLimits = 256,
         /// <summary>
         /// 1 &lt;&lt; 16 is 65536, so the first state bit sits well above the limit bits.
         /// </summary>
+        [EnumMember]
         DORTEMEXDetectorOff = 1 << 16,
+        [EnumMember]
         DORTEMEXDetectorNotReady = 1 << 17,
+        [EnumMember]
         DORTEMEXDetectorReady = 1 << 18,
+        [EnumMember]
         DORTEMEXDetectorError = 1 << 19,
     }
 
