@@ -17,13 +17,13 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Ed.Detector
     }
 
     [DataMember]
-    public T PropertyId { get; }
+    public T PropertyId { get; private set; }
 
     [DataMember]
-    public double Maximum { get; }
+    public double Maximum { get; private set; }
 
     [DataMember]
-    public double Minimum { get; }
+    public double Minimum { get; private set; }
 
   }
 }
