@@ -29,22 +29,22 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Framework.Components.Ed
         #region Properties
 
         [DataMember]
-        public uint[] AdcSamples { get; }
+        public uint[] AdcSamples { get; private set; }
 
         [DataMember]
-        public double MicrosecondsPerSample { get; }
+        public double MicrosecondsPerSample { get; private set; }
 
         [DataMember]
-        public double PreEventSampleAverage { get; }
+        public double PreEventSampleAverage { get; private set; }
 
         [DataMember]
-        public double RiseTime_ns { get; }
+        public double RiseTime_ns { get; private set; }
 
         [DataMember]
-        public uint SampleIndex { get; }
+        public uint SampleIndex { get; private set; }
 
         [DataMember]
-        public double ScaleFactor_Adc_eV { get; }
+        public double ScaleFactor_Adc_eV { get; private set; }
 
         #endregion
     }
