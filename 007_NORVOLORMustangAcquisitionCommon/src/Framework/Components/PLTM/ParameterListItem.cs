@@ -184,7 +184,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Framework.Components.PL
                 return;
             }
 
-            crc_lut = new byte[256];
+            byte[] lut = new byte[256];
             for (int dividend = 0; dividend < 256; ++dividend)
             {
                 // remainder
@@ -208,8 +208,10 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Framework.Components.PL
                 }
 
                 // store the result into the table
-                crc_lut[(byte)dividend] = remainder;
+                lut[(byte)dividend] = remainder;
             }
+
+            crc_lut = lut;
         }
 
         /// <summary>
