@@ -47,6 +47,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.FunctionalTest
         /// <summary>
         /// Gets or sets the DAC Value
         /// </summary>
+        [DataMember]
         public int DacValue { get; set; }
 
         /// <summary>
