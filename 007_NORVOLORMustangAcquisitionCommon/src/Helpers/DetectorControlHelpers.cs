@@ -13,9 +13,10 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Helpers
         {
             switch (slideActivity)
             {
-                // Only these four activities count as motion. The generic Moving and Unknown
-                // values return false here, although ToMovementActivity maps both to Unknown.
+                // These activities count as motion, including the generic Moving value. Unknown
+                // returns false here, although ToMovementActivity maps both Moving and Unknown to Unknown.
                 case SlideActivity.AutoRetracting:
+                case SlideActivity.Moving:
                 case SlideActivity.Homing:
                 case SlideActivity.MovingIn:
                 case SlideActivity.MovingOut:
