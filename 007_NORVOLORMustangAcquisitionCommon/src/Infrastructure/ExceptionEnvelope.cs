@@ -163,7 +163,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Infrastructure
             }
             else
             {
-                exception = new Exception();
+                exception = (Exception)FormatterServices.GetUninitializedObject(this.ExceptionType);
             }
 
             typeof(Exception).GetField("_message", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(
