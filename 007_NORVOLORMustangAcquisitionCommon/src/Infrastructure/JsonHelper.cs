@@ -104,7 +104,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Infrastructure
         {
             using (var reader = new StreamReader(message))
             {
-                var serializer = new JsonSerializer();
+                var serializer = DefaultJsonSerializer;
                 return (T)serializer.Deserialize(reader, typeof(T));
             }
         }
@@ -125,7 +125,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Infrastructure
         {
             using (var reader = new StreamReader(message))
             {
-                var serializer = new JsonSerializer();
+                var serializer = DefaultJsonSerializer;
                 return serializer.Deserialize(reader, type);
             }
         }
@@ -195,8 +195,16 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Infrastructure
 
             if (typeof(T).IsEnum)
             {
-                result = (T)Enum.Parse(typeof(T), obj.ToString());
-                return true;
+                try
+                {
+                    result = (T)Enum.Parse(typeof(T), obj.ToString());
+                    return true;
+                }
+                catch (ArgumentException)
+                {
+                    result = default(T);
+                    return false;
+                }
             }
 
             try
