@@ -385,7 +385,7 @@ if (log.IsDebugEnabled) {
                 log.DebugFormat("NewtonsoftJsonClientFormatter.SerializeRequest: QueryValue item.Key {0}", pair.Key);
                 if (uriTemplate.QueryValueVariableNames.Contains(pair.Key.ToUpper(CultureInfo.InvariantCulture)))
                 {
-                    uriTemplateParameters.Add(pair.Key, parameters[pair.Value].ToString());
+                    uriTemplateParameters.Add(pair.Key, parameters[pair.Value] == null ? null : parameters[pair.Value].ToString());
                 }
                 else
                 {
@@ -402,7 +402,7 @@ if (log.IsDebugEnabled) {
                 {
                     uriTemplateParameters.Add(pair.Key, parameters[pair.Value].ToString());
                 }
-                else
+                else if (!uriTemplate.QueryValueVariableNames.Contains(pair.Key.ToUpper(CultureInfo.InvariantCulture)))
                 {
                     log.Debug("NewtonsoftJsonClientFormatter.SerializeRequest: OOps - PathSegment Skipped");
                     bodyValue = parameters[pair.Value];
