@@ -11,7 +11,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Infrastructure
     /// <summary>
     /// Define a service method to be invoked as a Server-Sent Event.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum | AttributeTargets.Field | AttributeTargets.Delegate, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum | AttributeTargets.Field | AttributeTargets.Delegate, AllowMultiple = false)]
     public sealed class WebServerSentEventInvokeAttribute : Attribute, IOperationBehavior
     {
         private string uriTemplate;
