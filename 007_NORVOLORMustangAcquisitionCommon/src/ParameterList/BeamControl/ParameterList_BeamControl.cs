@@ -206,7 +206,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.ParameterList.BeamContr
 
 		private static void SetRunUp(object propertyValue, ParameterListPropertySet workingPropertySet)
 		{
-			workingPropertySet.Add(new ParameterListItem_BeamControl_RunUp(ConvertToUIntOrThrow(BeamControlPropertyId.RunUpPixels, propertyValue)));
+			workingPropertySet.Add(new ParameterListItem_BeamControl_RunUp(checked((ushort)ConvertToUIntOrThrow(BeamControlPropertyId.RunUpPixels, propertyValue))));
 		}
 
 		private static void SetScanLag(object propertyValue, ParameterListPropertySet workingPropertySet)
