@@ -1660,8 +1660,12 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag
                             workingset = new PropertyObjectCollectionWorkingSet();
                         }
                     }
-                    else if (workingset == null)
+                    else if (workingset == null || usePeerFolder)
                     {
+                        if (workingset != null)
+                        {
+                            workingsetCollection.Add(this, workingset);
+                        }
                         if (usePeerFolder)
                         {
                             workingset = new PropertyObjectCollectionWorkingSet(pomPeerBagRef, working_pair.LocalBagId);
@@ -1783,6 +1787,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag
                             workset.SetCollectionOnPeerBagTask = peerBag.SetWriteCollectionAsync(subCollection, validationResults, ValueEncoding.Unknown, ct);
                             if (workset.SetCollectionOnPeerBagTask.IsCompleted && !workset.SetCollectionOnPeerBagTask.Result)
                             {
+                                workingsetCollection.UnlockAllPeerBags();
                                 return Task.FromResult(false);
                             }
                         }
@@ -1909,7 +1914,8 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag
                             if (!peerBag.SetWriteCollection(subCollection, validationResults, ValueEncoding.Unknown))
                             {
                                 // Sets applied earlier in the batch stay applied, and the peer
-                                // locks are left in place on this return path.
+                                // locks are released on this return path.
+                                workingsetCollection.UnlockAllPeerBags();
                                 return false;
                             }
                         }
