@@ -90,7 +90,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag
             // These names must match any deserializing reader. FullPath is recorded with type
             // string, not PropertyPath.
             info.AddValue("PropertyBagName", this.PropertyBagName, typeof(string));
-            info.AddValue("FullPath", this.FullPath, typeof(string));
+            info.AddValue("FullPath", this.FullPath?.ToString(), typeof(string));
             info.AddValue("LocalTime", this.LocalTime, typeof(DateTime));
 
             // Call the base class...
