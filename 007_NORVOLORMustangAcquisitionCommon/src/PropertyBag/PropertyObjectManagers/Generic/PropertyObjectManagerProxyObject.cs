@@ -304,11 +304,12 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.PropertyObj
 
         /// <summary>
         /// Runs from the finalizer too; clearing RemoteBag unsubscribes from the bag's event. The
-        /// remote manager subscription stays in place.
+        /// remote manager subscription is removed as well.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
             RemoteBag = null;
+            RemotePropertyManager = null;
         }
 
         public void Dispose()
