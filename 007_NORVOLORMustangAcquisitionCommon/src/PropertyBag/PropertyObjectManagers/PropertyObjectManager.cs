@@ -157,9 +157,8 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.PropertyObj
             }
             else if (value is string)
             {
-                // Strings go through the type's converter, which uses the current culture rather
-                // than the invariant one used below.
-                convertedValue = TypeDescriptor.GetConverter(valueType).ConvertFromString((string)value);
+                // Strings go through the type's converter, using the invariant culture as below.
+                convertedValue = TypeDescriptor.GetConverter(valueType).ConvertFromInvariantString((string)value);
             }
             else if (valueType.IsEnum)
             {
