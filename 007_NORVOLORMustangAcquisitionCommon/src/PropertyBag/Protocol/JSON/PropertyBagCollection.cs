@@ -13,8 +13,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.Protocol.JS
    public class PropertyBagCollection {
 
       /// <summary>
-      /// Keyed by access token id as a string; every access to this map is locked, except
-      /// GetChangesAsync.
+      /// Keyed by access token id as a string; every access to this map is locked.
       /// </summary>
       private Dictionary<string, PropertyBagEntry> collection = new Dictionary<string, PropertyBagEntry>();
 
@@ -66,9 +65,11 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.Protocol.JS
          }
       }
       public Task<PropertyBagEventArgsBase[]> GetChangesAsync(string id, TimeSpan timeout, CancellationToken cancellationToken) {
-         // Reads without the lock and throws for unknown ids; the poll also counts as access on
+         // Reads under the lock and throws for unknown ids; the poll also counts as access on
          // the token info.
-         return collection[id].GetChangesAsync(timeout, cancellationToken);
+         lock (collection) {
+            return collection[id].GetChangesAsync(timeout, cancellationToken);
+         }
       }
 
       private class PropertyChangedEventQueue : IDisposable {
