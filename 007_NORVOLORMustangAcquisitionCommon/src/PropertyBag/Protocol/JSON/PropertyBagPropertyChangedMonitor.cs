@@ -23,8 +23,10 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.Protocol.JS
 
          public void Dispose() {
             // Removes only this subscription; disposing twice does nothing.
-            if (_observer != null && _observers.Contains(_observer))
-               _observers.Remove(_observer);
+            lock (_observers) {
+               if (_observer != null && _observers.Contains(_observer))
+                  _observers.Remove(_observer);
+            }
          }
       }
 
@@ -89,8 +91,9 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.Protocol.JS
          if (initialRaisePropertyChange) {
             // The current value is read on the thread pool, so the action may run before or after
             // this method returns and may overlap a change notification.
+            IPropertyBag bag = PropertyBag;
             Task.Run(() => {
-               object value = PropertyBag.GetRawValue(path);
+               object value = bag.GetRawValue(path);
                action?.Invoke(value);
             });
          }
@@ -101,9 +104,13 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.Protocol.JS
       #region Internal code that maintains the observer list.
 
       private void Client_PropertyChanged(object sender, PropertyObjectChangedEventArgs e) {
-         // Iterates the live list; a subscribe or unsubscribe during a notification would modify
-         // the list and throw.
-         foreach (var observer in observers) {
+         // Iterates a snapshot of the list, so a subscribe or unsubscribe during a notification
+         // does not disturb it.
+         IObserver<PropertyObjectChangedEventArgs>[] snapshot;
+         lock (observers) {
+            snapshot = observers.ToArray();
+         }
+         foreach (var observer in snapshot) {
             observer.OnNext(e);
          }
       }
@@ -154,14 +161,16 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.Protocol.JS
       public IDisposable Subscribe(IObserver<PropertyObjectChangedEventArgs> observer) {
          // The same observer added twice is stored once, yet each call still returns its own
          // Unsubscriber.
-         if (!this.observers.Contains(observer)) {
-            // The bag is fetched only when the first observer arrives.
-            if (observers.Count == 0) {
-               // Set up some initial stuff the first time there is an observer.
-               initializeBag();
-            }
+         lock (observers) {
+            if (!this.observers.Contains(observer)) {
+               // The bag is fetched only when the first observer arrives.
+               if (observers.Count == 0) {
+                  // Set up some initial stuff the first time there is an observer.
+                  initializeBag();
+               }
 
-            this.observers.Add(observer);
+               this.observers.Add(observer);
+            }
          }
 
          return new Unsubscriber(observers, observer);
@@ -185,8 +194,12 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.Protocol.JS
       protected virtual void Dispose(bool disposing) {
          if (disposing) {
             // OnCompleted lets each observer run its lostConnection callback before the bag is
-            // detached.
-            foreach (var observer in observers) {
+            // detached. A snapshot is iterated, so a callback may dispose its subscription.
+            IObserver<PropertyObjectChangedEventArgs>[] snapshot;
+            lock (observers) {
+               snapshot = observers.ToArray();
+            }
+            foreach (var observer in snapshot) {
                observer.OnCompleted();
             }
             // Assigning null detaches Client_PropertyChanged from the bag.
