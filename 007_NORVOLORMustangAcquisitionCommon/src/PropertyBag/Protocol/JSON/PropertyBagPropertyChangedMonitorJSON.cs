@@ -19,10 +19,11 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.Protocol.JS
       }
 
       /// <summary>
-      /// Releases the provider instead of calling the base Dispose, so observers are not completed
-      /// and the handler is not detached from the bag here.
+      /// Calls the base Dispose, which completes observers and detaches the handler from the bag,
+      /// then releases the provider.
       /// </summary>
       protected override void Dispose(bool disposing) {
+         base.Dispose(disposing);
          if (disposing) {
             if (propertyBagProvider != null) {
                propertyBagProvider.Dispose();
