@@ -408,12 +408,11 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.Protocol.WC
             }
 
             var search = new Regex(query.TrimStart('/', '.'), RegexOptions.IgnoreCase);
-            string[] queries;
+            PropertyPath[] queries;
             lock (syncObject)
             {
-                // Matches are grouped and ordered by root id, and each path is then replaced by
-                // its root id. Several matches under one root therefore produce repeated lookups
-                // of that root.
+                // Matches are grouped and ordered by root id, and each matched path is then
+                // looked up itself.
                 queries = GetAvailableObjectsAndDescendants()
                             .Where(property_id => search.IsMatch(property_id.FullPath) && PropertyBagExtensions.IsReadable(property_id))
                             .Select(property_id => new
@@ -430,7 +429,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.Protocol.WC
                             .GroupBy(property => property.object_id)
                             .OrderBy(group_properties => group_properties.Key)
                             .SelectMany(properties_group => properties_group,
-                                        (properties_group, p) => p.object_id)
+                                        (properties_group, p) => p.path)
                             .ToArray();
             }
             return queries.Select(id => GetObject(id)).ToArray();
