@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.WriteCollection
@@ -38,6 +39,15 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.WriteCollec
         {
             // Used for logging; a null description formats as an empty string.
             return string.Format("ref: {0}; desc: {1}", this.Reference, this.Description);
+        }
+
+        /// <summary>
+        /// Gets the known types for data contract serialization.
+        /// </summary>
+        /// <returns>The known types.</returns>
+        private static IEnumerable<Type> GetKnownTypes()
+        {
+            return new Type[0];
         }
     }
 }
