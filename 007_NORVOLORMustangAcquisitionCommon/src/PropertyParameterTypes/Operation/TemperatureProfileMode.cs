@@ -18,6 +18,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyParameterTypes.
 		/// TemperatureProfile mode is unknown
 		/// </summary>
 		[Capability]
+		[EnumMember]
 		Unknown = 0,
 
 		/// <summary>
