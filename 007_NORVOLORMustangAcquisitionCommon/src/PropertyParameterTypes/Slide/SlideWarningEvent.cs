@@ -16,10 +16,15 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyParameterTypes.
 		/// Despite [Flags], DriftIn is 3, the bitwise OR of NoEvent and MotorStuck, so a
 		/// Flags-aware serializer may not tell them apart.
 		/// </summary>
+		[EnumMember]
 		EventUnknown			= 0,  // 0b0000_0000_0000_0000
+		[EnumMember]
 		NoEvent					= 1,  // 0b0000_0000_0000_0001
+		[EnumMember]
 		MotorStuck				= 2,  // 0b0000_0000_0000_0010
+		[EnumMember]
 		DriftIn					= 3,  // 0b0000_0000_0000_0011
+		[EnumMember]
 		DriftOut				= 4,  // 0b0000_0000_0000_0100
 	}
 // ReSharper restore InconsistentNaming
