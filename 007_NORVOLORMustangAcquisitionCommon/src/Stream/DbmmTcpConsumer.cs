@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -166,15 +167,28 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Stream
 
 		/// <summary>
 		/// Handshake: sends the client id as one line, then reads a single reply line. The writer
-		/// and reader are not disposed, because disposing them would close the network stream.
+		/// is not disposed, because disposing it would close the network stream.
 		/// </summary>
 		private void NegotiateDelegate(System.IO.Stream stream) {
 			var sw = new StreamWriter(stream);
 			sw.WriteLine(this.ClientId);
 			sw.Flush();
 
-			var sr = new StreamReader(stream);
-			this.NegotiationData = sr.ReadLine();
+			this.NegotiationData = ReadLineUnbuffered(stream);
+		}
+
+		private static string ReadLineUnbuffered(System.IO.Stream stream) {
+			using (var bytes = new MemoryStream()) {
+				int b;
+				while ((b = stream.ReadByte()) != -1 && b != '\n') {
+					bytes.WriteByte((byte)b);
+				}
+				if (b == -1 && bytes.Length == 0) {
+					return null;
+				}
+				var line = Encoding.UTF8.GetString(bytes.ToArray());
+				return line.EndsWith("\r", StringComparison.Ordinal) ? line.Substring(0, line.Length - 1) : line;
+			}
 		}
 
 		#endregion
@@ -221,13 +235,17 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Stream
 					readTask.Wait(cancellationToken);
 					bytesReceived = readTask.Result;
 
+					if (bytesReceived == 0) {
+						logConsole.DebugFormat("[DbmmTcpConsumer {0}] Connection closed or buffer full with nothing consumed", p.ClientId);
+						break;
+					}
+
 					totalBytesReceived += (ulong)bytesReceived;
 
 					totalBytesInBuffer = bytesInBuffer + bytesReceived;
 
                     // A zero-byte read with an empty buffer means the peer has closed the
-                    // connection. The loop keeps polling, but the message is logged only the first
-                    // time.
+                    // connection. A zero-byte read ends the loop before this point.
                     if (totalBytesInBuffer > 0) {
                         var bytesProcessed = p.DataHandlerDelegate(buffer, totalBytesInBuffer, p.DataHandlerContext);
 
