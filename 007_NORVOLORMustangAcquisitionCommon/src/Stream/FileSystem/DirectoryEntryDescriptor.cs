@@ -32,12 +32,12 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Stream.FileSystem
 		}
 
 		[DataMember]
-		public string EntryName { get; }
+		public string EntryName { get; private set; }
 
 		[DataMember]
-		public DirectoryEntryType EntryType { get; }
+		public DirectoryEntryType EntryType { get; private set; }
 
 		[DataMember]
-		public ulong FileLengthBytes { get; }
+		public ulong FileLengthBytes { get; private set; }
 	}
 }
