@@ -98,7 +98,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary
             // this happens when the client closed the connection, but this end still trys to receive
             // maybe due to a combination of C# and Linux? 
             {
-                LogConsole.DebugFormat("Exception while receiving message from tcp connection {0}: unknow?", ConnectionHandle.Client.RemoteEndPoint.ToString());
+                LogConsole.DebugFormat("Exception while receiving message from tcp connection {0}: unknow?", ConnectionHandle?.Client?.RemoteEndPoint?.ToString());
                 return null;
             }
             // as a last resort
