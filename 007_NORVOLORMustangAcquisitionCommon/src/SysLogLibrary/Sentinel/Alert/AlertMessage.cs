@@ -83,10 +83,10 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary.Sentinel.
         {
             // This MessageType text identifies the message to the receiver and must not change.
             MessageType = "AlertMessage";
-            // This uses local time, yet the format puts a literal Z after it; an example value is
+            // This uses UTC time, and the format puts a literal Z after it; an example value is
             // 2020-01-02T03:04:05Z. The value is fixed when the message is built, not when it is
             // sent. The caller can overwrite it.
-            AlertDateTime = System.DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.CurrentCulture);
+            AlertDateTime = System.DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
             // ActionsTaken is serialized as an empty array when no actions are added, even though
             // its own comment calls it optional.
             actionsTaken = new List<ActionsTaken>();
