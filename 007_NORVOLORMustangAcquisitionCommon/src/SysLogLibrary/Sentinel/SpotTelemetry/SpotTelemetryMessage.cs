@@ -19,8 +19,8 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary.Sentinel.
         public SpotTelemetryMessage()
         {
             this.MessageType = "SpotTelemetryMessage";
-            // Local time with a literal 'Z' suffix, so the value claims UTC but is not converted.
-            this.MeasurementDateTime = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.CurrentCulture);
+            // UTC time with a literal 'Z' suffix, formatted with the invariant culture.
+            this.MeasurementDateTime = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
             this.nominalComponentMeasurements = new List<string>();
             this.componentMeasurements = new List<SpotComponentMeasurement>();
         }
