@@ -421,7 +421,10 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemControl.Interlock
             {
                 // Counts reasons, not records: one state restricted by two types with one reason
                 // each counts as 2.
-                return interlockStateRestrictions.Sum(r => r.InterlockTypeRestrictions.Sum(x => x.RestrictionReasons.Count));
+                lock (interlockStateLockObject)
+                {
+                    return interlockStateRestrictions.Sum(r => r.InterlockTypeRestrictions.Sum(x => x.RestrictionReasons.Count));
+                }
             }
         }
     }
