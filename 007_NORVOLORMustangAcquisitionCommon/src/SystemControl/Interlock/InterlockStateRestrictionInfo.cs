@@ -139,7 +139,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemControl.Interlock
         /// The interlock state which is restricted
         /// </summary>
         [DataMember]
-        public InterlockState RestrictedState { get; }
+        public InterlockState RestrictedState { get; private set; }
       
         private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
