@@ -28,7 +28,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemControl.Interlock
 		}
 
         [DataMember]
-		public InterlockType InterlockType { get; }
+		public InterlockType InterlockType { get; private set; }
 
         /// <summary>
         /// Remove an interlock restriction based on restriction reason and origin
