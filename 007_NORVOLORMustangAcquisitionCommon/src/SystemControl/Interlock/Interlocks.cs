@@ -23,22 +23,22 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemControl.Interlock
 		None = 0x00000000,
 
 		[EnumMember]
-		IfDetectorOutDriveActive = InterlockSenseConfiguration.StopIfActive,
+		IfDetectorOutDriveActive = (int)InterlockSenseConfiguration.StopIfActive,
 
 		[EnumMember]
-		IfDetectorOutDriveInactive = InterlockSenseConfiguration.StopIfInactive,
+		IfDetectorOutDriveInactive = (int)InterlockSenseConfiguration.StopIfInactive,
 
 		[EnumMember]
-		IfDetectorInDriveActive = InterlockSenseConfiguration.RetractIfActive,
+		IfDetectorInDriveActive = (int)InterlockSenseConfiguration.RetractIfActive,
 
 		[EnumMember]
-		IfDetectorInDriveInactive = InterlockSenseConfiguration.RetractIfInactive,
+		IfDetectorInDriveInactive = (int)InterlockSenseConfiguration.RetractIfInactive,
 
 		[EnumMember]
-		IfDetectorMovingDriveActive = InterlockSenseConfiguration.RetractIfMovingAndActive,
+		IfDetectorMovingDriveActive = (int)InterlockSenseConfiguration.RetractIfMovingAndActive,
 
 		[EnumMember]
-		IfDetectorMovingDriveInactive = InterlockSenseConfiguration.RetractIfMovingAndInactive,
+		IfDetectorMovingDriveInactive = (int)InterlockSenseConfiguration.RetractIfMovingAndInactive,
 	}
 
 	/// <summary>
