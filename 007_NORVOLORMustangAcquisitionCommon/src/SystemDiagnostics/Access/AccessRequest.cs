@@ -111,15 +111,19 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemDiagnostics.Acces
         public override int GetHashCode()
         {
             int hash = -2128831035;
-            hash = 16777619 * hash ^ base.GetHashCode();
             hash = 16777619 * hash ^ Version.GetHashCode();
-            hash = 16777619 * hash ^ UserName.GetHashCode();
-            hash = 16777619 * hash ^ DisplayName.GetHashCode();
-            hash = 16777619 * hash ^ EmailAddress.GetHashCode();
-            hash = 16777619 * hash ^ JobTitle.GetHashCode();
-            hash = 16777619 * hash ^ Location.GetHashCode();
-            hash = 16777619 * hash ^ TelephoneNumber.GetHashCode();
+            hash = 16777619 * hash ^ GetStringHash(UserName);
+            hash = 16777619 * hash ^ GetStringHash(DisplayName);
+            hash = 16777619 * hash ^ GetStringHash(EmailAddress);
+            hash = 16777619 * hash ^ GetStringHash(JobTitle);
+            hash = 16777619 * hash ^ GetStringHash(Location);
+            hash = 16777619 * hash ^ GetStringHash(TelephoneNumber);
             return hash;
+        }
+
+        private static int GetStringHash(string value)
+        {
+            return value == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(value);
         }
 
         public string JobTitle { get; }
@@ -312,7 +316,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemDiagnostics.Acces
                 using (MemoryStream xmlStream = new MemoryStream())
                 {
                     XElement.Save(xmlStream);
-                    byte[] xmlBytes = xmlStream.GetBuffer();
+                    byte[] xmlBytes = xmlStream.ToArray();
 
                     MemoryStream encodedStream = new MemoryStream();
                     StreamWriter streamWriter = new StreamWriter(encodedStream);
@@ -388,23 +392,26 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemDiagnostics.Acces
         public override int GetHashCode()
         {
             int hash = -2128831035;
-            hash = 16777619 * hash ^ base.GetHashCode();
             hash = 16777619 * hash ^ Version.GetHashCode();
             hash = 16777619 * hash ^ Time_Device_UTC.GetHashCode();
             hash = 16777619 * hash ^ Time_Host_UTC.GetHashCode();
             hash = 16777619 * hash ^ ProductModel.GetHashCode();
             hash = 16777619 * hash ^ SerialNumber.GetHashCode();
-            hash = 16777619 * hash ^ HostName.GetHashCode();
-            hash = 16777619 * hash ^ FirmwareVersion.GetHashCode();
-            hash = 16777619 * hash ^ SystemLocation.GetHashCode();
-            hash = 16777619 * hash ^ HostDetails.GetHashCode();
-            hash = 16777619 * hash ^ RequestorName.GetHashCode();
-            hash = 16777619 * hash ^ RequestorTelephone.GetHashCode();
+            hash = 16777619 * hash ^ GetStringHash(HostName);
+            hash = 16777619 * hash ^ GetStringHash(SystemLocation);
+            hash = 16777619 * hash ^ (HostDetails?.GetHashCode() ?? 0);
+            hash = 16777619 * hash ^ GetStringHash(RequestorName);
+            hash = 16777619 * hash ^ GetStringHash(RequestorTelephone);
             hash = 16777619 * hash ^ RequestedFeatures.GetHashCode();
             hash = 16777619 * hash ^ Duration.GetHashCode();
-            hash = 16777619 * hash ^ Reason.GetHashCode();
-            hash = 16777619 * hash ^ Key.GetHashCode();
+            hash = 16777619 * hash ^ GetStringHash(Reason);
+            hash = 16777619 * hash ^ GetStringHash(Key);
             return hash;
+        }
+
+        private static int GetStringHash(string value)
+        {
+            return value == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(value);
         }
 
         public HostDetails HostDetails { get; }
