@@ -25,6 +25,6 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemDiagnostics.Monit
     public Enum LatestValue { get; set; }
 
     [DataMember]
-    public Enum NominalValue { get; }
+    public Enum NominalValue { get; private set; }
   }
 }
