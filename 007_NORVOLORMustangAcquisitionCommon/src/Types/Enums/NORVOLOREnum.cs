@@ -124,9 +124,8 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Types.Enums
 
 		public override int GetHashCode()
 		{
-			// This hash is not built from Value alone, so two equal wrappers can hash differently;
-			// do not rely on it in hashed collections.
-			return base.GetHashCode();
+			// This hash is built from Value alone, so two equal wrappers hash alike.
+			return Value.GetHashCode();
 		}
 		#endregion
 	}
