@@ -502,10 +502,10 @@ namespace NORVOLOR.Mustang.Controls
                 scrollAnimator = new DoubleAnimation(position.X, time);
                 slideAnimator = new DoubleAnimation(position.Y, time);
 
-                // Compose adds the new animation after any running one on the property instead of
-                // replacing it, so fast repeated scrolling keeps moving from the current value.
-                trans.BeginAnimation(TranslateTransform.XProperty, scrollAnimator, HandoffBehavior.Compose);
-                trans.BeginAnimation(TranslateTransform.YProperty, slideAnimator, HandoffBehavior.Compose);
+                // SnapshotAndReplace starts the new animation from the current animated value, so
+                // fast repeated scrolling keeps moving from the current value.
+                trans.BeginAnimation(TranslateTransform.XProperty, scrollAnimator, HandoffBehavior.SnapshotAndReplace);
+                trans.BeginAnimation(TranslateTransform.YProperty, slideAnimator, HandoffBehavior.SnapshotAndReplace);
             }
         }
 
@@ -518,8 +518,8 @@ namespace NORVOLOR.Mustang.Controls
                 DoubleAnimation popoutAnimator = new DoubleAnimation(scaleFactor, time);
                 DoubleAnimation popoutAnimatorVertical = new DoubleAnimation(scaleFactor, time);
 
-                scale.BeginAnimation(ScaleTransform.ScaleXProperty, popoutAnimator, HandoffBehavior.Compose);
-                scale.BeginAnimation(ScaleTransform.ScaleYProperty, popoutAnimatorVertical, HandoffBehavior.Compose);
+                scale.BeginAnimation(ScaleTransform.ScaleXProperty, popoutAnimator, HandoffBehavior.SnapshotAndReplace);
+                scale.BeginAnimation(ScaleTransform.ScaleYProperty, popoutAnimatorVertical, HandoffBehavior.SnapshotAndReplace);
             }
         }
 
@@ -579,7 +579,7 @@ namespace NORVOLOR.Mustang.Controls
 
         private void ScrollDown()
         {
-            if (CanScrollDown())
+            if (CanScrollDown() && InternalChildren.Count > 0)
             {
                 int movement = DetermineCenteredItemIndex() - 1;
                 if (movement < 0)
@@ -601,7 +601,7 @@ namespace NORVOLOR.Mustang.Controls
 
         private void ScrollUp()
         {
-            if (CanScrollUp())
+            if (CanScrollUp() && InternalChildren.Count > 0)
             {
                 int movement = DetermineCenteredItemIndex() + 1;
                 if (movement >= InternalChildren.Count)
