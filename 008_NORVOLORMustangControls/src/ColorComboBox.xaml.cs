@@ -105,9 +105,19 @@ namespace NORVOLOR.Mustang.Controls
                 AddGradientsToColorList();
             }
 
+            if (AddWhiteColor)
+            {
+                colorList.Add(new ColorListItem(Brushes.White, false, ""));
+            }
+
+            if (AddBlackColor)
+            {
+                colorList.Add(new ColorListItem(Brushes.Black, false, ""));
+            }
+
             // A new collection is built every time, so later direct changes to colorList do not
-            // show until ItemsSource is assigned again. The white and black handlers add to
-            // colorList without doing this.
+            // show until ItemsSource is assigned again. The white and black handlers rebuild the
+            // list for this reason.
             this.ItemsSource = new ObservableCollection<ColorListItem>(colorList);
         }
 
@@ -396,12 +406,11 @@ namespace NORVOLOR.Mustang.Controls
             var self = d as ColorComboBox;
             if (self != null)
             {
-                // Only a change to true adds an entry; setting false removes nothing. The list is
-                // not reassigned to ItemsSource here, so the new entry appears only after the next
-                // rebuild or refresh.
+                // Only a change to true rebuilds the list; setting false removes nothing until the
+                // next rebuild.
                 if ((bool)ea.NewValue == true)
                 {
-                    self.colorList.Add(new ColorListItem(Brushes.White, false, ""));
+                    self.DefaultBrushesChanged();
                 }
             }
         }
@@ -413,7 +422,7 @@ namespace NORVOLOR.Mustang.Controls
             {
                 if ((bool)ea.NewValue == true)
                 {
-                    self.colorList.Add(new ColorListItem(Brushes.Black, false, ""));
+                    self.DefaultBrushesChanged();
                 }
             }
         }
