@@ -100,8 +100,8 @@ namespace NORVOLOR.Mustang.Controls
         /// </summary>
         private int reorderingColumnIndex = -1;
         /// <summary>
-        /// Worked out only in ColumnOrder, and only when some model already has a display index.
-        /// Otherwise it keeps its last value.
+        /// Worked out only in ColumnOrder. It is zero when no fixed column ids are set and no
+        /// model has a display index.
         /// </summary>
         private int fixedColumnCount;
 
@@ -640,7 +640,7 @@ namespace NORVOLOR.Mustang.Controls
         {
             get
             {
-                if (AreAnyColumnsReordered())
+                if (AreAnyColumnsReordered() || FixedColumnIds != null)
                 {
                     // Models with a display index come first, sorted by it. Models without one
                     // (-1) follow in source order. Fixed ids are then moved to the front in the
@@ -671,8 +671,9 @@ namespace NORVOLOR.Mustang.Controls
                     return orderedColumns;
                 }
 
-                // When no model has a display index, the source order is kept and fixedColumnCount
-                // is not worked out again.
+                // When no model has a display index and no fixed ids are set, the source order is
+                // kept and there are no fixed columns.
+                fixedColumnCount = 0;
                 return ColumnsSource;
             }
         }
