@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -62,6 +63,18 @@ namespace NORVOLOR.Mustang.Controls
                     }
                 }
 
+                if (double.IsInfinity(width) && double.IsInfinity(height))
+                {
+                    //no constraint: take width from the children's own desired size.
+                    width = 0d;
+                    foreach (UIElement child in this.Children)
+                    {
+                        child.Measure(availableSize);
+                        width = Math.Max(width, child.DesiredSize.Width);
+                    }
+                    height = aspect * width;
+                }
+
                 //resolve size
                 var inverseAspectHeight = aspect * width;
 
@@ -75,6 +88,12 @@ namespace NORVOLOR.Mustang.Controls
                     //calculate height.
                     height = inverseAspectHeight;
                 }
+            }
+            else
+            {
+                //no children: an unbounded side takes no space.
+                width = double.IsInfinity(width) ? 0d : width;
+                height = double.IsInfinity(height) ? 0d : height;
             }
 
             //size to use for measuring children (and ourself).
