@@ -187,7 +187,7 @@ namespace NORVOLOR.Mustang.Controls
 
         /// <summary>
         /// Turning selection off clears the points this source marked. Turning it on marks
-        /// everything in SelectedData again.
+        /// everything in SelectedData for this layer again.
         /// </summary>
         public bool IsSelectionEnabled
         {
@@ -265,8 +265,8 @@ namespace NORVOLOR.Mustang.Controls
         }
 
         /// <summary>
-        /// Clears every flag this source set, then marks all items in SelectedData when selection
-        /// is enabled. Unlike the Add handler, this step does not filter by DataLayerId.
+        /// Clears every flag this source set, then marks the items in SelectedData for this layer
+        /// when selection is enabled. Like the Add handler, this step filters by DataLayerId.
         /// </summary>
         private void RefreshSelectedIds()
         {
@@ -289,7 +289,7 @@ namespace NORVOLOR.Mustang.Controls
                 {
                     if (collection.Any())
                     {
-                        foreach (var newItem in collection.OfType<IAssociateDataPointWithId>())
+                        foreach (var newItem in collection.OfType<IAssociateDataPointWithId>().Where(p => p.DataLayerGuid == DataLayerId))
                         {
                             newItem.IsSelected = true;
                             localSelectedPlotPoints.Add(newItem);
