@@ -175,7 +175,7 @@ namespace NORVOLOR.Mustang.Controls
 
         /// <summary>
         /// While suspended, collection changes only set a flag. Requests already queued still reach
-        /// RaiseDataChanged but are dropped there.
+        /// RaiseDataChanged, which sets the same flag instead of raising the event.
         /// </summary>
         public void SuspendUpdate()
         {
@@ -226,6 +226,10 @@ namespace NORVOLOR.Mustang.Controls
             if (handler != null && updatesEnabled)
             {
                 handler(this, EventArgs.Empty);
+            }
+            else if (!updatesEnabled)
+            {
+                collectionChanged = true;
             }
         }
 
@@ -358,7 +362,7 @@ namespace NORVOLOR.Mustang.Controls
 
         /// <summary>
         /// Clears the flags this source set, then marks all SelectedData items when selection is
-        /// enabled. This step is not filtered by layer.
+        /// enabled. Only items of this layer are marked.
         /// </summary>
         private void RefreshSelectedIds()
         {
@@ -380,7 +384,7 @@ namespace NORVOLOR.Mustang.Controls
                 {
                     if (collection.Any())
                     {
-                        foreach (var newItem in collection.OfType<IAssociateDataPointWithId>())
+                        foreach (var newItem in collection.OfType<IAssociateDataPointWithId>().Where(p => p.DataLayerGuid == DataLayerId))
                         {
                             newItem.IsSelected = true;
                             localSelectedPlotPoints.Add(newItem);
