@@ -116,37 +116,48 @@ namespace NORVOLOR.Mustang.Controls
                     var hAlign = (HorizontalAlignment)child.GetValue(FrameworkElement.HorizontalAlignmentProperty);
                     var vAlign = (VerticalAlignment)child.GetValue(FrameworkElement.VerticalAlignmentProperty);
 
+                    // For a vertical panel the switches below work on the transposed line, with
+                    // sizes and alignments swapped; both alignment enums share start, centre, end,
+                    // stretch numbering.
+                    var lineRect = rectangle;
+                    if (!isHorizontal)
+                    {
+                        lineRect = new Rect(rectangle.Top, rectangle.Left, rectangle.Height, rectangle.Width);
+                        (childMeasureWidth, childMeasureheight) = (childMeasureheight, childMeasureWidth);
+                        (hAlign, vAlign) = ((HorizontalAlignment)vAlign, (VerticalAlignment)hAlign);
+                    }
+
                     switch (hAlign)
                     {
                         case HorizontalAlignment.Left:
-                            xPosition = rectangle.Left;
+                            xPosition = lineRect.Left;
                             break;
 
                         case HorizontalAlignment.Right:
-                            xPosition = rectangle.Right - childMeasureWidth;
+                            xPosition = lineRect.Right - childMeasureWidth;
                             break;
 
                         default:
                             // Center and Stretch children, and any other value, move ahead by one
                             // unit of spare room; they are not stretched.
-                            xPosition = rectangle.Left + unitSpace;
+                            xPosition = lineRect.Left + unitSpace;
                             break;
                     }
 
                     switch (vAlign)
                     {
                         case VerticalAlignment.Top:
-                            yPosition = rectangle.Top;
+                            yPosition = lineRect.Top;
                             break;
 
                         case VerticalAlignment.Bottom:
-                            yPosition = rectangle.Bottom - childMeasureheight;
+                            yPosition = lineRect.Bottom - childMeasureheight;
                             break;
 
                         default:
                             // Across the line, centred children sit midway within the line's
                             // thickness.
-                            yPosition = rectangle.Top + 0.5 * (rectangle.Height - childMeasureheight);
+                            yPosition = lineRect.Top + 0.5 * (lineRect.Height - childMeasureheight);
                             break;
                     }
 
@@ -160,7 +171,7 @@ namespace NORVOLOR.Mustang.Controls
                     var childRect = new Rect(new Point(xPosition, yPosition), child.DesiredSize);
                     // The rectangle's start moves past each placed child, so later Left or
                     // centre-aligned children follow it and Right ones stay at the line's end.
-                    var arrangeOffset = isHorizontal ? new Vector(childRect.Right - rectangle.Left, 0) : new Vector(0, childRect.Top - rectangle.Top);
+                    var arrangeOffset = isHorizontal ? new Vector(childRect.Right - rectangle.Left, 0) : new Vector(0, childRect.Bottom - rectangle.Top);
                     rectangle.Offset(arrangeOffset);
 
                     if (isHorizontal)
@@ -206,9 +217,8 @@ namespace NORVOLOR.Mustang.Controls
             {
                 var wrappedElementsLine = new WrappedElementsLine();
                 var elementsInLine = GetElementsInLine(orderedElements, availableSize, availableSpacePar, isHorizontal);
-                // Intersect keeps the elements in child order, not WrapIndex order, when filling
-                // this line.
-                var lineElements = visibleInternalChildren.Intersect(elementsInLine).ToList();
+                // Intersect keeps the elements in WrapIndex order when filling this line.
+                var lineElements = orderedElements.Intersect(elementsInLine).ToList();
 
                 // An element longer than the whole line is still given a line of its own, so the
                 // loop always makes progress.
