@@ -598,10 +598,10 @@ public class DynamicScaleBar : Control
     {
         if (tickSeparation > 0)
         {
-            // Rounding absorbs floating error in the span so the last tick at range.Max is not
-            // lost. Example: span 1 with separation 0.1 gives 10 steps plus the first tick, 11
-            // ticks.
-            var iTicks = (int)Math.Round((range.Max - range.Min) / tickSeparation) + 1;
+            // Single precision absorbs floating error in the span so the last tick at range.Max is
+            // not lost, and the floor keeps every tick within range.Max. Example: span 1 with
+            // separation 0.1 gives 10 steps plus the first tick, 11 ticks.
+            var iTicks = (int)Math.Floor((float)((range.Max - range.Min) / tickSeparation)) + 1;
 
             for (var i = 0; i < iTicks; i++)
             {
