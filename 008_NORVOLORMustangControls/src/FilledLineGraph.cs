@@ -190,6 +190,7 @@ namespace NORVOLOR.Mustang.Controls
                 // An empty source returns before content bounds or visible points are set.
                 if (!points.Any())
                 {
+                    allPoints = null;
                     return;
                 }
 
@@ -300,7 +301,10 @@ namespace NORVOLOR.Mustang.Controls
         {
             // Freezing acts on the caller's brush, which becomes read-only. A brush that cannot be
             // frozen throws here.
-            Fill.Freeze();
+            if (Fill != null)
+            {
+                Fill.Freeze();
+            }
             // The outline is one device-independent unit wide.
             LinePen = new Pen(Fill, 1);
             LinePen.Freeze();
