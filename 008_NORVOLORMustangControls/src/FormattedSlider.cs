@@ -73,7 +73,7 @@ namespace NORVOLOR.Mustang.Controls
             Binding binding = BindingOperations.GetBinding(this, ValueProperty);
             if (binding != null && binding.Converter != null)
             {
-                value = (double)binding.Converter.Convert(value, typeof(double), null, null);
+                value = (double)binding.Converter.Convert(value, typeof(double), binding.ConverterParameter, binding.ConverterCulture ?? CultureInfo.CurrentCulture);
             }
             // The result is formatted with the current culture. For example, the format "{0:F1}
             // mm" with a value of 2.345 shows "2.3 mm" in an English culture.
