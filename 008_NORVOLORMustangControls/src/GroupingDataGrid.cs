@@ -38,6 +38,18 @@ namespace NORVOLOR.Mustang.Controls
         public GroupingDataGrid()
         {
             this.Unloaded += OnUnloaded;
+            this.Loaded += OnLoaded;
+        }
+
+        /// <summary>
+        /// Reattaches to layout when the grid is loaded again.
+        /// </summary>
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            if (mainDataGrid != null)
+            {
+                InitializeColumnTracking();
+            }
         }
 
         /// <summary>
@@ -126,6 +138,7 @@ namespace NORVOLOR.Mustang.Controls
 
         private void InitializeColumnTracking()
         {
+            mainDataGrid.LayoutUpdated -= MainDataGridLayoutUpdated;
             mainDataGrid.LayoutUpdated += MainDataGridLayoutUpdated;
         }
 
@@ -193,8 +206,8 @@ namespace NORVOLOR.Mustang.Controls
             }
 
             // ScrollChanged bubbles from any ScrollViewer inside the main grid, and the offset is
-            // taken from whichever one raised it.
-            if (!(e.OriginalSource is ScrollViewer scrollViewer))
+            // taken only from the main grid's own scroll viewer.
+            if (!(e.OriginalSource is ScrollViewer scrollViewer) || scrollViewer != mainDataGridScrollViewer)
             {
                 return;
             }
