@@ -41,6 +41,7 @@ namespace NORVOLOR.Mustang.Controls
 
             result.HistogramData = data;
             result.BarFill = barFill;
+            result.Background = new SolidColorBrush(backgroundFill);
 
             result.XAxisMin = minimumXExtent;
             result.XAxisMax = maximumXExtent;
