@@ -167,7 +167,7 @@ public class BaseInformationTool : EditorTools.ImageEditorTool
 
             //determine popup visibility
             EditorTools.IImageInformationStrategy informationStrategy =
-                infoToolService.GetInformationStrategy(ImageViewer.DisplayImage.ImageData.GetType());
+                infoToolService?.GetInformationStrategy(ImageViewer.DisplayImage.ImageData.GetType());
             if (informationStrategy != null)
             {
                 // The box is shown only when the point lies inside the image region and the
@@ -197,7 +197,7 @@ public class BaseInformationTool : EditorTools.ImageEditorTool
         var mousePositionPixelCoordinates = GetPixelPositionFromNormalisedPosition(mousePositionNormalised);
 
         EditorTools.IImageInformationStrategy informationStrategy =
-            infoToolService.GetInformationStrategy(ImageViewer.DisplayImage.ImageData.GetType());
+            infoToolService?.GetInformationStrategy(ImageViewer.DisplayImage.ImageData.GetType());
         if (informationStrategy != null)
         {
             infoText.Text = informationStrategy.GetPixelInformation((int)mousePositionPixelCoordinates.X,
