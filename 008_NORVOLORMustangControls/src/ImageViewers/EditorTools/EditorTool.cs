@@ -34,6 +34,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.EditorTools
 
         protected EditorTool()
         {
+            SetCurrentValue(ControlPointsProperty, new ObservableCollection<DraggablePoint>());
         }
 
         #endregion Public Constructors
@@ -115,8 +116,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.EditorTools
             DependencyProperty.Register("EditorVisual", typeof(UIElement), typeof(EditorTool));
 
         /// <summary>
-        /// This default collection is one instance, shared by every tool that never sets its own
-        /// value.
+        /// Each tool receives its own collection in the constructor, so no two tools share one.
         /// </summary>
         public static readonly DependencyProperty ControlPointsProperty =
             DependencyProperty.Register("ControlPoints", typeof(ObservableCollection<DraggablePoint>), typeof(EditorTool),
