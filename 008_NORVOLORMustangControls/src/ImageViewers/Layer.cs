@@ -38,7 +38,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers
         /// </summary>
         public static readonly DependencyProperty OriginProperty =
             ImageViewer.OriginProperty.AddOwner(
-                typeof(ImageBox),
+                typeof(Layer),
                 new FrameworkPropertyMetadata(
                     new Point(),
                     FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.Inherits,
@@ -46,7 +46,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers
 
         public static readonly DependencyProperty BaselineProperty =
             ImageViewer.BaselineProperty.AddOwner(
-                typeof(ImageBox),
+                typeof(Layer),
                 new FrameworkPropertyMetadata(
                     1d,
                     FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.Inherits,
@@ -54,7 +54,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers
 
         public static readonly DependencyProperty TransformProperty =
             ImageViewer.TransformProperty.AddOwner(
-                typeof(ImageBox),
+                typeof(Layer),
                 new FrameworkPropertyMetadata(
                     System.Windows.Media.Transform.Identity,
                     FrameworkPropertyMetadataOptions.AffectsRender | FrameworkPropertyMetadataOptions.Inherits,
