@@ -44,6 +44,8 @@ namespace NORVOLOR.Mustang.Controls
             // and marker and line updates are skipped.
             mainGraph = GetTemplateChild("PART_Chart") as DataGraph;
             base.OnApplyTemplate();
+            UpdateLineGraph();
+            UpdateMarkerPoints();
         }
 
         #region Item source
@@ -458,10 +460,11 @@ namespace NORVOLOR.Mustang.Controls
                     lineChart.MarkerPointBrush = ReportBrush;
                     if (lineChart.MarkerPointPen != null)
                     {
-                        // The pen is changed in place rather than replaced. The MarkerPointPen
-                        // value stays the same object, so OnPointMarkerPropertyChanged does not
-                        // run for this change.
-                        lineChart.MarkerPointPen.Brush = ReportBrush;
+                        // The pen may be frozen, so a copy with the report brush replaces it.
+                        // Setting MarkerPointPen re-runs UpdateMarkerPoints.
+                        var reportPen = lineChart.MarkerPointPen.Clone();
+                        reportPen.Brush = ReportBrush;
+                        lineChart.MarkerPointPen = reportPen;
                     }
                 }
             }
@@ -542,8 +545,9 @@ namespace NORVOLOR.Mustang.Controls
                             }
                             else
                             {
-                                // Only the data is swapped here. The marker's shape, brush and pen
-                                // stay as they were when the graph was created.
+                                // The marker is rebuilt from the current shape, brush and pen, and
+                                // the data is swapped.
+                                markerPointsGraph.Marker = new GeometricPointMarker(MarkerPointShape, MarkerPointBrush, MarkerPointPen);
                                 markerPointsGraph.DataSource = dataSource;
                             }
                         }
