@@ -43,7 +43,7 @@ public class LogarithmicScale : Control
 
     public static readonly DependencyProperty CurrentMaximumSpeedProperty = DependencyProperty.Register("CurrentMaximumSpeed", typeof(double), typeof(LogarithmicScale), new FrameworkPropertyMetadata(0.0, FrameworkPropertyMetadataOptions.AffectsRender));
 
-    public static readonly DependencyProperty MaximumSpeedsProperty = DependencyProperty.Register("MaximumSpeeds", typeof(ReadOnlyCollection<int>), typeof(LogarithmicScale), new FrameworkPropertyMetadata(default(ReadOnlyCollection<int>), FrameworkPropertyMetadataOptions.AffectsRender));
+    public static readonly DependencyProperty MaximumSpeedsProperty = DependencyProperty.Register("MaximumSpeeds", typeof(IReadOnlyCollection<int>), typeof(LogarithmicScale), new FrameworkPropertyMetadata(default(IReadOnlyCollection<int>), FrameworkPropertyMetadataOptions.AffectsRender));
 
     public static readonly DependencyProperty MainBrushProperty = DependencyProperty.Register("MainBrush", typeof(Brush), typeof(LogarithmicScale), new FrameworkPropertyMetadata(Brushes.Black, FrameworkPropertyMetadataOptions.AffectsRender));
 
@@ -175,6 +175,7 @@ public class LogarithmicScale : Control
             // wrongly.
             if (Math.Abs(num3 - num) <= 0.001)
             {
+                num = num3;
                 // With minimum 1 and maximum 400 this draws major ticks at 1, 10 and 100, and
                 // minor ticks at 2..9, 20..90 and 200..300.
                 AddTick(drawingContext, num, major: true);
