@@ -220,14 +220,18 @@ namespace NORVOLOR.Mustang.Controls
                     }
                 }
 
-                // Falls back to a scaled copy of the marker when sampling is off or the shape is
-                // neither a rectangle nor an ellipse.
+                // Falls back to a scaled copy of the marker when sampling is off, or to an unscaled
+                // copy when the shape is neither a rectangle nor an ellipse.
                 if (geometry is null)
                 {
-                    geometry = CreateGeometryMarker(this.ReferenceMarker.Geometry, renderPoint, sizeBoost);
+                    geometry = CreateGeometryMarker(this.ReferenceMarker.Geometry, renderPoint, sizeBoost)
+                        ?? this.ReferenceMarker.Geometry?.CloneCurrentValue();
                 }
 
-                this.RegularGeometries[geometryGroupIndex].GeometryGroup.Children.Add(geometry);
+                if (geometry != null)
+                {
+                    this.RegularGeometries[geometryGroupIndex].GeometryGroup.Children.Add(geometry);
+                }
 
                 if (renderPoint.IsSelected && this.SelectionMarkerProvided)
                 {
@@ -351,15 +355,15 @@ namespace NORVOLOR.Mustang.Controls
         }
 
         /// <summary>
-        /// Unknown shapes default to 5 by 5. For a rectangle the corner radii are used as its size.
+        /// Unknown shapes default to 5 by 5. For a rectangle its width and height are used as its size.
         /// </summary>
         private static Size GetMarkerSizeFromKnownGeometry(Geometry geometry)
         {
             var defaultMarkerSize = new Size(5.0, 5.0);
             if (geometry is RectangleGeometry g)
             {
-                defaultMarkerSize.Width = g.RadiusX;
-                defaultMarkerSize.Height = g.RadiusY;
+                defaultMarkerSize.Width = g.Rect.Width;
+                defaultMarkerSize.Height = g.Rect.Height;
                 return defaultMarkerSize;
             }
 
