@@ -94,9 +94,8 @@ namespace NORVOLOR.Mustang.Controls
         /// <returns>The whole pixel width of the Viewport output.</returns>
         private int GetTruncatedViewportWidth()
         {
-            // An output narrower than one pixel gives a zero-length array, and GetColumnIndex then
-            // returns -1.
-            return (int)Math.Truncate(this.Viewport.Output.Width);
+            // An output narrower than one pixel still gives a single column.
+            return Math.Max(1, (int)Math.Truncate(this.Viewport.Output.Width));
         }
 
         /// <summary>
@@ -118,7 +117,7 @@ namespace NORVOLOR.Mustang.Controls
             var columnIndex = (int)((screenPoint.X - this.Viewport.Output.X) / actualViewportPixelWidth);
             // Clamps a point on the right edge, where the index equals the width, into the last
             // column.
-            return Math.Min(this.GetTruncatedViewportWidth() - 1, columnIndex);
+            return Math.Max(0, Math.Min(this.GetTruncatedViewportWidth() - 1, columnIndex));
         }
     }
 }
