@@ -137,6 +137,7 @@ namespace NORVOLOR.Mustang.Controls
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             this.SubscribeToItemPropertyChanges();
+            this.UpdateSelection();
         }
 
         private void OnUnloaded(object sender, RoutedEventArgs e)
