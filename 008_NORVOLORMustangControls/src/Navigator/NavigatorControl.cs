@@ -50,6 +50,9 @@ namespace NORVOLOR.Mustang.Controls.Navigator
 
         private Dictionary<INavigatorStepInfo, NavigatorButton> stepMap = new Dictionary<INavigatorStepInfo, NavigatorButton>();
 
+        private Grid builtGrid;
+        private readonly List<object> builtParts = new List<object>();
+
         /// <summary>
         /// This holds a list passed in before loading, so it can be built on Loaded. After building
         /// it holds the list that HighlightStep searches.
@@ -191,6 +194,8 @@ namespace NORVOLOR.Mustang.Controls.Navigator
             {
                 return;
             }
+            RemoveBuiltParts();
+            builtGrid = rootGrid;
 
             // Column 0 is sized to fit the main chain. Column 1 takes the remaining width for the
             // separate steps.
@@ -200,10 +205,12 @@ namespace NORVOLOR.Mustang.Controls.Navigator
             ColumnDefinition holdCol = new ColumnDefinition();
             holdCol.Width = new GridLength(1, GridUnitType.Star);
             
-            // These definitions and stacks are appended, not replaced, so each call adds more
-            // columns and panels.
+            // Definitions and stacks from an earlier build were removed above, so each call
+            // leaves one set of columns and panels.
             rootGrid.ColumnDefinitions.Add(flowCol);
             rootGrid.ColumnDefinitions.Add(holdCol);
+            builtParts.Add(flowCol);
+            builtParts.Add(holdCol);
 
             RowDefinition navRow = new RowDefinition();
             navRow.Height = GridLength.Auto;           
@@ -213,6 +220,7 @@ namespace NORVOLOR.Mustang.Controls.Navigator
             StackPanel flowStack = new StackPanel();
             flowStack.Orientation = Orientation.Horizontal;
 
+            builtParts.Add(navRow);
             Grid.SetColumn(flowStack, 0);
 
             INavigatorStepInfo step = FindRootStep(stepList, true);
@@ -247,6 +255,7 @@ namespace NORVOLOR.Mustang.Controls.Navigator
             }
 
             rootGrid.Children.Add(flowStack);
+            builtParts.Add(flowStack);
 
             StackPanel holdingStack = new StackPanel();
             holdingStack.Orientation = Orientation.Horizontal;
@@ -270,6 +279,30 @@ namespace NORVOLOR.Mustang.Controls.Navigator
             }
 
             rootGrid.Children.Add(holdingStack);
+            builtParts.Add(holdingStack);
+        }
+
+        private void RemoveBuiltParts()
+        {
+            if (builtGrid != null)
+            {
+                foreach (object part in builtParts)
+                {
+                    if (part is ColumnDefinition)
+                    {
+                        builtGrid.ColumnDefinitions.Remove((ColumnDefinition)part);
+                    }
+                    else if (part is RowDefinition)
+                    {
+                        builtGrid.RowDefinitions.Remove((RowDefinition)part);
+                    }
+                    else
+                    {
+                        builtGrid.Children.Remove((UIElement)part);
+                    }
+                }
+            }
+            builtParts.Clear();
         }
 
         private TChildItem FindVisualChild<TChildItem>(DependencyObject obj) where TChildItem : DependencyObject
