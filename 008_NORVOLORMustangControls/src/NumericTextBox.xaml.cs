@@ -443,7 +443,8 @@ namespace NORVOLOR.Mustang.Controls
             }
 
             // if use fallback value then set it here
-            if (control.UseFallbackValue)
+            var fallbackBinding = BindingOperations.GetBinding(control, ValueProperty);
+            if (control.UseFallbackValue && (fallbackBinding == null || fallbackBinding.Mode != BindingMode.OneWay))
             {
                 // Reached for text that does not parse, text with too many decimal places, or an
                 // out-of-range value without ReturnInvalidValue. This write re-enters
