@@ -58,8 +58,9 @@ namespace NORVOLOR.Mustang.Controls.RichText
 
             var binding = BindingOperations.GetBinding(richTextBox, RichTextProperty);
             // A missing binding passes this check, so values set directly in code are still
-            // accepted; any binding mode other than OneWay throws on every change.
-            if (binding != null && binding.Mode != BindingMode.OneWay)
+            // accepted; any binding mode other than OneWay or Default (which resolves to OneWay
+            // here, as the metadata does not bind two-way by default) throws on every change.
+            if (binding != null && binding.Mode != BindingMode.OneWay && binding.Mode != BindingMode.Default)
             {
                 throw new InvalidOperationException("RichTextBoxAssistant.RichText only supports OneWay bindings.");
             }
