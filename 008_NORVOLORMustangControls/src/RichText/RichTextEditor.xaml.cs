@@ -320,7 +320,14 @@ namespace NORVOLOR.Mustang.Controls.RichText
 
 			// Loaded can be raised more than once, for example when the control is re-parented.
 			// Each time, the document is rebuilt from the current XamlPackage.
-			FlowDocumentHelper.WriteBase64String(this.RichTextBox.Document, this.XamlPackage);
+			if (this.XamlPackage != null)
+			{
+				OnXamlPackagePropertyChanged(this, new DependencyPropertyChangedEventArgs(XamlPackageProperty, this.XamlPackage, this.XamlPackage));
+			}
+			else
+			{
+				FlowDocumentHelper.WriteBase64String(this.RichTextBox.Document, this.XamlPackage);
+			}
 
 			// Only a binding whose UpdateSourceTrigger is PropertyChanged gets an encode on every
 			// text change. Any other trigger, including the LostFocus default from the metadata,
