@@ -227,8 +227,8 @@ namespace NORVOLOR.Mustang.Controls
             ScatterGraph sGraph = d as ScatterGraph;
             if (sGraph == null)
                 return;
-            // Colour changes are applied only after construction, since the default White does not
-            // raise this callback.
+            // The default White does not raise this callback; SetUpAxisTitles applies it at
+            // construction.
             sGraph.OnAxisTitleColourChanged();
         }
 
@@ -649,8 +649,8 @@ namespace NORVOLOR.Mustang.Controls
         /// </summary>
         private void OnAxisTitleHorizontalChanged()
         {
-            // Default values do not raise the change callback, so the title content is set only
-            // once the property is explicitly assigned.
+            // Default values do not raise the change callback, so SetUpAxisTitles also applies
+            // the initial content.
             axisTitleHorizontal.Content = AxisTitleHorizontal;
         }
 
@@ -680,6 +680,10 @@ namespace NORVOLOR.Mustang.Controls
 
             Children.Add(axisTitleHorizontal);
             Children.Add(axisTitleVertical);
+
+            OnAxisTitleHorizontalChanged();
+            OnAxisTitleVerticalChanged();
+            OnAxisTitleColourChanged();
 
         }
 
