@@ -339,9 +339,9 @@ namespace NORVOLOR.Mustang.Controls.SearchableComboBox
                 Items.Filter = filterItem => true;
                 Items.Refresh();
                 log.Debug("                 Filter cleared");
-                // This reads DisplayMemberPath as one property name only; if the value is missing
-                // or empty, ToString is used. A value that is not a string throws here.
-                var result = (string)lastValidSelection?.GetType().GetProperty(DisplayMemberPath)?.GetValue(lastValidSelection) ?? string.Empty;
+                // This reads the value at DisplayMemberPath as text; if the value is missing or
+                // empty, ToString is used.
+                var result = GetDisplayText(lastValidSelection, DisplayMemberPath);
 
                 if (string.IsNullOrEmpty(result))
                 {
@@ -377,7 +377,7 @@ namespace NORVOLOR.Mustang.Controls.SearchableComboBox
 
             // On losing focus the text always shows the last valid selection, so text typed
             // without choosing an item is dropped.
-            var result = (string)lastValidSelection?.GetType().GetProperty(DisplayMemberPath)?.GetValue(lastValidSelection) ?? string.Empty;
+            var result = GetDisplayText(lastValidSelection, DisplayMemberPath);
 
             if (string.IsNullOrEmpty(result))
             {
@@ -419,6 +419,16 @@ namespace NORVOLOR.Mustang.Controls.SearchableComboBox
                     SelectedIndex = 0;
                 }
             }
+        }
+
+        private static string GetDisplayText(object item, string path)
+        {
+            object value = item;
+            foreach (var name in (path ?? string.Empty).Split('.'))
+            {
+                value = value?.GetType().GetProperty(name)?.GetValue(value);
+            }
+            return value?.ToString() ?? string.Empty;
         }
 
         private static bool ShouldProcessKeypress(Key key)
