@@ -219,12 +219,12 @@ namespace NORVOLOR.Mustang.Controls
 			var ratio = Plotter2D.Viewport.Output.Width / Plotter2D.Viewport.Output.Height;
 			if (ratio > 1)
 			{
-				dx = (width * ratio - width) / 2;
+				dx += (width * ratio - width) / 2;
 				width *= ratio;
 			}
 			else
 			{
-				dy = (height / ratio - height) / 2;
+				dy += (height / ratio - height) / 2;
 				height /= ratio;
 			}
 
