@@ -340,8 +340,8 @@ namespace NORVOLOR.Mustang.Controls
 		{
 			isZooming = false;
 
-			// A press with no mouse move leaves selectionRect null, so nothing is zoomed and the
-			// adorner stays attached.
+			// A press with no mouse move leaves selectionRect null, so nothing is zoomed, but the
+			// adorner is still dropped.
 			if (selectionRect.HasValue)
 			{
 				CoordinateTransform transform = Viewport.Transform;
@@ -349,9 +349,9 @@ namespace NORVOLOR.Mustang.Controls
 				Point p2 = selectionRect.Value.BottomRight.ScreenToViewport( transform );
 				DataRect dataRect = new DataRect( p1, p2 );
 				Viewport.RequestedVisible = dataRect;
-
-				DropSelectionAdorner();
 			}
+
+			DropSelectionAdorner();
 		}
 
 		private static void GetSelectionModifierFlags(out bool isMultiSelecting, out bool isDeselecting)
@@ -375,16 +375,16 @@ namespace NORVOLOR.Mustang.Controls
 				// Screen-coordinate ranges are passed on; converting them to data is left to the
 				// event's subscribers.
 				RaiseDataSelectionEvent(isMultiSelecting, isDeselecting, new Range<double>(topLeft.X, bottomRight.X), new Range<double>(topLeft.Y, bottomRight.Y));
-
-				DropSelectionAdorner();
 			}
+
+			DropSelectionAdorner();
 		}
 
 		private void DropSelectionAdorner()
 		{
-			// Only a non-null rect leads to the adorner's removal and release of the mouse
-			// capture.
-			if (selectionRect.HasValue)
+			// A non-null rect, an added adorner or a held capture leads to the adorner's removal
+			// and release of the mouse capture.
+			if (selectionRect.HasValue || adornerAdded || IsMouseCaptured)
 			{
 				selectionRect = null;
 				ReleaseMouseCapture();
@@ -445,8 +445,8 @@ namespace NORVOLOR.Mustang.Controls
 				{
 					isZooming = false;
 					isSelectingRange = false;
-					// Clearing the rect before DropSelectionAdorner makes that call skip its
-					// removal step, so the adorner stays in the layer.
+					// The rect is cleared before DropSelectionAdorner, which still removes the
+					// adorner from the layer.
 					selectionRect = null;
 					ReleaseMouseCapture();
 					DropSelectionAdorner();
