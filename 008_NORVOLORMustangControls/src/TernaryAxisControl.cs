@@ -487,10 +487,32 @@ public class TernaryAxisControl : Control
         RenderUI();
     }
 
+    protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+    {
+        base.OnPropertyChanged(e);
+        if (e.Property == DrawTicksProperty ||
+            e.Property == TickLengthPxProperty ||
+            e.Property == TickVerticalOffsetProperty ||
+            e.Property == TickHorizontalOffsetProperty ||
+            e.Property == DrawTicksOnEmptyLabelsProperty ||
+            e.Property == EndTickAxisMarginPxProperty ||
+            e.Property == AxisRangeProperty)
+        {
+            uiUpdateRequired = true;
+        }
+    }
+
+    protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
+    {
+        base.OnRenderSizeChanged(sizeInfo);
+        uiUpdateRequired = true;
+        InvalidateVisual();
+    }
+
     private void RenderUI()
     {
         // Rendering only does work after UpdateUI has set this flag, and the flag is cleared at
-        // once. A render triggered by AffectsRender alone does not rebuild the ticks.
+        // once. Render-affecting property changes and size changes also set this flag.
         if (!uiUpdateRequired)
         {
             return;
