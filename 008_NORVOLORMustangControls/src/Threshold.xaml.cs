@@ -59,7 +59,8 @@ namespace NORVOLOR.Mustang.Controls
             DependencyProperty.Register(
                 "MaximumPermissibleGrayLevel",
                 typeof(double),
-                typeof(Threshold));
+                typeof(Threshold),
+                new PropertyMetadata(double.MaxValue));
 
 
         /// <summary>
