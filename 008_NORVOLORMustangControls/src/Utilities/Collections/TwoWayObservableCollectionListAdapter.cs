@@ -371,7 +371,7 @@ namespace NORVOLOR.Mustang.Controls.Utilities.Collections
         /// </summary>
         public void ClearCollection2Items()
         {
-            foreach (T item in Collection)
+            foreach (T item in Collection.Cast<T>().ToList())
             {
                 Collection2.Remove(item);
             }
@@ -379,11 +379,11 @@ namespace NORVOLOR.Mustang.Controls.Utilities.Collections
 
         /// <summary>
         /// Each removal from Collection raises a change that OnCollectionChanged mirrors back to
-        /// Collection2 while this method is still enumerating Collection2.
+        /// Collection2 while this method is still enumerating a copy of Collection2.
         /// </summary>
         public void ClearCollectionItems()
         {
-            foreach (T item in Collection2)
+            foreach (T item in Collection2.Cast<T>().ToList())
             {
                 Collection.Remove(item);
             }
