@@ -103,7 +103,7 @@ namespace NORVOLOR.Mustang.Controls.Utilities
         private SIUnit(string symbol, UnitDimension dimension, string prefix)
         {
             // Linear units round to 2 decimal places by default and square units to 4;
-            // FormatWithDecimalPrecision overwrites this.
+            // FormatWithDecimalPrecision overrides this for a single call.
             Symbol = symbol;
             Dimension = dimension;
             DefaultPrefix = prefix;
@@ -146,17 +146,33 @@ namespace NORVOLOR.Mustang.Controls.Utilities
         public string FormatWithDecimalPrecision(double value, IFormatProvider provider, int decimalPlaces)
         {
             MaxDisplayValue = 0; // bypass max display
-            // DecimalPlaces keeps this new value after the call. Later Format calls on the same
-            // instance, including the shared static units, round to it too.
+            // DecimalPlaces is restored after the call, so later Format calls on the same
+            // instance, including the shared static units, keep their own rounding.
+            var previousDecimalPlaces = DecimalPlaces;
             DecimalPlaces = decimalPlaces;
-            return FormatValueWithFixedPoint(value, provider);
+            try
+            {
+                return FormatValueWithFixedPoint(value, provider);
+            }
+            finally
+            {
+                DecimalPlaces = previousDecimalPlaces;
+            }
         }
 
         public string FormatWithDecimalPrecision(double value, IFormatProvider provider, int maxDisplayValue, int decimalPlaces)
         {
             MaxDisplayValue = maxDisplayValue;
+            var previousDecimalPlaces = DecimalPlaces;
             DecimalPlaces = decimalPlaces;
-            return FormatValueWithFixedPoint(value, provider);
+            try
+            {
+                return FormatValueWithFixedPoint(value, provider);
+            }
+            finally
+            {
+                DecimalPlaces = previousDecimalPlaces;
+            }
         }
 
         private string FormatValueWithFixedPoint(double value, IFormatProvider provider)
@@ -209,7 +225,7 @@ namespace NORVOLOR.Mustang.Controls.Utilities
             // not above the value, so StandardPrefixes must stay in ascending order. Index 0 is
             // the floor for values below every factor.
             var prefix = Prefix.StandardPrefixes[prefixPosition];
-            while (prefixPosition > 0 && prefix.GetFactor(Dimension) > value)
+            while (prefixPosition > 0 && prefix.GetFactor(Dimension) > Math.Abs(value))
             {
                 prefix = Prefix.StandardPrefixes[--prefixPosition];
             }
@@ -223,7 +239,7 @@ namespace NORVOLOR.Mustang.Controls.Utilities
                 // Square units move up one prefix once the display value exceeds 10 000. For
                 // example, 50 000 m² becomes 0.05 km², because the square kilo factor is 1e6. The
                 // length check keeps the index inside the array at the top prefix.
-                if (displayValue > 10000 && prefixPosition != Prefix.StandardPrefixes.Length - 1)
+                if (Math.Abs(displayValue) > 10000 && prefixPosition != Prefix.StandardPrefixes.Length - 1)
                 {
                     prefix = Prefix.StandardPrefixes[prefixPosition + 1];
                     displayValue = value / prefix.GetFactor(Dimension);
@@ -237,7 +253,7 @@ namespace NORVOLOR.Mustang.Controls.Utilities
                 // With a nonzero MaxDisplayValue, a linear value above the limit moves up one
                 // prefix. For example, 800 m with a limit of 500 shows as 0.8 km. The length check
                 // keeps the index inside the array.
-                if (MaxDisplayValue != 0 && displayValue > MaxDisplayValue && prefixPosition != Prefix.StandardPrefixes.Length - 1)
+                if (MaxDisplayValue != 0 && Math.Abs(displayValue) > MaxDisplayValue && prefixPosition != Prefix.StandardPrefixes.Length - 1)
                 {
                     prefix = Prefix.StandardPrefixes[prefixPosition + 1];
                     displayValue = value / prefix.GetFactor(Dimension);
