@@ -33,17 +33,17 @@ namespace NORVOLOR.Mustang.Controls
             Point screenSecond = new Point(visible.XMin + visible.Width, Value2).DataToScreen(t);
             MainGeometry.Rect = new Rect(screenFirst, screenSecond);
 
-            Point screenFirstYMin = new Point(Value1, visible.YMin).DataToScreen(t);
+            Point screenFirstYMin = new Point(visible.XMin, Value1).DataToScreen(t);
             Point screenSecondWithMaxYMinPlusHeightMinusResizerBorder =
-                new Point(Value2, visible.YMin + visible.Height).DataToScreen(t);
+                new Point(visible.XMin + visible.Width, Value2).DataToScreen(t);
 
             if (CanSelect)
             {
                 HighlightGeometry.Rect = new Rect(
-                    new Point(screenFirstYMin.X, screenSecondWithMaxYMinPlusHeightMinusResizerBorder.Y),
+                    new Point(screenSecondWithMaxYMinPlusHeightMinusResizerBorder.X - 10, screenFirstYMin.Y),
                     new Point(
                         screenSecondWithMaxYMinPlusHeightMinusResizerBorder.X,
-                        screenSecondWithMaxYMinPlusHeightMinusResizerBorder.Y + 10));
+                        screenSecondWithMaxYMinPlusHeightMinusResizerBorder.Y));
             }
 
 
