@@ -199,6 +199,14 @@ namespace NORVOLOR.Mustang.Controls.Automation
 
         private void FieldViewerUserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            // Reattaches to the model objects detached in Unloaded, keeping one handler each.
+            IEnumerable<AreaFields> areaFields = Areas;
+            if (areaFields != null)
+            {
+                UnsubscribeFromAreaFields(areaFields);
+                SubscribeToAreaFields(areaFields);
+            }
+
             UpdateAreaLayoutPreview();
         }
 
