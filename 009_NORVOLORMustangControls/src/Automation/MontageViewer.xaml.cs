@@ -826,6 +826,7 @@ namespace NORVOLOR.Mustang.Controls.Automation
             this.ExecuteOnDispatcherThread(() =>
             {
                 if ((e.Action == NotifyCollectionChangedAction.Reset) ||
+                    (e.Action == NotifyCollectionChangedAction.Add) ||
                     (e.Action == NotifyCollectionChangedAction.Remove) ||
                     (e.Action == NotifyCollectionChangedAction.Replace))
                 {
@@ -2555,6 +2556,20 @@ namespace NORVOLOR.Mustang.Controls.Automation
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
             MontageCanvas.Children.Clear();
+            ILockingCollection<ImageInfo> images = DisplayImages;
+            if (images != null)
+            {
+                using (images.ReadLock)
+                {
+                    foreach (var image in images)
+                    {
+                        // The canvas was just cleared, so the cached controls are dropped.
+                        image.Control = null;
+                        image.Adorner = null;
+                        image.AnnotationRenderer = null;
+                    }
+                }
+            }
             montageUpdateSub?.Dispose();
             imageInfoSub?.Dispose();
 
