@@ -44,7 +44,7 @@ namespace NORVOLOR.Mustang.Controls.Automation
             // offset down the left edge, which gives 45-degree diagonals. An end that passes the
             // right or bottom edge slides along that edge instead, so position 120 on 100 x 50
             // draws from (100, 20) to (70, 50).
-            while (hatchPosition < rect.Width + rect.Height)
+            while (hatchSpacing > 0 && hatchPosition < rect.Width + rect.Height)
             {
                 double xpos, ypos;
 
