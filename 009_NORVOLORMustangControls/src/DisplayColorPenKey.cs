@@ -117,7 +117,7 @@ namespace NORVOLOR.Mustang.Controls
 				// Each pen must implement IGrainBoundaryPen, because its threshold, color and
 				// width are read below.
 				IGrainBoundaryPen startingPen = Pens[i] as IGrainBoundaryPen;
-				double start = StartOffset + startingPen.Threshold * multiplier;
+				double start = StartOffset + (startingPen.Threshold - MinimumValue) * multiplier;
 				// Each segment runs from this pen's threshold to the next pen's, so pens are
 				// expected in ascending threshold order. The last pen runs to the end of the
 				// strip.
@@ -126,7 +126,7 @@ namespace NORVOLOR.Mustang.Controls
 				if (i < count - 1)
 				{
 					IGrainBoundaryPen endingPen = Pens[i + 1] as IGrainBoundaryPen;
-					end = StartOffset + endingPen.Threshold * multiplier;
+					end = StartOffset + (endingPen.Threshold - MinimumValue) * multiplier;
 				}
 
 				DrawLine(drawingContext, new Point(start, height), new Point(end, height), startingPen.Color, startingPen.Width * 4);
