@@ -195,6 +195,12 @@ namespace NORVOLOR.Mustang.Controls
                 return;
             }
 
+            // The ramp runs from the lower to the upper threshold, so they must not be reversed.
+            if (LowerThreshold > UpperThreshold)
+            {
+                return;
+            }
+
             // An empty range would make the ratio below divide by zero.
             if (MinimumValue == MaximumValue)
             {
