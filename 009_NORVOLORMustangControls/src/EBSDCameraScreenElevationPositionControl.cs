@@ -812,6 +812,8 @@ namespace NORVOLOR.Mustang.Controls
             screenElevationCanvas.SizeChanged += new SizeChangedEventHandler(OnScreenElevationCanvasSizeChanged);
             elevationScaleBarGrid.SizeChanged += new SizeChangedEventHandler(OnElevationScaleBarSizeChanged);
 
+            CoerceValue(MinimumElevationScreenUnitsProperty);
+            CoerceValue(MaximumElevationScreenUnitsProperty);
             CoerceScreenIconDimensions();
             CoerceControlPositions();
         }
