@@ -93,6 +93,8 @@ namespace NORVOLOR.Mustang.Controls
                 plotter.Children.Remove(existingPoint);
             }
 
+            uiPointsByDataPoints.Clear();
+
             if (Points != null)
             {
                 foreach (ISelectablePoint point in Points)
