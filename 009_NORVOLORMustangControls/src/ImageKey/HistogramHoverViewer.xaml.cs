@@ -500,10 +500,10 @@ namespace NORVOLOR.Mustang.Controls.ImageKey
             {
                 // Each point becomes one line with X, then the delimiter, then Y, and there is no
                 // header row. For example, x 2 and y 14 with a comma give "2,14".
-                writer.Write(pt.X);
+                writer.Write(pt.X.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 writer.Write(delimiter);
 
-                writer.Write(pt.Y);
+                writer.Write(pt.Y.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                 writer.WriteLine();
             }
