@@ -247,6 +247,7 @@ namespace NORVOLOR.Mustang.Controls.ImageKey
             if (this.ImageKeyMode == ImageKeyMode.VisibilityToggling && this.ImageLayer != null)
             {
                 this.ImageLayer.Visible = !this.ImageLayer.Visible;
+                this.OnImageLayerChanged();
             }
 
             // The press is marked handled so that containers of this item do not also react to it.
