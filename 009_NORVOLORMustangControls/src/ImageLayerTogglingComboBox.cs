@@ -100,19 +100,16 @@ namespace NORVOLOR.Mustang.Controls
                         // Only the selected entry's layer stays visible; several entries sharing
                         // one layer all leave it visible.
                         item.ImageLayer.Visible = item.ImageLayer == selectedEntry.ImageLayer;
+                    }
 
-                        if (item == selectedEntry)
-                        {
-                            // The action runs after the visibility loop has reached this item, so
-                            // it can override visibility for the layers of the mixed image.
-                            item.ItemSelectedAction.Invoke();
-                            // Programmatic selections from SetSelectedItem must not replace the
-                            // choice the user made.
-                            if (!ignoreSelectedItem)
-                            {
-                                UserSelectedImageName = selectedEntry.ItemName;
-                            }
-                        }
+                    // The action runs after the visibility loop has finished, so
+                    // it can override visibility for the layers of the mixed image.
+                    selectedEntry.ItemSelectedAction.Invoke();
+                    // Programmatic selections from SetSelectedItem must not replace the
+                    // choice the user made.
+                    if (!ignoreSelectedItem)
+                    {
+                        UserSelectedImageName = selectedEntry.ItemName;
                     }
                 }
             }
