@@ -162,7 +162,7 @@ public class AdornerVisualControl : FrameworkElement
 
 	private void OnTransformChanged()
 	{
-		if (!Transform.IsFrozen)
+		if (Transform != null && !Transform.IsFrozen)
 		{
 			// A mutable transform is watched so that edits to it redraw the shapes, not just a
 			// change to a new transform object.
