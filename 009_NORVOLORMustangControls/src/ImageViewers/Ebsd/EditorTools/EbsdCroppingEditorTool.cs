@@ -370,8 +370,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Ebsd.EditorTools
           break;
       }
 
-      // The right and bottom limits compare normalized values with the image rectangle size, not
-      // with 1.0.
+      // The right limit is 1.0; the bottom limit is the image height in width units.
       if ((newHeight == 0) ||
           (newWidth == 0) ||
           (newX < 0) ||
@@ -380,8 +379,8 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Ebsd.EditorTools
           (newWidth < NormalizedCroppingRegionMinWidth) ||
           (newWidth > NormalizedCroppingRegionMaxWidth) ||
           (newHeight > NormalizedCroppingRegionMaxHeight) ||
-          (newX + newWidth > imageViewerRectangle.Width) ||
-          (newY + newHeight > imageViewerRectangle.Height))
+          (newX + newWidth > 1.0) ||
+          (newY + newHeight > imageViewerRectangle.Height / imageViewerRectangle.Width))
       {
         return false;
       }
@@ -432,7 +431,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Ebsd.EditorTools
 
         // The previous position advances only when a change is accepted. A rejected move therefore
         // adds up with later deltas until one fits.
-        if (mouseDelta.Length > 0 && ChangePosition(activeManipulationMode, ShiftKeyIsDown(), (Point)mouseDelta))
+        if (mouseDelta.Length > 0 && ChangePosition(activeManipulationMode, ShiftKeyIsDown(), (Point)(mouseDelta / imageViewerRectangle.Width)))
         {
           previousMousePosition = mouseLocation;
         }
