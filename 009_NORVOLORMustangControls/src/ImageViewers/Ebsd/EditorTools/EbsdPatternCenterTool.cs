@@ -93,9 +93,9 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Ebsd.EditorTools
                 {
                     var movement = position - previousMousePosition;
                     // Uses the step since the last move event, so the factor compounds over the
-                    // drag. For example, a step of 0.05 in X multiplies the distance by 1.05, and
-                    // a step of -0.05 multiplies it by 0.95.
-                    var scalingRatio = 1 + movement.X;
+                    // drag. For example, a step of 0.05 of the displayed image width in X
+                    // multiplies the distance by 1.05, and a step of -0.05 multiplies it by 0.95.
+                    var scalingRatio = 1 + movement.X / displayImageSize.Width;
 
                     var newDetectorDistancePu = imageViewer.ProjectionParameters.DetectorDistancePu * scalingRatio;
                     imageViewer.ProjectionParameters = new EbsdProjectionParameters(
