@@ -42,12 +42,12 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Microscope.Annotations
 
     public Color ScanLineColor
     {
-      get { return (Color)GetValue(ScanLineColorProperty); }
+      get { return ((Color?)GetValue(ScanLineColorProperty)).GetValueOrDefault(); }
       set { SetValue(ScanLineColorProperty, value); }
     }
 
     /// <summary>
-    /// Registered as Color? with no default, so the getter's cast to Color fails while no colour
+    /// Registered as Color? with no default, so the getter yields the default Color while no colour
     /// has been set.
     /// </summary>
     public static readonly
