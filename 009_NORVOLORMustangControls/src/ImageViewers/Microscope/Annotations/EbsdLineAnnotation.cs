@@ -128,7 +128,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Microscope.Annotations
             }
 
             // A changed phase list changes the phase colours, so the table is rebuilt and the
-            // viewer told to redraw. The IPF list is not resynchronised here.
+            // viewer told to redraw. The IPF list is rebuilt for the new phases.
             if (e.PropertyName == "PhaseForAcquisitionList")
             {
                 if (this.AnnotationType == EbsdLineImageType.PhaseMap)
@@ -139,6 +139,18 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Microscope.Annotations
                 else if (AnnotationType == EbsdLineImageType.BandContrast)
                 {
                     SetLinearColourTable(false);
+                    RaisePropertyChanged("EbsdLine");
+                }
+                else if (AnnotationType == EbsdLineImageType.InversePoleFigureX
+                    || AnnotationType == EbsdLineImageType.InversePoleFigureY
+                    || AnnotationType == EbsdLineImageType.InversePoleFigureZ)
+                {
+                    InversePoleFigureDirection ipfDirection =
+                        AnnotationType == EbsdLineImageType.InversePoleFigureX ? InversePoleFigureDirection.X
+                        : AnnotationType == EbsdLineImageType.InversePoleFigureY ? InversePoleFigureDirection.Y
+                        : InversePoleFigureDirection.Z;
+                    ipfCalculationList = null;
+                    SynchronizeIpfCalculations(ipfDirection);
                     RaisePropertyChanged("EbsdLine");
                 }
             }
