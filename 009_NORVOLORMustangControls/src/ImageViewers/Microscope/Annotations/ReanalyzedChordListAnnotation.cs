@@ -13,6 +13,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Microscope.Annotations
 
         private ChordList reanalyzedChordList;
         private PathGeometry cachedGeometry;
+        private ChordList cachedSourceChordList;
 
         #endregion
 
@@ -55,9 +56,10 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Microscope.Annotations
             {
                 return GeneratePathGeometry(reanalyzedChordList, ChordList);
             }
-            if (cachedGeometry == null)
+            if (cachedGeometry == null || !ReferenceEquals(cachedSourceChordList, ChordList))
             {
                 cachedGeometry = GeneratePathGeometry(reanalyzedChordList, ChordList);
+                cachedSourceChordList = ChordList;
             }
 
             // Callers get a clone so they cannot alter the cached geometry.
