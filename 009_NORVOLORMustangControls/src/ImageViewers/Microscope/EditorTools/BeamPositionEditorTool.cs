@@ -17,8 +17,8 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Microscope.EditorTools
         private double minPixelSize;
 
         /// <summary>
-        /// minPixelSize scales the arrow-key step. The parameterless constructor passes 512, and at
-        /// that value the step is always capped at 0.05.
+        /// minPixelSize scales the arrow-key step. The parameterless constructor passes the size of
+        /// one pixel of a 512-pixel image in normalised coordinates.
         /// </summary>
         public BeamPositionEditorTool(IBeamPositionSelectionStrategy strategy, double minPixelSize) : base(strategy)
         {
@@ -26,7 +26,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Microscope.EditorTools
             this.minPixelSize = minPixelSize;
         }
 
-        public BeamPositionEditorTool() : this(strategy: new DefaultBeamPositionStrategy(), minPixelSize: 512)
+        public BeamPositionEditorTool() : this(strategy: new DefaultBeamPositionStrategy(), minPixelSize: 1.0 / 512)
         { }
 
         public override void MouseDown(MouseButtonEventArgs e)
