@@ -131,7 +131,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Microscope.EditorTools
                 return;
 
             var mousePosition = GetTransformedPosition(e.GetPosition(EditorVisual));
-            var imageSource = ImageViewer.DisplayImage.ImageData;
+            var imageSource = ImageViewer.DisplayImage?.ImageData;
 
             if (imageSource == null)
                 return;
