@@ -106,6 +106,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Microscope.EditorTools
             if (!polyline.BoundingBox.IntersectsWith(imageBoundingBox))
             {
                 SelectedRegion = new RectangleRegion();
+                ImageViewer.ReleaseMouseCapture();
                 return;
             }
 
