@@ -108,6 +108,7 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Microscope.EditorTools
             if (!polyline.BoundingBox.IntersectsWith(imageBoundingBox))
             {
                 SelectedRegion = new RectangleRegion();
+                Clear();
                 return;
             }
             else
