@@ -103,11 +103,15 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Microscope.EditorTools
             if (!Dragging)
                 return;
 
-            // A selection region of another type ends the release here: the drag stays active and
-            // capture is not released.
+            // A selection region of another type ends the release here, after the drag is ended
+            // and capture is released.
             var region = SelectedRegion as RectangleRegion;
             if (region == null)
+            {
+                ImageViewer.ReleaseMouseCapture();
+                Dragging = false;
                 return;
+            }
 
             end = e.GetPosition(EditorVisual);
             end = GetTransformedPosition(end);
