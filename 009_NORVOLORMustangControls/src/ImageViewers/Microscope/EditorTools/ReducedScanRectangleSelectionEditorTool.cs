@@ -105,6 +105,11 @@ namespace NORVOLOR.Mustang.Controls.ImageViewers.Microscope.EditorTools
                     // the existing region is updated in place.
                     if (SelectedRegion == null)
                     {
+                        if (continuousScanSettings.RasterScanRegion == null)
+                        {
+                            return;
+                        }
+
                         var area = continuousScanSettings.RasterScanRegion.BoundingBox;
                         SelectedRegion = new ReducedScanRectangleRegion(area.TopLeft, area.Size);
                     }
