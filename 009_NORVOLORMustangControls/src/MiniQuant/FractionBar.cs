@@ -107,7 +107,7 @@ namespace NORVOLOR.Mustang.Controls.MiniQuant
                     drawingContext.DrawRectangle(brush, null, rect);
 
                     // A missing sigma for this index means no marker.
-                    if (Sigmas.Count > i)
+                    if (Sigmas != null && Sigmas.Count > i)
                     {
                         var sigmaPen = new Pen(SigmaBrush(BrushToColor(brush), value, Sigmas[i]), 1.5);
                         // The marker sits at sigma itself, not at value plus sigma. With sigma 5,
