@@ -33,7 +33,13 @@ public class ThinFilmMiniQuantTable : Control
     {
         get
         {
-            return (Collection<ThinFilmMiniQuantLayer>)GetValue(ItemsProperty);
+            object value = GetValue(ItemsProperty);
+            if (value == null || value is Collection<ThinFilmMiniQuantLayer>)
+            {
+                return (Collection<ThinFilmMiniQuantLayer>)value;
+            }
+
+            return new Collection<ThinFilmMiniQuantLayer>(value as IList<ThinFilmMiniQuantLayer> ?? new List<ThinFilmMiniQuantLayer>((IEnumerable<ThinFilmMiniQuantLayer>)value));
         }
         set
         {
