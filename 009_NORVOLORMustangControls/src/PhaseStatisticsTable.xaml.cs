@@ -58,6 +58,7 @@ namespace NORVOLOR.Mustang.Controls
             {
                 this.PhasesStatistics = phaseStatisticHoverData.FullRegionStatistics;
                 this.ReanalyzedPhasesStatistics = phaseStatisticHoverData.ReanalyzedPhasesStatistics;
+                this.OnPropertyChanged(nameof(ReanalyzedStatisticsTableVisibility));
             }
         }
 
