@@ -380,6 +380,11 @@ namespace NORVOLOR.Mustang.Controls
 				if (visibleTabItems.Count == 1 && HideTabs)
 				{
 					//Only one tab is visible, so no sense in showing the tab panel
+					if (tabBorder.Child != tabControl && prevIndex > -1)
+					{
+						tabBorder.Child = tabControl;
+						((TabItem)tabControl.Items[prevIndex]).Content = prevElement;
+					}
 					var newChild = visibleTabItems[0].Content as UIElement;
 					if (newChild != null)
 					{
