@@ -64,6 +64,7 @@ namespace NORVOLOR.Mustang.Controls
         {
             if (poleFigureSet is not null)
             {
+                poleFigureSet.PropertyChanged -= PoleFigureSet_PropertyChanged;
                 poleFigureSet.PropertyChanged += PoleFigureSet_PropertyChanged;
             }
         }
@@ -198,7 +199,7 @@ namespace NORVOLOR.Mustang.Controls
 
                 // Top and bottom margins of 2 × FontSize each hold a label. Example: height 400
                 // and FontSize 14 give 344 / 40 = 8.6 pixels per band, running from y = 28 to 372.
-                double sectionHeight = (RenderSize.Height - 4.0d * FontSize) / sectionCount;
+                double sectionHeight = Math.Max(0.0d, (RenderSize.Height - 4.0d * FontSize) / sectionCount);
                 double sectionOffset = 2.0d * FontSize;
 
                 for (int i = 0; i < sectionCount; i++)
@@ -251,8 +252,8 @@ namespace NORVOLOR.Mustang.Controls
                         width = minimumMUDText.Width;
                     }
 
-                    // Reserves two label heights plus one pixel for each of the 40 bands.
-                    var spaceNeeded = (2.0d * minimumMUDText.Height) + 40;
+                    // Reserves the two label margins of 2 × FontSize each plus one pixel for each of the 40 bands.
+                    var spaceNeeded = (4.0d * FontSize) + 40;
 
                     if (spaceNeeded > minimumSize.Height)
                     {
