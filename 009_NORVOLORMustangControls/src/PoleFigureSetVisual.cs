@@ -86,6 +86,13 @@ namespace NORVOLOR.Mustang.Controls
             }
 
             loaded = true;
+
+            if (PoleFigureSet != null)
+            {
+                PoleFigureSet.PoleFigureSetDataChanged -= PoleFigureSet_PoleFigureSetDataChanged;
+                PoleFigureSet.PoleFigureSetDataChanged += PoleFigureSet_PoleFigureSetDataChanged;
+                CreateTransformationDueToDataChange = true;
+            }
            
             if (PoleFigureDisplaySettings != null)
             {
@@ -754,13 +761,18 @@ namespace NORVOLOR.Mustang.Controls
         /// </summary>
         public void ResetPanZoom()
         {
+            if (poleFigureSetVisualHelper == null)
+            {
+                return;
+            }
+
             poleFigureSetVisualHelper.ResetPanZoom();
             Dispatcher.BeginInvoke(() => InvalidateVisual());
         }
 
         public bool CanResetPanZoom()
         {
-            return poleFigureSetVisualHelper.CanResetPanZoom();
+            return poleFigureSetVisualHelper != null && poleFigureSetVisualHelper.CanResetPanZoom();
         }
 
         #endregion Rendering and transformation
