@@ -309,7 +309,7 @@ namespace NORVOLOR.Mustang.Controls
 
                 // The colour scale only makes sense for contoured data. Scattered data draws no
                 // key.
-                if (mode == PoleFigureDataDisplayMode.ContouredData)
+                if ((mode == PoleFigureDataDisplayMode.ContouredData) && (poleFigureVisualHelpers.Count > 0))
                 {
                     DrawContourScale(drawingContext, renderSize, xOffset, labelColor, fontFamily, fontStyle, fontWeight, fontStretch, fontSize);
                 }
