@@ -353,6 +353,7 @@ namespace NORVOLOR.Mustang.Controls
             var inpc = Ranges as IEnumerable;
             if (inpc == null)
             {
+                ClearExistingRanges(plotter, true);
                 return;
             }
 
@@ -558,7 +559,7 @@ namespace NORVOLOR.Mustang.Controls
             {
                 // Deselecting the previous range raises its own IsSelected change, which the
                 // IsSelected check above ignores.
-                if (SelectedRange != null)
+                if (SelectedRange != null && SelectedRange != selectable)
                 {
                     SelectedRange.IsSelected = false;
                 }
