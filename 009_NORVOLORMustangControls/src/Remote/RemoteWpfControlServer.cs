@@ -419,6 +419,7 @@ namespace NORVOLOR.Mustang.Controls.Remote
                     }
 
                     bitmap = GetRenderTargetBitmap(control.Id, ww, hh);
+                    bitmap.Clear();
                     bitmap.Render(dv);
 
                     data = GetBitmapData(control.Id, ww, hh);
