@@ -85,9 +85,9 @@ namespace NORVOLOR.Mustang.Controls.Spectrum
 
         protected override Freezable CreateInstanceCore()
         {
-            // Clones created by Freezable start with the default Forward direction, since the
+            // Clones created by Freezable take the direction from this instance here, since the
             // direction field is not a dependency property.
-            return new SpectrumTransform();
+            return new SpectrumTransform { direction = direction };
         }
 
         private static void OnAxisChange(DependencyObject sender, DependencyPropertyChangedEventArgs args)
