@@ -38,6 +38,10 @@ namespace NORVOLOR.Mustang.Controls.Spectrum
 
         private bool geometryUpdateRequired = true;
 
+        private int dataRequestVersion;
+
+        private int renderedDataVersion;
+
         private EnergyWindow splitRegion;
         private EnergyWindow requestedSplitRegion;
         private bool drawWithSplitGeometry;
@@ -550,6 +554,7 @@ namespace NORVOLOR.Mustang.Controls.Spectrum
             var yAxisUnits = YAxisUnits;
             // Views that don't provide a bin size are treated as bin size 1.
             var binSize = (short)((view as IBinSizeProvider)?.SoftwareBinSize ?? 1);
+            var requestVersion = ++dataRequestVersion;
 
             // Points are computed on a pool thread from the values snapshotted above, since
             // dependency properties may only be read on the UI thread.
@@ -561,6 +566,15 @@ namespace NORVOLOR.Mustang.Controls.Spectrum
                 // thread that renders it.
                 Dispatcher.BeginInvoke(new Action(() =>
                     {
+                        // A result older than the one already drawn is dropped. Newer requests
+                        // still pending do not hold a result back, so steady updates keep drawing.
+                        if (requestVersion < renderedDataVersion)
+                        {
+                            return;
+                        }
+
+                        renderedDataVersion = requestVersion;
+
                         var pointCollection = SpectrumUtilities.CreatePointCollection(points);
                         RenderPoints(pointCollection);
                     }));
