@@ -894,7 +894,10 @@ namespace NORVOLOR.Mustang.Controls
                 {
                     // The stride is width * 4 bytes for Bgra32. The buffer is released when the
                     // using block ends.
-                    this.currentDataBitmap.WritePixels(new Int32Rect(0, 0, width, height), dataBuffer.Data, width * 4, 0);
+                    if (dataBuffer != null)
+                    {
+                        this.currentDataBitmap.WritePixels(new Int32Rect(0, 0, width, height), dataBuffer.Data, width * 4, 0);
+                    }
                 }
             }
         }
