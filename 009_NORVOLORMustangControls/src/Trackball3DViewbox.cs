@@ -292,6 +292,11 @@ namespace NORVOLOR.Mustang.Controls
             Vector3D to = ProjectToTrackball(renderSize.Width, renderSize.Height, toPosition);
 
             Vector3D cross = Vector3D.CrossProduct(to, from);
+            if (cross.LengthSquared == 0)
+            {
+                RotationOrientation = originalOrientation;
+                return;
+            }
             // AngleBetween returns degrees, which the next call converts to radians.
             double angle = -Vector3D.AngleBetween(to, from);
 
