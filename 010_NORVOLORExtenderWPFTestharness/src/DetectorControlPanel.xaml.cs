@@ -317,9 +317,12 @@ namespace NORVOLOR.Extender.WPF.Testharness
         private void SetOverloadValue_Click(object sender, RoutedEventArgs e)
         {
             // Parses with the current culture to match the "F2" text written in the constructor;
-            // non-numeric or empty input throws FormatException and neither value is set.
-            var delayValue = float.Parse(this.tbDelayValue.Text, CultureInfo.CurrentCulture);
-            var thresholdValue = float.Parse(this.tbThresholdValue.Text, CultureInfo.CurrentCulture);
+            // non-numeric or empty input is ignored and neither value is set.
+            if (!float.TryParse(this.tbDelayValue.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out var delayValue)
+                || !float.TryParse(this.tbThresholdValue.Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out var thresholdValue))
+            {
+                return;
+            }
 
             // Delay and threshold are checked and applied independently, so one can succeed while
             // the other is refused.
