@@ -81,9 +81,9 @@ namespace NORVOLOR.Extender.WPF.Testharness {
         /// </summary>
         public EdMapAcquisition() {
             InitializeComponent();
-            this.DataContext = this;
-
             this.elementMapImageViewers = new ObservableCollection<ImageViewer>();
+
+            this.DataContext = this;
 
             this.edMapAcquisitionController = AcquireFactory.CreateEdMapServer();
             this.edMapSettings = AcquireFactory.CreateEdMapSettings();
@@ -131,7 +131,7 @@ namespace NORVOLOR.Extender.WPF.Testharness {
         /// </summary>
         private void InitialEdMapSettingsContent() {
             // Without a hardware connection the map combo boxes stay empty, and
-            // StartEdMapAcquisition's casts of their SelectedValue would then fail.
+            // StartEdMapAcquisition then starts no map.
             if (this.edMapSettings.EdCapabilities.HasHardwareConnection) {
 
                 this.cbMapResolution.ItemsSource = OIHelper.GetScanSizes(this.edMapSettings.ScanCapabilities.MinimumPixelSize, this.edMapSettings.ScanCapabilities.MaximumPixelSize);
@@ -478,6 +478,10 @@ namespace NORVOLOR.Extender.WPF.Testharness {
         }
 
         private void StartEdMapAcquisition() {
+
+            if (this.cbMapEnergyRange.SelectedValue == null || this.cbNoOfChannel.SelectedValue == null || this.cbProcessTime.SelectedValue == null) {
+                return;
+            }
 
             // set spectrum to null
             this.currentSpectrumViewer.Spectrum = null;
