@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Windows;
 using System.Windows.Data;
 
 namespace NORVOLOR.Extender.WPF.Testharness
@@ -28,13 +29,13 @@ namespace NORVOLOR.Extender.WPF.Testharness
         {
             try
             {
-                // int.Parse takes whole numbers only, so "12.5", empty or null text yields
-                // TimeSpan.Zero.
-                return TimeSpan.FromMilliseconds(int.Parse((string)value, culture));
+                // double.Parse takes whole or fractional milliseconds in the binding culture;
+                // empty, null or unparsable text is rejected as a conversion error.
+                return TimeSpan.FromMilliseconds(double.Parse((string)value, culture));
             }
             catch
             {
-                return TimeSpan.Zero;
+                return DependencyProperty.UnsetValue;
             }
         }
     }
