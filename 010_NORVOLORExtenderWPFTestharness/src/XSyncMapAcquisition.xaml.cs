@@ -207,20 +207,23 @@ namespace NORVOLOR.Extender.WPF.Testharness
         private void StartButton_Click(object sender, RoutedEventArgs e)
         {
             var pixelSize = 1.0 / MapWidth_Pixels;
-            // Integer division is applied first, then the result is divided by the double width.
-            // For 2040 lines, bin factor 17 and width 120, that gives 2040/17 = 120 and 120/120 =
-            // 1.0. A remainder is dropped: 2050/17 is also 120. Any result above 1 is rejected,
-            // since the field height is normalised to 1.
-            var heightOfFieldInPixels = (Settings.XSyncSettings.LineSync.LinesPerFrame / Settings.XSyncSettings.LineSync.BinFactorY) / MapWidth_Pixels;
-            if (heightOfFieldInPixels > 1.0)
+            if (Settings.XSyncSettings.SynchronizationMode == Acquisition.XSync.XSyncMode.LineSync)
             {
-                MessageBox.Show($"Invalid height {heightOfFieldInPixels}");
-                return;
+                // Integer division is applied first, then the result is divided by the double width.
+                // For 2040 lines, bin factor 17 and width 120, that gives 2040/17 = 120 and 120/120 =
+                // 1.0. A remainder is dropped: 2050/17 is also 120. Any result above 1 is rejected,
+                // since the field height is normalised to 1.
+                var heightOfFieldInPixels = (Settings.XSyncSettings.LineSync.LinesPerFrame / Settings.XSyncSettings.LineSync.BinFactorY) / MapWidth_Pixels;
+                if (heightOfFieldInPixels > 1.0)
+                {
+                    MessageBox.Show($"Invalid height {heightOfFieldInPixels}");
+                    return;
+                }
+                var regionSize = new Size(1, heightOfFieldInPixels);
+                // This replaces the region FixUpSettings built, using a full width of 1 and the height
+                // derived above.
+                Settings.XSyncSettings.AcquisitionRegion.CreateRectangleRegion(new Rect(regionSize), pixelSize);
             }
-            var regionSize = new Size(1, heightOfFieldInPixels);
-            // This replaces the region FixUpSettings built, using a full width of 1 and the height
-            // derived above.
-            Settings.XSyncSettings.AcquisitionRegion.CreateRectangleRegion(new Rect(regionSize), pixelSize);
 
             PauseResumeState = string.Empty;
             // This only notifies the controller if the control was paused.
