@@ -32,6 +32,19 @@ namespace NORVOLOR.Controls.Tests
         }
 
         [Fact]
+        public void ClearingSharedItemsOfTwoObservableListsEmptiesBoth()
+        {
+            var primary = new ObservableCollection<string> { "a", "b" };
+            var secondary = new ObservableCollection<string> { "b", "a" };
+            var adapter = new TwoWayObservableCollectionListAdapter<string> { Collection = primary, Collection2 = secondary };
+
+            adapter.ClearCollection2Items();
+
+            Assert.Empty(primary);
+            Assert.Empty(secondary);
+        }
+
+        [Fact]
         public void UniqueCollectionKeepsAnItemSetAgainAtItsPlaceAndClearsItemByItem()
         {
             var collection = new UniqueObservableCollection<string> { "a", "b" };
