@@ -20,6 +20,12 @@ namespace NORVOLOR.Controls.Tests
         }
 
         [Fact]
+        public void NegativeLengthGetsThePrefixOfItsSize()
+        {
+            Assert.Equal("-1.23km", SIUnit.Metre.Format(-1234, Invariant));
+        }
+
+        [Fact]
         public void LengthAboveTheMaximumDisplayValueMovesUpOnePrefix()
         {
             Assert.Equal("0.8km", SIUnit.Metre.Format(800, Invariant, 500));
