@@ -31,8 +31,8 @@ namespace NORVOLOR.Mustang.Controls
       DependencyProperty.Register("MaximumValue", typeof(double), typeof(VerticalPointSelectionBehaviour), new PropertyMetadata(0.0d, OnMaximumValuePropertyChanged));
 
     /// <summary>
-    /// Add throws if Points contains the same point twice. Within this class, entries are only ever
-    /// added.
+    /// Add throws if Points contains the same point twice. It is emptied whenever the markers are
+    /// rebuilt.
     /// </summary>
     private readonly IDictionary<ISelectablePoint, AdjustableVerticalPoint> uiPointsByDataPoints = new Dictionary<ISelectablePoint, AdjustableVerticalPoint>();
 
@@ -83,6 +83,8 @@ namespace NORVOLOR.Mustang.Controls
       {
         plotter.Children.Remove(point);
       }
+
+      uiPointsByDataPoints.Clear();
 
       if (Points != null)
       {
