@@ -111,9 +111,9 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemControl.FirmwareU
         /// <returns>The hash code.</returns>
         public override int GetHashCode()
         {
-            // The hash is reference-based while Equals compares values, so equal messages can hash
-            // differently; do not use them as hash keys.
-            return base.GetHashCode();
+            // The hash comes from the command and version compared in Equals, so equal messages
+            // hash alike.
+            return ((int)this.Command * 397) ^ (int)this.DeviceVersion;
         }
 
         /// <summary>
