@@ -52,6 +52,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemControl
         public string FriendlyName
         {
             get;
+            private set;
         }
 
         /// <summary>
@@ -61,6 +62,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemControl
         public Guid UniqueIdentifier
         {
             get;
+            private set;
         }
 
         /// <summary>
