@@ -25,12 +25,12 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemControl.Interlock
 		///		The interlock origin.
 		/// </summary>
 		[DataMember]
-		public InterlockOrigin InterlockOrigin { get; }
+		public InterlockOrigin InterlockOrigin { get; private set; }
 
 		/// <summary>
 		///		The interlock restriction reasons.
 		/// </summary>
 		[DataMember]
-		public InterlockRestrictionReason InterlockRestrictionReason { get; }
+		public InterlockRestrictionReason InterlockRestrictionReason { get; private set; }
 	}
 }
