@@ -497,7 +497,19 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.ParameterList.BeamContr
 		{
 			get
 			{
-				return (MainsSyncMode)(Data + 1);
+				switch (Data)
+				{
+					case 0:
+						return MainsSyncMode.Disabled;
+					case 1:
+						return MainsSyncMode.Internal_50Hz;
+					case 2:
+						return MainsSyncMode.Internal_60Hz;
+					case 3:
+						return MainsSyncMode.ExternalSense;
+					default:
+						return MainsSyncMode.Unknown;
+				}
 			}
 		}
 
