@@ -41,6 +41,20 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
         }
 
         [Fact]
+        public void LineWithOverScan_KeepsItsOverScanOnceInLinesAndTranslation()
+        {
+            var line = new LineScanShape(new Point(0.5, 0.5), new Vector(0.01, 0), 10, 2, 3);
+
+            var part = line.Lines.Single();
+            var moved = line.Translate(new Vector(0.1, 0));
+
+            Assert.Equal(15, part.TotalPoints);
+            Assert.Equal(0.48, part.Offset.X, 9);
+            Assert.Equal(15, moved.TotalPoints);
+            Assert.Equal(0.58, moved.Offset.X, 9);
+        }
+
+        [Fact]
         public void ParameterList_IsWrittenToBytesAndReadBack()
         {
             var builder = new ParameterListBuilder(new ScanCoordinates(4096, 4096, 0, 0));
