@@ -1,6 +1,7 @@
 namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
 {
     using System;
+    using System.IO;
     using System.ServiceModel;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Capabilities;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.ComponentManagement;
@@ -42,6 +43,15 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
             Assert.Equal(OperatingMode.Manual, mode.GetValue<OperatingMode>());
             Assert.Equal(5, count.GetValue<int>());
             Assert.False(mode.TryGetValue(out int notANumber));
+        }
+
+        [Fact]
+        public void TimeSpan_WrittenToAStreamIsReadBack()
+        {
+            var stream = new MemoryStream();
+            TimeSpan.FromSeconds(90).ToJsonStream(stream);
+
+            Assert.Equal(TimeSpan.FromSeconds(90), JsonHelper.FromJsonStream<TimeSpan>(new MemoryStream(stream.ToArray())));
         }
 
         [Fact]
