@@ -410,7 +410,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemDiagnostics.Acces
 				hash = (hash * 16777619) ^ GrantTime_UTC.GetHashCode();
 				hash = (hash * 16777619) ^ GrantedFeatures.GetHashCode();
 				hash = (hash * 16777619) ^ Duration.GetHashCode();
-				hash = (hash * 16777619) ^ Justification.GetHashCode();
+				hash = (hash * 16777619) ^ (Justification == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(Justification));
 				hash = (hash * 16777619) ^ Fallback_ValidBoots.GetHashCode();
 			}
 			return hash;
