@@ -39,7 +39,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.PropertyObj
             if (typeof(TimeSpan) == value.GetType() || typeof(TimeSpan?) == value.GetType())
                 returnValue = (TimeSpan)value;
             else if (value is string)
-                returnValue = (TimeSpan)TypeDescriptor.GetConverter(typeof(TimeSpan)).ConvertFromString((string)value);
+                returnValue = (TimeSpan)TypeDescriptor.GetConverter(typeof(TimeSpan)).ConvertFromInvariantString((string)value);
             else
                 returnValue = (TimeSpan)Convert.ChangeType(value, typeof(TimeSpan), CultureInfo.InvariantCulture);
 
@@ -256,7 +256,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.PropertyObj
                 // instance.
                 if (valueConverter == null)
                     valueConverter = TypeDescriptor.GetConverter(typeof(TValue));
-                ret = (TValue)valueConverter.ConvertFromString((string)value);
+                ret = (TValue)valueConverter.ConvertFromInvariantString((string)value);
             }
             else if (typeof(TValue).IsEnum)
                 ret = (TValue)Enum.Parse(typeof(TValue), value.ToString(), true);
