@@ -1,7 +1,10 @@
 namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
 {
     using System;
+    using System.IO;
+    using System.Linq;
     using System.Net;
+    using System.Runtime.Serialization;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemControl.FirmwareUpdate;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SystemControl.Interlock;
     using Xunit;
@@ -51,6 +54,25 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
             Assert.Equal(InterlockState.AllowInsertion | InterlockState.AllowRetraction, manager.InterlockState);
             Assert.Empty(manager.InterlockStateRestrictions);
             Assert.Equal(2, stateChanges);
+        }
+
+        [Fact]
+        public void InterlockRestriction_RoundTripsThroughTheDataContractSerializer()
+        {
+            var manager = new InterlockStateManager("client", InterlockState.AllowInsertion | InterlockState.AllowRetraction);
+            manager.AddInterlockRestriction(InterlockType.Bake, InterlockState.AllowInsertion, InterlockRestrictionReason.Baking, InterlockOrigin.Core);
+            var serializer = new DataContractSerializer(typeof(InterlockStateRestrictionInfo));
+            var stream = new MemoryStream();
+
+            serializer.WriteObject(stream, manager.InterlockStateRestrictions.Single());
+            stream.Position = 0;
+            var read = (InterlockStateRestrictionInfo)serializer.ReadObject(stream);
+
+            Assert.Equal(InterlockState.AllowInsertion, read.RestrictedState);
+            var type = read.InterlockTypeRestrictions.Single();
+            Assert.Equal(InterlockType.Bake, type.InterlockType);
+            Assert.Equal(InterlockRestrictionReason.Baking, type.RestrictionReasons.Single().InterlockRestrictionReason);
+            Assert.Equal(InterlockOrigin.Core, type.RestrictionReasons.Single().InterlockOrigin);
         }
     }
 }
