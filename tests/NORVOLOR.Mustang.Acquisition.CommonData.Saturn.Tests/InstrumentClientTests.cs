@@ -7,6 +7,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
     using System.Net;
     using System.Net.Sockets;
     using System.Threading;
+    using System.Threading.Tasks;
     using NORVOLOR.Instrument.Saturn;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.ComponentManagement;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Stream;
@@ -165,6 +166,34 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
             }
 
             Assert.Equal(new[] { 7, 8 }, records);
+        }
+
+        [Fact]
+        public void DbmmTcpConsumer_EndsItsReadLoopWhenTheDeviceClosesTheStream()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var device = Task.Run(() =>
+            {
+                using (var connection = listener.AcceptTcpClient())
+                {
+                    var stream = connection.GetStream();
+                    new StreamReader(stream).ReadLine();
+                    var writer = new StreamWriter(stream);
+                    writer.WriteLine("ok");
+                    writer.Flush();
+                }
+            });
+
+            using (var consumer = new DbmmTcpConsumer(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port, 64, (data, count, context) => count, null, "acquisition"))
+            {
+                consumer.Start();
+                device.Wait();
+
+                Assert.True(consumer.ReadLoopTask.Wait(TimeSpan.FromSeconds(10)));
+            }
+
+            listener.Stop();
         }
 
         [Fact]
