@@ -1,6 +1,8 @@
 namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
 {
+    using System.Globalization;
     using System.Linq;
+    using System.Threading;
     using Microsoft.Practices.EnterpriseLibrary.Validation;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Capabilities;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Ed.Detector;
@@ -120,6 +122,24 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
 
             Assert.False(bag.ValidateWriteCollection(collection, results));
             Assert.Contains("could not be converted", results.Single().Message);
+        }
+
+        [Fact]
+        public void TextValue_IsConvertedWithTheInvariantCultureOnACommaCultureHost()
+        {
+            var bag = CreateDetectorBag();
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                bag.SetValue("DetectorArea", "12.5");
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            Assert.Equal(12.5, area);
         }
 
         [Fact]
