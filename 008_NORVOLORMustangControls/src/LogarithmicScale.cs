@@ -164,90 +164,88 @@ public class LogarithmicScale : Control
         // Walks from the floored minimum up to the maximum. The step starts at one tenth of the
         // current decade so the first pass lands on the decade start, where the step and the next
         // decade mark are both multiplied by ten.
-        double num = absoluteMinimum;
-        double num2 = absoluteMinimum / 10.0;
-        double num3 = num;
+        double tick = absoluteMinimum;
+        double step = absoluteMinimum / 10.0;
+        double nextDecade = tick;
         Log.DebugExt(() => FormattableString.Invariant($"OnRender Min {absoluteMinimum}; Max {absoluteMaximum}"));
-        while (num < absoluteMaximum)
+        while (tick < absoluteMaximum)
         {
             // The tolerance absorbs floating point drift from the repeated additions. An exact
             // comparison could miss a decade boundary, and every later tick would then be spaced
             // wrongly.
-            if (Math.Abs(num3 - num) <= 0.001)
+            if (Math.Abs(nextDecade - tick) <= 0.001)
             {
-                num = num3;
+                tick = nextDecade;
                 // With minimum 1 and maximum 400 this draws major ticks at 1, 10 and 100, and
                 // minor ticks at 2..9, 20..90 and 200..300.
-                AddTick(drawingContext, num, major: true);
-                num2 *= 10.0;
-                num3 *= 10.0;
+                AddTick(drawingContext, tick, major: true);
+                step *= 10.0;
+                nextDecade *= 10.0;
             }
             else
             {
-                AddTick(drawingContext, num, major: false);
+                AddTick(drawingContext, tick, major: false);
             }
 
-            num += num2;
+            tick += step;
         }
 
         // The loop stops before drawing the value that reaches the maximum, so the closing tick is
         // drawn here. It is major only when it lands exactly on a decade.
-        AddTick(drawingContext, num, num == num3);
+        AddTick(drawingContext, tick, tick == nextDecade);
         AddMaximumTicks(drawingContext);
     }
 
     private void AddTick(DrawingContext drawingContext, double currentTick, bool major)
     {
         // Maps a log10 value into pixels, leaving one pixel of inset at each end of the bar width.
-        double num = progressBar.Maximum - progressBar.Minimum;
-        double num2 = (progressBar.ActualWidth - 2.0) / num;
-        double num3 = Math.Log10(currentTick) - progressBar.Minimum;
-        double num4 = num3 * num2 + 1.0;
+        double logRange = progressBar.Maximum - progressBar.Minimum;
+        double pixelsPerDecade = (progressBar.ActualWidth - 2.0) / logRange;
+        double logOffset = Math.Log10(currentTick) - progressBar.Minimum;
+        double position = logOffset * pixelsPerDecade + 1.0;
         if (major)
         {
-            AddTextTick(drawingContext, currentTick, num4);
+            AddTextTick(drawingContext, currentTick, position);
         }
 
-        AddLineTick(drawingContext, num4, major);
+        AddLineTick(drawingContext, position, major);
     }
 
     private void AddTextTick(DrawingContext drawingContext, double currentTick, double currentTickPosition)
     {
-        string text = string.Empty;
         // Values that round below 1 are shown with one decimal, so 0.1 reads as "0.1" and not as a
         // longer binary representation.
-        text = ((!(Math.Round(currentTick, 2) < 1.0)) ? currentTick.ToString(CultureInfo.CurrentCulture) : currentTick.ToString("F1", CultureInfo.CurrentCulture));
+        string text = Math.Round(currentTick, 2) < 1.0 ? currentTick.ToString("F1", CultureInfo.CurrentCulture) : currentTick.ToString(CultureInfo.CurrentCulture);
         Brush brush = MainBrush;
         FormattedText formattedText = new FormattedText(text, CultureInfo.InvariantCulture, FlowDirection.LeftToRight, new Typeface("Segoe UI"), 12.0, brush, 1.0);
-        double num = currentTickPosition;
+        double left = currentTickPosition;
         // Centres the label on its tick unless that would push it past the left edge.
-        if (num > formattedText.Width)
+        if (left > formattedText.Width)
         {
-            num -= formattedText.Width / 2.0;
+            left -= formattedText.Width / 2.0;
         }
 
         // Labels that start beyond the bar's right edge are shifted left by their full width.
-        if (num > progressBar.ActualWidth)
+        if (left > progressBar.ActualWidth)
         {
-            num -= formattedText.Width;
+            left -= formattedText.Width;
         }
 
-        drawingContext.DrawText(formattedText, new Point(num, 1.0));
+        drawingContext.DrawText(formattedText, new Point(left, 1.0));
     }
 
     private void AddLineTick(DrawingContext drawingContext, double currentTickPosition, bool major)
     {
         Log.DebugExt(() => FormattableString.Invariant($"Add line tick {currentTickPosition} - Max {progressBar.ActualWidth}"));
-        double num = currentTickPosition;
         // Major ticks start higher (y 17) than minor ones (y 24), and both end at y 30.
-        int num2 = (major ? 17 : 24);
-        int num3 = 30;
+        int top = major ? 17 : 24;
+        int bottom = 30;
         // Ticks at or beyond the bar width are not drawn. This keeps the rounded-up maximum tick
         // from spilling outside the bar.
-        if (num < progressBar.ActualWidth)
+        if (currentTickPosition < progressBar.ActualWidth)
         {
             Pen pen = new Pen(MainBrush, 1.0);
-            drawingContext.DrawLine(pen, new Point(num, num2), new Point(num, num3));
+            drawingContext.DrawLine(pen, new Point(currentTickPosition, top), new Point(currentTickPosition, bottom));
         }
     }
 
@@ -258,18 +256,16 @@ public class LogarithmicScale : Control
             return;
         }
 
-        double num = progressBar.Maximum - progressBar.Minimum;
-        double num2 = (progressBar.ActualWidth - 2.0) / num;
+        double logRange = progressBar.Maximum - progressBar.Minimum;
+        double pixelsPerDecade = (progressBar.ActualWidth - 2.0) / logRange;
         foreach (double maximumSpeed in MaximumSpeeds)
         {
-            double num3 = Math.Log10(maximumSpeed) - progressBar.Minimum;
-            double num4 = num3 * num2 + 1.0;
-            double num5 = num4;
+            double logOffset = Math.Log10(maximumSpeed) - progressBar.Minimum;
+            double position = logOffset * pixelsPerDecade + 1.0;
             // Speed markers span from the top of the progress bar to the bottom of the control,
             // assuming the bar sits at the bottom.
-            double num6 = base.ActualHeight - progressBar.ActualHeight;
-            double actualHeight = base.ActualHeight;
-            if (num5 < progressBar.ActualWidth)
+            double top = ActualHeight - progressBar.ActualHeight;
+            if (position < progressBar.ActualWidth)
             {
                 Pen pen = new Pen(new SolidColorBrush(Colors.Yellow), 1.0);
                 // The speed in use is drawn thicker and in the main brush. All other speeds are
@@ -280,7 +276,7 @@ public class LogarithmicScale : Control
                     pen.Brush = MainBrush;
                 }
 
-                drawingContext.DrawLine(pen, new Point(num5, num6), new Point(num5, actualHeight));
+                drawingContext.DrawLine(pen, new Point(position, top), new Point(position, ActualHeight));
             }
         }
     }
@@ -404,16 +400,15 @@ public class LogarithmicScale : Control
             value = 0.1;
         }
 
-        double num = Math.Log10(value);
         // Floors the minimum to a power of ten, for example 0.35 becomes 0.1 (exponent -1) and 250
         // becomes 100.
-        double num2 = Math.Floor(num);
+        double exponent = Math.Floor(Math.Log10(value));
         if (progressBar != null)
         {
-            progressBar.Minimum = num2;
+            progressBar.Minimum = exponent;
         }
 
-        absoluteMinimum = Math.Pow(10.0, num2);
+        absoluteMinimum = Math.Pow(10.0, exponent);
     }
 
     private void SetAbsoluteMaximum(double value)
@@ -425,18 +420,16 @@ public class LogarithmicScale : Control
             value = 100.0;
         }
 
-        double num = Math.Log10(value);
-        double num2 = Math.Floor(num);
-        double num3 = Math.Pow(10.0, num2);
+        double decade = Math.Pow(10.0, Math.Floor(Math.Log10(value)));
         // Rounds the maximum up to the next whole multiple of its leading power of ten, for
         // example 350 becomes 400 and 3500 becomes 4000.
-        double num4 = Math.Ceiling(value / num3) * num3;
+        double roundedMaximum = Math.Ceiling(value / decade) * decade;
         if (progressBar != null)
         {
             // The progress bar works in log10 units, so a maximum of 400 becomes about 2.602.
-            progressBar.Maximum = Math.Log10(num4);
+            progressBar.Maximum = Math.Log10(roundedMaximum);
         }
 
-        absoluteMaximum = num4;
+        absoluteMaximum = roundedMaximum;
     }
 }
