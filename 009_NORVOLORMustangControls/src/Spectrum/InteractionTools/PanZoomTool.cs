@@ -98,13 +98,13 @@ public class PanZoomTool : InteractionTool
 
 	protected virtual void UpdateCursor()
 	{
-		bool flag = false;
+		bool bothAxesLocked = false;
 		// Only when both axes are locked is there nothing to do, and the "No" cursor shows.
 		if (base.SpectrumViewer != null && base.SpectrumViewer.XAxis != null && base.SpectrumViewer.YAxis != null && base.SpectrumViewer.XAxis.IsLocked && base.SpectrumViewer.YAxis.IsLocked)
 		{
-			flag = true;
+			bothAxesLocked = true;
 		}
-		if (!flag)
+		if (!bothAxesLocked)
 		{
 			base.Cursor = Cursors.Pan;
 		}
@@ -253,14 +253,14 @@ public class PanZoomTool : InteractionTool
 			double plotAreaCoordinate = xAxis.GetPlotAreaCoordinate(x);
 			if (ControlKeyIsDown(modifiers))
 			{
-				double num = plotAreaCoordinate - lastX;
+				double pixelsMoved = plotAreaCoordinate - lastX;
 				// Each 50 pixels of horizontal movement multiplies the scale by 1.5 (100 px gives
 				// 2.25), always about the point first pressed.
-				double num2 = Math.Pow(1.5, num / 50.0);
-				if (num2 != 1.0)
+				double zoomFactor = Math.Pow(1.5, pixelsMoved / 50.0);
+				if (zoomFactor != 1.0)
 				{
 					xAxis.IsAutoScaleEnabled = false;
-					xAxis.ZoomAboutValue(num2, zoomX);
+					xAxis.ZoomAboutValue(zoomFactor, zoomX);
 				}
 				// Keeps the pan anchor in step with the zoomed axis so releasing Ctrl does not
 				// make the view jump.
@@ -270,36 +270,36 @@ public class PanZoomTool : InteractionTool
 			{
 				// The axis scrolls by the opposite delta, which brings the value under the pointer
 				// back to panX.
-				double num3 = x - panX;
-				if (num3 != 0.0)
+				double delta = x - panX;
+				if (delta != 0.0)
 				{
 					xAxis.IsAutoScaleEnabled = false;
-					xAxis.ScrollByDelta(0.0 - num3);
+					xAxis.ScrollByDelta(-delta);
 				}
 			}
 			lastX = plotAreaCoordinate;
 		}
 		// The Y drag only moves the maximum so the value panY lands under the pointer; the minimum
 		// never moves.
-		if (yAxis.IsLocked || !(panY != y))
+		if (yAxis.IsLocked || panY == y)
 		{
 			return;
 		}
-		double plotAreaCoordinate2 = yAxis.GetPlotAreaCoordinate(y);
-		double value = yAxis.PositionValueAtPixelByAdjustingMaximum(panY, plotAreaCoordinate2);
+		double yPlotAreaCoordinate = yAxis.GetPlotAreaCoordinate(y);
+		double value = yAxis.PositionValueAtPixelByAdjustingMaximum(panY, yPlotAreaCoordinate);
 		IAxis altYAxis = AltYAxis;
 		if (altYAxis != null)
 		{
-			double plotAreaCoordinate3 = altYAxis.GetPlotAreaCoordinate(y);
-			double num4 = altYAxis.PositionValueAtPixelByAdjustingMaximum(panY, plotAreaCoordinate3);
+			double altYPlotAreaCoordinate = altYAxis.GetPlotAreaCoordinate(y);
+			double altValue = altYAxis.PositionValueAtPixelByAdjustingMaximum(panY, altYPlotAreaCoordinate);
 			// Both axes are updated together or not at all, so they stay in step; a maximum at or
 			// below the minimum or above the upper limit is rejected.
-			if (!(value <= yAxis.Minimum) && !(num4 <= altYAxis.Minimum) && !(value > yAxis.MaximumUpperLimit) && !(num4 > altYAxis.MaximumUpperLimit))
+			if (!(value <= yAxis.Minimum) && !(altValue <= altYAxis.Minimum) && !(value > yAxis.MaximumUpperLimit) && !(altValue > altYAxis.MaximumUpperLimit))
 			{
 				yAxis.IsAutoScaleEnabled = false;
 				yAxis.Maximum = value;
 				altYAxis.IsAutoScaleEnabled = false;
-				altYAxis.Maximum = num4;
+				altYAxis.Maximum = altValue;
 			}
 		}
 		else if (!(value <= yAxis.Minimum) && !(value > yAxis.MaximumUpperLimit))
