@@ -103,15 +103,15 @@ namespace NORVOLOR.Mustang.Controls.MiniQuant
 
         protected override bool FreezeCore(bool isChecking)
         {
-            bool flag = base.FreezeCore(isChecking);
+            bool canFreeze = base.FreezeCore(isChecking);
             // When isChecking is true, this only asks whether every spectrum could be frozen. The
             // loop stops at the first spectrum that cannot be frozen, and the whole collection
             // then reports false.
-            for (int i = 0; flag && (i < this.internalList.Count); i++)
+            for (int i = 0; canFreeze && (i < this.internalList.Count); i++)
             {
-                flag &= Freezable.Freeze(this.internalList[i], isChecking);
+                canFreeze &= Freezable.Freeze(this.internalList[i], isChecking);
             }
-            return flag;
+            return canFreeze;
         }
 
         protected override void GetAsFrozenCore(Freezable sourceFreezable)
@@ -181,9 +181,9 @@ namespace NORVOLOR.Mustang.Controls.MiniQuant
                 return false;
             }
             base.OnFreezablePropertyChanged(item, null);
-            bool flag = this.internalList.Remove(item);
+            bool removed = this.internalList.Remove(item);
             this.WritePostscript();
-            return flag;
+            return removed;
         }
 
         public void RemoveAt(int index)
