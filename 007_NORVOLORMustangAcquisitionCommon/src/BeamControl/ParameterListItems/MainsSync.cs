@@ -62,7 +62,10 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl.ParameterLi
                 this.ToStringSimple());
         }
 
-        private static MainsSyncMode GetModeFromWireCode(uint code)
+        /// <summary>
+        /// Maps a wire code back to its mode; codes without a mode give Unknown.
+        /// </summary>
+        internal static MainsSyncMode GetModeFromWireCode(uint code)
         {
             switch (code)
             {

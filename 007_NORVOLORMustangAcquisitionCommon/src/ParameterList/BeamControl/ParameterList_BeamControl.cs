@@ -497,19 +497,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.ParameterList.BeamContr
 		{
 			get
 			{
-				switch (Data)
-				{
-					case 0:
-						return MainsSyncMode.Disabled;
-					case 1:
-						return MainsSyncMode.Internal_50Hz;
-					case 2:
-						return MainsSyncMode.Internal_60Hz;
-					case 3:
-						return MainsSyncMode.ExternalSense;
-					default:
-						return MainsSyncMode.Unknown;
-				}
+				return Saturn.BeamControl.ParameterListItems.MainsSync.GetModeFromWireCode(Data);
 			}
 		}
 
