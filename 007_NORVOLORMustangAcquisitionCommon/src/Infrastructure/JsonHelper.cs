@@ -30,6 +30,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Infrastructure
             Formatting = Newtonsoft.Json.Formatting.Indented,
             TypeNameAssemblyFormatHandling = TypeNameAssemblyFormatHandling.Simple,
             TypeNameHandling = TypeNameHandling.Auto,
+            SerializationBinder = KnownTypesBinder.Instance,
             MissingMemberHandling = MissingMemberHandling.Ignore,
             DefaultValueHandling = DefaultValueHandling.Include,
             ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor,

@@ -29,6 +29,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Infrastructure.WebChann
             DateTimeZoneHandling = DateTimeZoneHandling.Utc,
             TypeNameAssemblyFormatHandling = TypeNameAssemblyFormatHandling.Simple,
             TypeNameHandling = TypeNameHandling.Auto,
+            SerializationBinder = KnownTypesBinder.Instance,
             Error = HandleDeserializationError,
             MissingMemberHandling = MissingMemberHandling.Ignore,
             DefaultValueHandling = DefaultValueHandling.Include,
