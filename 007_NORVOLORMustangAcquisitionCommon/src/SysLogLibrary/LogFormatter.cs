@@ -3,6 +3,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using System.IO.Compression;
 using System.Reflection;
+using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Infrastructure;
 
 namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary
 {
@@ -53,7 +54,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary
                 return null;
             }
 
-            BinaryFormatter bf = new BinaryFormatter();
+            BinaryFormatter bf = new BinaryFormatter { Binder = KnownTypesBinder.Instance };
             using (MemoryStream ms = new MemoryStream(msg))
             {
                 return (Object)bf.Deserialize(ms);

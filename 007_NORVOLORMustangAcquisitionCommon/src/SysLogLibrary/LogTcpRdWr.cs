@@ -70,7 +70,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary
         {
             Object networkObj;
             Object retObj = null;
-            var deserializer = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            var deserializer = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = Infrastructure.KnownTypesBinder.Instance };
             try
             {
                 networkObj = deserializer.Deserialize(ConnectionHandle.GetStream());
