@@ -4,7 +4,7 @@ namespace NORVOLOR.Mustang.Controls
     {
         /// <summary>
         /// Empty or null strings always sort last. Text that is not a number counts as 0. Numbers
-        /// compare larger-first, so with Ascending "10" comes before "2".
+        /// compare smaller-first, so with Ascending "2" comes before "10".
         /// </summary>
         protected override int OnCompare(string x, string y)
         {
@@ -39,10 +39,10 @@ namespace NORVOLOR.Mustang.Controls
                 yD = 0;
 
             if (xD < yD)
-                return 1;
+                return -1;
             
             if (xD > yD)
-                return -1;
+                return 1;
 
             return 0;
         }

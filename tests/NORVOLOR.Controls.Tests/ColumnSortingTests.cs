@@ -29,11 +29,11 @@ namespace NORVOLOR.Controls.Tests
         }
 
         [Fact]
-        public void NumericStringColumnPutsLargerNumbersFirstAndEmptyCellsLast()
+        public void NumericStringColumnSortsAscendingNumbersSmallestFirstAndEmptyCellsLast()
         {
             var comparer = new NumericStringComparer { ColumnId = Column };
 
-            Assert.Equal(new[] { "10", "2", "abc", "" }, Sort(comparer, "2", "", "abc", "10"));
+            Assert.Equal(new[] { "abc", "2", "10", "" }, Sort(comparer, "2", "", "abc", "10"));
         }
 
         [Fact]
