@@ -88,6 +88,11 @@ namespace NORVOLOR.Mustang.Controls
         /// </summary>
         private readonly IDictionary<IDataColumn, IGroupedDataColumn> groupedDataColumnsByDataColumns = new Dictionary<IDataColumn, IGroupedDataColumn>();
         private readonly IList<DataColumnHeaderItem> headerItems = new List<DataColumnHeaderItem>();
+        /// <summary>
+        /// Columns added through AddColumn that are not in ColumnsSource. Rebuilding the columns
+        /// adds them again after the source's columns.
+        /// </summary>
+        private readonly IList<IDataColumn> addedDataColumns = new List<IDataColumn>();
 
         /// <summary>
         /// Set while a group is being moved or a move is being undone, so that the ColumnReordered
@@ -175,6 +180,11 @@ namespace NORVOLOR.Mustang.Controls
             // A grouped column adds no grid column of its own. Each of its sub-columns is added
             // and remembers the group.
             ArgumentValidator.ThrowIfNull(dataColumn, "dataColumn");
+
+            if (!addedDataColumns.Contains(dataColumn) && (ColumnsSource == null || !ColumnsSource.Contains(dataColumn)))
+            {
+                addedDataColumns.Add(dataColumn);
+            }
             
             if (dataColumn is IGroupedDataColumn group)
             {
@@ -621,16 +631,15 @@ namespace NORVOLOR.Mustang.Controls
         {
             ResetColumns();
 
-            if (ColumnsSource == null)
-            {
-                return;
-            }
+            // Columns added through AddColumn follow the source's columns, so the fixed columns
+            // keep the first display indices.
+            var columns = ColumnsSource == null ? addedDataColumns : ColumnOrder.Concat(addedDataColumns);
 
             // Due to how data columns are added to the grid, the row values need to be updated
             // as soon as a column is added. This requires that the row items already have
             // values relating to those columns, leading to the ColumnValuesInserted approach
             // in the BaselineDataGrid
-            foreach (var column in ColumnOrder)
+            foreach (var column in columns)
             {
                 AddColumn(column);
             }
