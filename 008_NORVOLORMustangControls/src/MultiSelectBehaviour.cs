@@ -125,6 +125,12 @@ namespace NORVOLOR.Mustang.Controls
             // handler runs on the dispatcher.
             this.Dispatcher.VerifyAccess();
 
+            // A Move only reorders the list, so the grid selection stays as it is.
+            if (args.EventArgs.Action == NotifyCollectionChangedAction.Move)
+            {
+                return;
+            }
+
             // Changing the grid selection raises SelectionChanged. This flag stops that change
             // from being written back into the bound list.
             this.ignoreEvents = true;
