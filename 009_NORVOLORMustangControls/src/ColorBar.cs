@@ -71,7 +71,7 @@ namespace NORVOLOR.Mustang.Controls
 
         public static readonly DependencyProperty LowerValueProperty =
             DependencyProperty.Register("LowerValue", typeof (double), typeof (ColorBar),
-                new FrameworkPropertyMetadata(1.0,
+                new FrameworkPropertyMetadata(0.0,
                     FrameworkPropertyMetadataOptions.AffectsArrange | FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
                     OnLowerValuePropertyChanged));
 
