@@ -832,11 +832,12 @@ namespace NORVOLOR.Mustang.Controls
                 }
 
                 double normValue;
-                // If the markers coincide, the raw offset from black is used in place of a ratio,
-                // which avoids a division by zero.
-                if (wpos == bpos)
+                // If the markers are closer than the two nudges, the clamps push the value past
+                // black and no ratio lies between them; Gamma's own ratio is used instead, so
+                // Gamma keeps its value and no division by zero occurs.
+                if (wpos - bpos < 0.0002)
                 {
-                    normValue = value - bpos;
+                    normValue = Math.Exp(Math.Log(0.5) / Gamma);
                 }
                 else
                 {
@@ -844,8 +845,8 @@ namespace NORVOLOR.Mustang.Controls
                 }
 
                 // Inverse of the getter: normValue 0.25 gives Gamma 0.5. The clamps above keep
-                // normValue strictly between 0 and 1 when the markers differ, so the logarithm
-                // stays finite and positive.
+                // normValue strictly between 0 and 1 when the markers are further apart, so the
+                // logarithm stays finite and positive.
                 Gamma = (Math.Log(0.5f, normValue));
                 RaiseEvent(new RoutedEventArgs(LevelsChangedEvent));
             }
