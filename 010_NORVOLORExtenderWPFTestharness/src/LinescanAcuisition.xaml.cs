@@ -418,9 +418,9 @@ namespace NORVOLOR.Extender.WPF.Testharness
                 for (int i = 0; i < xray.Length; i++)
                 {
                     sb.Append(",\n");
-                    sb.Append((xray[i]).ToString("0.000", CultureInfo.CurrentCulture));
+                    sb.Append((xray[i]).ToString("0.000", CultureInfo.InvariantCulture));
                     sb.Append(',');
-                    sb.Append((xray[i] * deadTime).ToString("0.000", CultureInfo.CurrentCulture));
+                    sb.Append((xray[i] * deadTime).ToString("0.000", CultureInfo.InvariantCulture));
                 }
 
                 sb.Append('\n');
