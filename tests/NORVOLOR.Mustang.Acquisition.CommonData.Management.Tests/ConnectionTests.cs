@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Threading;
+using System.Threading.Tasks;
 using NORVOLOR.Mustang.Acquisition.CommonData.Management.Communication;
 using Xunit;
 
@@ -82,6 +83,35 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Management.Tests
                 server.Dispose();
                 Assert.Throws<IOException>(() => client.Ping());
                 Assert.Equal(ConnectionStatus.Disconnected, client.Status);
+            }
+        }
+
+        [Fact]
+        public void TcpPingAfterATimedOutPingSkipsTheLateEchoAndSucceeds()
+        {
+            var (server, client) = ConnectedPair(Dns.GetHostName());
+            using (server)
+            using (client)
+            {
+                Assert.False(client.Ping());
+                var secondPing = Task.Run(() => client.Ping());
+                Assert.True(server.Ping());
+                Assert.True(SpinWait.SpinUntil(() => server.Status == ConnectionStatus.Connected, 30000));
+                Assert.True(server.Ping());
+                Assert.True(secondPing.Result);
+            }
+        }
+
+        [Fact]
+        public void PingReturnsFalseWhenThePeerIsLostWhileWaitingForTheEcho()
+        {
+            var (server, client) = ConnectedPair("localhost");
+            using (client)
+            {
+                var ping = Task.Run(() => client.Ping());
+                Assert.True(SpinWait.SpinUntil(() => ((Connection)client).PingTask != null, 30000));
+                server.Dispose();
+                Assert.False(ping.Result);
             }
         }
 

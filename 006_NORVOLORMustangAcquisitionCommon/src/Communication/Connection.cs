@@ -133,26 +133,45 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Management.Communication
                 writer.Flush();
             }
 
-            // This replaces any earlier ping task without waiting for it to finish.
-            PingTask = Task.Run(
-                () =>
-                {
-                    Log.DebugExt(() => $"CLIENT: Waiting response from {ConnectionInfo.Uri}");
-                    using (var reader = new BinaryReader(CommunicationStream, Encoding.Unicode, true))
-                    {
-                        response = reader.ReadInt64();
-                    }
-                });
-
             try
             {
-                // Wait returns false on timeout without throwing, so in that case response stays
-                // null and the ping fails.
-                PingTask.Wait(CONNECTION_TIMEOUT_MS, CancellationTokenSource.Token);
+                // A read still waiting from an earlier ping that timed out is kept rather than
+                // raced by a second reader, and the late echoes of earlier pings are skipped
+                // until this ping's echo comes or the time runs out.
+                do
+                {
+                    if (PingTask == null || PingTask.IsCompleted)
+                    {
+                        PingTask = Task.Run(
+                            () =>
+                            {
+                                Log.DebugExt(() => $"CLIENT: Waiting response from {ConnectionInfo.Uri}");
+                                using (var reader = new BinaryReader(CommunicationStream, Encoding.Unicode, true))
+                                {
+                                    return reader.ReadInt64();
+                                }
+                            });
+                    }
+
+                    // Wait returns false on timeout without throwing, so in that case response
+                    // keeps its last value and the ping fails.
+                    if (!PingTask.Wait(Math.Max(0, CONNECTION_TIMEOUT_MS - (int)pingWatch.ElapsedMilliseconds), CancellationTokenSource.Token))
+                    {
+                        break;
+                    }
+
+                    response = ((Task<long>)PingTask).Result;
+                }
+                while (response != clientPing);
             }
             catch (OperationCanceledException)
             {
                 Log.DebugExt(() => $"CLIENT: Ping cancelled for {ConnectionInfo.Uri}");
+                return false;
+            }
+            catch (AggregateException)
+            {
+                Log.DebugExt(() => $"CLIENT: Ping failed while waiting for the response from {ConnectionInfo.Uri}");
                 return false;
             }
 
