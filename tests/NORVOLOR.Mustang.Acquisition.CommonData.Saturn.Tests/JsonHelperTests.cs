@@ -35,6 +35,14 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
         }
 
         [Fact]
+        public void BoolCapability_IsReadBackWithEachValueOnce()
+        {
+            var received = JsonHelper.FromJsonString<CapabilityBool>(JsonHelper.ToJson(new CapabilityBool()));
+
+            Assert.Equal(new[] { true, false }, received.AsEnumerable());
+        }
+
+        [Fact]
         public void PropertyObject_SentAsJsonIsReadAsItsPropertysType()
         {
             var mode = JsonHelper.FromJsonString<PropertyObject>(JsonHelper.ToJson(new PropertyObject(PropertyPath.Create(DetectorPropertyId.OperatingMode), OperatingMode.Manual, 1, DateTime.Now)));

@@ -71,7 +71,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Capabilities
         public WriteAccess WriteAccess { get => norvolorWriteAccess.Value; private set => norvolorWriteAccess.Value = value; }
 
         [DataMember]
-        [JsonProperty]
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         private List<T> List { get; set; }
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage(
