@@ -1,10 +1,13 @@
 namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
 {
     using System.Globalization;
+    using System.IO;
     using System.Linq;
+    using System.Runtime.Serialization;
     using System.Threading;
     using Microsoft.Practices.EnterpriseLibrary.Validation;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Capabilities;
+    using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Ebsd;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Ed.Detector;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.PropertyBag.PropertyObjectManagers.Generic;
@@ -157,6 +160,18 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
             var list = new CapabilityList<int>(1, 2, 4).GetValidator();
             Assert.True(list.Validate(4).IsValid);
             Assert.Equal("The value is not a valid value for the property.", list.Validate(3).Single().Message);
+        }
+
+        [Fact]
+        public void CameraStatusPropertyId_RoundTripsThroughTheDataContractSerializer()
+        {
+            var serializer = new DataContractSerializer(typeof(EbsdCameraStatusPropertyId));
+            var stream = new MemoryStream();
+
+            serializer.WriteObject(stream, EbsdCameraStatusPropertyId.Sensor_Temperature);
+            stream.Position = 0;
+
+            Assert.Equal(EbsdCameraStatusPropertyId.Sensor_Temperature, serializer.ReadObject(stream));
         }
     }
 }
