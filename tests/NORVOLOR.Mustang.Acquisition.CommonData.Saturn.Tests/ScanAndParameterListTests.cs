@@ -7,6 +7,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl.ParameterListItems;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.BeamControl.Shapes;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Framework.Components.PLTM;
+    using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Helpers;
     using Xunit;
 
     /// <summary>
@@ -70,6 +71,13 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
             Assert.Equal(list.Values, items.Select(i => i.Value));
             Assert.IsType<ChordStart>(items.Last());
             Assert.Equal(bytes, ParameterSerializer.FromBase64(ParameterSerializer.ToBase64(bytes, 0, bytes.Length)));
+        }
+
+        [Fact]
+        public void Tolerance_TellsAValueFromItsNegation()
+        {
+            Assert.True(0.5.IsWIthinTolerance(0.55, 0.1));
+            Assert.False(0.5.IsWIthinTolerance(-0.5, 0.1));
         }
     }
 }

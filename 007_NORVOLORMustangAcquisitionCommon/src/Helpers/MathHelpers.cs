@@ -144,18 +144,6 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Helpers
         /// <returns>True if it is within tolerance</returns>
         public static bool IsWIthinTolerance(this double value, double other, double tolerance)
         {
-            // Only magnitudes are compared, so a value and its negation count as within any
-            // tolerance of each other.
-            if (value < 0)
-            {
-                value *= -1;
-            }
-
-            if (other < 0)
-            {
-                other *= -1;
-            }
-            
             // A negative tolerance is treated as its magnitude rather than making the check always
             // fail.
             if (tolerance < 0)
