@@ -1,13 +1,16 @@
 namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
 {
     using System;
+    using System.Collections.ObjectModel;
     using System.IO;
     using System.Linq;
     using log4net;
     using log4net.Appender;
     using log4net.Core;
     using log4net.Repository.Hierarchy;
+    using Newtonsoft.Json;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary.Sentinel;
+    using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary.Sentinel.EntityTag;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary.Sentinel.SpotTelemetry;
     using Xunit;
 
@@ -40,6 +43,14 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
             var saved = Directory.GetFiles(SentinelLocalLogger.LocalLogDestinationPath).Single();
             Assert.Equal((string)logged.MessageObject, File.ReadAllText(saved).TrimEnd());
             Directory.Delete(SentinelLocalLogger.LocalLogDestinationPath, true);
+        }
+
+        [Fact]
+        public void EntityTagMessage_SendsTheTagsToClearUnderClearTags()
+        {
+            var message = new EntityTagMessage(new Collection<string> { "Baking" }, new Collection<string> { "Venting" });
+
+            Assert.Contains("\"ClearTags\":[\"Venting\"]", JsonConvert.SerializeObject(message));
         }
     }
 }

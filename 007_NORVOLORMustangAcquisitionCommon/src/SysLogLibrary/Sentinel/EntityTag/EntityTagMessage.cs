@@ -24,7 +24,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary.Sentinel.
         /// List of tags to be cleared
         /// </summary>
         [DataMember(IsRequired = true)]
-        [JsonProperty(PropertyName = "CleartTags", Order = 12)]
+        [JsonProperty(PropertyName = "ClearTags", Order = 12)]
         private List<String> clearTags;
         
         /// <summary>
