@@ -11,6 +11,7 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
     using Newtonsoft.Json;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary.Sentinel;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary.Sentinel.EntityTag;
+    using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary.Sentinel.FileUpload;
     using NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary.Sentinel.SpotTelemetry;
     using Xunit;
 
@@ -51,6 +52,17 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.Tests
             var message = new EntityTagMessage(new Collection<string> { "Baking" }, new Collection<string> { "Venting" });
 
             Assert.Contains("\"ClearTags\":[\"Venting\"]", JsonConvert.SerializeObject(message));
+        }
+
+        [Fact]
+        public void FileUploadMessage_KeepsItsFileNameWhenReadBack()
+        {
+            var message = new FileUploadMessage { MessageId = 7 };
+            message.FileName = "a.log";
+
+            var received = JsonConvert.DeserializeObject<FileUploadMessage>(JsonConvert.SerializeObject(message));
+
+            Assert.Equal("7" + Path.DirectorySeparatorChar + "a.log", received.FileName);
         }
     }
 }

@@ -33,10 +33,13 @@ namespace NORVOLOR.Mustang.Acquisition.CommonData.Saturn.SysLogLibrary.Sentinel.
         [JsonProperty(PropertyName = "EndDateTime", Order = 10)]
         public string EndDateTime { get; set; }
 
+        /// <summary>
+        /// Serialized from the private field, so a message read back keeps its prefixed name.
+        /// </summary>
+        [DataMember(Name = "FileName", IsRequired = true)]
+        [JsonProperty(PropertyName = "FileName", Order = 11)]
         private string fileName;
 
-        [DataMember(IsRequired = true)]
-        [JsonProperty(PropertyName = "FileName", Order = 11)]
         public string FileName 
         {
             get
